@@ -50,13 +50,13 @@ public class ArcherGhostArrow : ProjectileControllerArrows
         // Enemies get the slow; allies get the speed buff only when the card is on.
         if (!hit.isAllyTo(projectileOwner))
         {
-            B_GhostArrowSlow slowBuff = hit.AddBuff<B_GhostArrowSlow>(projectileOwner);
+            hit.AddBuff<B_GhostArrowSlow>(projectileOwner);
         }
         else
         {
             if (ghostSkill.card_GhostSpeed)
             {
-                B_Archer_GhostSpeed speedBuff = hit.AddBuff<B_Archer_GhostSpeed>(projectileOwner);
+                hit.AddBuff<B_Archer_GhostSpeed>(projectileOwner);
             }
 
         }

@@ -70,7 +70,7 @@ public class ArcherScatteredArrow : ProjectileControllerArrows
         base.CharacterHitServer(hit);
         if (scatterRef.card_ScatterHeal && hit.isAllyTo(projectileOwner))
         {
-            B_Archer_ScatterHeal healBuff = hit.AddBuff<B_Archer_ScatterHeal>(projectileOwner);
+            hit.AddBuff<B_Archer_ScatterHeal>(projectileOwner);
         }
     }
 

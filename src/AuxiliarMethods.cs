@@ -178,7 +178,7 @@ public static class AuxiliarMethods
 	/**
 	 * Metodo que recibe como parte una imagen y un float alpha para modificar su transparencia
 	 * */
-	public static void SetImageAlpha(Image targetImage, float alpha)
+	public static void SetImageAlpha(this Image targetImage, float alpha)
 	{
 		// Color is a struct, so it is copied, changed and assigned back.
 		Color color = targetImage.color;

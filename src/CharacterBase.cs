@@ -902,7 +902,7 @@ public class CharacterBase : EntityEventListener<ICharacterBase>, IKiller
         ReceivedDamage(GenericKillers.GetGenericKiller(dmgSource), dmgAmt);
     }
 
-    public virtual void DealDamage(CharacterBase damageDealer, int dmgAmt, bool applyDamageScaleModifier, bool sendHitConfirm)
+    public virtual void DealDamage(CharacterBase damageDealer, int dmgAmt, bool applyDamageScaleModifier = true, bool sendHitConfirm = true)
     {
         if (dmgAmt <= 0)
             return;
@@ -950,7 +950,7 @@ public class CharacterBase : EntityEventListener<ICharacterBase>, IKiller
         }
     }
 
-    public virtual void Heal(CharacterBase healer, int healAmt, bool applyDamageScaleModifier)
+    public virtual void Heal(CharacterBase healer, int healAmt, bool applyDamageScaleModifier = false)
     {
         if (isDead)
             return;

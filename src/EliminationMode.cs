@@ -297,7 +297,7 @@ public class EliminationMode : GameModeBase
 			player.playerCharacter.Unspawn();
 		}
 		
-		player.SetCharacterSelection(null);
+		player.SetCharacterSelection((CharacterSelectionToken)null);
 		player.selectingCharacter = true;
 	}
 

@@ -369,7 +369,7 @@ public class GameModeBase : Bolt.GlobalEventListener {
                 // Clearing the tokens makes the next selection session wait for a new pick from
                 // everyone.
                 for (int i = 0; i < Manager.singleton.PlayerManagerList.Count; i++) {
-                    Manager.singleton.PlayerManagerList[i].SetCharacterSelection(null);
+                    Manager.singleton.PlayerManagerList[i].SetCharacterSelection((CharacterSelectionToken)null);
                 }
             }
             if (PlayerManager.my != null) {

@@ -74,10 +74,10 @@ public class Lobby : MonoBehaviour {
 	public void Ready(){
 		//ready or unready.
 		if (PlayerManager.my != null) {
-			if(PlayerManager.my.state.playerStatus == (int)PlayerManager.status.READY){
-                PlayerManager.my.SetPlayerState(PlayerManager.status.UNREADY);
+			if(PlayerManager.my.state.playerStatus == (int)PlayerManager.status.ready){
+                PlayerManager.my.SetPlayerState(PlayerManager.status.unready);
 			}else{
-                PlayerManager.my.SetPlayerState(PlayerManager.status.READY);
+                PlayerManager.my.SetPlayerState(PlayerManager.status.ready);
 			}
 		}
 	}

@@ -50,7 +50,7 @@ public class LobbyManager : Bolt.EntityBehaviour<ILobbyManager>  {
 				return;
 			}
 			foreach (PlayerManager player in Manager.singleton.PlayerManagerList) {
-				if (player.state.playerStatus != (int)PlayerManager.status.READY) {
+				if (player.state.playerStatus != (int)PlayerManager.status.ready) {
 					return;
 				}
 			}

@@ -174,7 +174,7 @@ public class LobbyPlayer : MonoBehaviour {
 	/// On the host each status change either tries to start the countdown or cancels it.
 	/// </summary>
 	public void StatusChangedCallBack () {
-		if (player.state.playerStatus == (int)PlayerManager.status.READY) {
+		if (player.state.playerStatus == (int)PlayerManager.status.ready) {
 			Ready ();
 			if (BoltNetwork.isServer) {
 				Lobby.singleton.lobbyManager.CheckIfEveryPlayerIsReady ();

@@ -240,7 +240,7 @@ public class PlayerManager : EntityBehaviour<IPlayerManager> {
 		} 
 		else 
 		{
-			SetPlayerStateEvent evnt = SetPlayerStateEvent.Create (GlobalTargets.I, ReliabilityModes.ReliableOrdered);
+			SetPlayerStateEvent evnt = SetPlayerStateEvent.Create (GlobalTargets.OnlyServer, ReliabilityModes.ReliableOrdered);
 			evnt.state = stateID;
 			evnt.Send ();
 		}
@@ -257,7 +257,7 @@ public class PlayerManager : EntityBehaviour<IPlayerManager> {
 		} 
 		else 
 		{
-			ChooseCharacterEvent evnt = ChooseCharacterEvent.Create (GlobalTargets.I, ReliabilityModes.ReliableOrdered);
+			ChooseCharacterEvent evnt = ChooseCharacterEvent.Create (GlobalTargets.OnlyServer, ReliabilityModes.ReliableOrdered);
 			evnt.characterSelectionToken = token;
 			evnt.Send ();
 		}
@@ -278,7 +278,7 @@ public class PlayerManager : EntityBehaviour<IPlayerManager> {
 		} 
 		else 
 		{
-			ChooseCharacterEvent evnt = ChooseCharacterEvent.Create (GlobalTargets.I, ReliabilityModes.ReliableOrdered);
+			ChooseCharacterEvent evnt = ChooseCharacterEvent.Create (GlobalTargets.OnlyServer, ReliabilityModes.ReliableOrdered);
 			evnt.characterSelectionToken = token;
 			evnt.Send ();
 		}
@@ -295,7 +295,7 @@ public class PlayerManager : EntityBehaviour<IPlayerManager> {
 			} 
 			else 
 			{
-				ChangeTempCharacterSelectionID evnt = ChangeTempCharacterSelectionID.Create (GlobalTargets.I);
+				ChangeTempCharacterSelectionID evnt = ChangeTempCharacterSelectionID.Create (GlobalTargets.OnlyServer);
 				evnt.characterID = id;
 				evnt.Send ();
 			}
@@ -512,7 +512,7 @@ public class PlayerManager : EntityBehaviour<IPlayerManager> {
 
 	void SendTalkingEvent()
 	{
-		IsTalkingEvent evnt = IsTalkingEvent.Create(GlobalTargets.I, ReliabilityModes.ReliableOrdered);
+		IsTalkingEvent evnt = IsTalkingEvent.Create(GlobalTargets.OnlyServer, ReliabilityModes.ReliableOrdered);
 		evnt.isTalking = state.talkingChannel;
 		evnt.Send();
 	}

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Bolt;
 
 /// <summary>
 /// 55-frame block. The cooldown starts when the cast starts.

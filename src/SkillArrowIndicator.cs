@@ -59,7 +59,7 @@ public class SkillArrowIndicator: MonoBehaviour
     /// <summary>
     /// Passing true hides the arrow.
     /// </summary>
-    public void Hide(bool v)
+    public void Hide(bool v = true)
     {
         gameObject.SetActive (!v);
     }

@@ -98,6 +98,12 @@ public abstract class SkillBase : MonoBehaviour
         toggle = 3
     }
 
+    // Same value as CharacterBase.SkillInputType.hold.
+    public enum SkillStartType
+    {
+        hold = 2
+    }
+
     [System.NonSerialized]
     public bool canWalkAndCast = false;
 

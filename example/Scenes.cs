@@ -1,0 +1,15 @@
+using UnityEngine;
+using UnityEngine.StandIn;
+
+// The objects of each scene, as Unity would load them from the scene file: only the
+// objects, components and field values that the game's code reads.
+public static class Scenes {
+    public static void Register() {
+        Engine.RegisterScene(Boot.firstScene, Intro);
+    }
+
+    static void Intro() {
+        GameObject canvas = new GameObject("IntroCanvas", typeof(AudioSource));
+        canvas.AddComponent<IntroCanvas>();
+    }
+}

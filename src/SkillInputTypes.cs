@@ -1,0 +1,16 @@
+/// <summary>
+/// Skill input types written to ICharacterCommandsInput.SkillInputType while a skill is cast. They
+/// share the value space of CharacterBase.SkillInputType, where 1 and 6 start a skill.
+/// </summary>
+public enum CharacterSkillInputType
+{
+    Button = 2,          // CharacterBase.SkillInputType.hold: the button is still down
+    DurationRelease = 3  // CharacterBase.SkillInputType.release: read as the literal 3 by the bow skills
+}
+
+public enum SkillCancelType
+{
+    // Past CharacterBase.SkillInputType's range (0-6) so neither is taken for a start, hold or release.
+    canceledSkillCast = 7,
+    finishedSkillCast = 8
+}

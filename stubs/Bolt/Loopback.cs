@@ -1,0 +1,103 @@
+// Stand-in for the remote side of Bolt connections: the loopback that tests and the example drive (stand-in control).
+using System;
+using System.Collections.Generic;
+using UdpKit;
+
+namespace Bolt.StandIn {
+    public enum HostAnswer { Accept, Refuse, Fail }
+
+    // What the remote peer behind a connection has received from this peer.
+    public class RemotePeer {
+        public readonly List<Event> events = new List<Event>();
+        public readonly List<UdpStreamData> streams = new List<UdpStreamData>();
+        public readonly HashSet<BoltEntity> scope = new HashSet<BoltEntity>();
+        public readonly Dictionary<BoltEntity, IProtocolToken> control = new Dictionary<BoltEntity, IProtocolToken>();
+        public IProtocolToken connectToken, acceptToken, controlLostToken, disconnectToken, sceneToken;
+        public string scene;
+        public bool disconnected;
+        public int bandwidth;
+    }
+
+    // A remote client's connect request and the server's answer.
+    public class ConnectAttempt {
+        public UdpEndPoint endPoint;
+        public IProtocolToken token;
+        public BoltConnection connection;
+        public bool refused;
+        public IProtocolToken refuseToken;
+        internal bool requesting;
+    }
+
+    public static class Loopback {
+        // How the remote host answers this client's Connect, and the token it answers with.
+        public static HostAnswer answer;
+        public static IProtocolToken answerToken;
+        internal static readonly List<UdpSession> sessions = new List<UdpSession>();
+        internal static readonly List<ConnectAttempt> pending = new List<ConnectAttempt>();
+        static int clients;
+        static Loopback() { BoltRuntime.Init(); } // so that Engine.Reset clears this state too
+
+        internal static void Clear() {
+            answer = HostAnswer.Accept; answerToken = null; clients = 0;
+            sessions.Clear(); pending.Clear();
+        }
+
+        public static RemotePeer Remote(BoltConnection connection) { return connection.remote; }
+        public static void SetPing(BoltConnection connection, float seconds) { connection.PingAliased = seconds; }
+
+        // --- remote clients of the running server ---
+
+        // ConnectRequest on the server; an Accept (now or later) raises Connected.
+        public static ConnectAttempt Connect(IProtocolToken connectToken, string address = null) {
+            if (!BoltNetwork.isServer || BoltNetwork.IsSinglePlayer) throw new InvalidOperationException("The loopback client needs a running server");
+            var a = new ConnectAttempt {
+                endPoint = address == null ? new UdpEndPoint(UdpIPv4Address.Localhost, (ushort)(5000 + ++clients)) : UdpEndPoint.Parse(address),
+                token = BoltRuntime.Cross(connectToken),
+            };
+            pending.Add(a);
+            a.requesting = true;
+            BoltRuntime.Raise(l => l.ConnectRequest(a.endPoint, a.token));
+            a.requesting = false;
+            if (a.connection != null) BoltRuntime.Connected(a.connection);
+            return a;
+        }
+
+        // An event sent by that peer (RaisedBy = connection); also what the host sends when this peer is a client.
+        public static void Raise(BoltConnection connection, Event evnt) {
+            if (!BoltRuntime.connections.Contains(connection)) throw new InvalidOperationException("Not connected: " + connection);
+            BoltRuntime.Send(evnt.Copy(), connection);
+        }
+
+        // Input for an entity that connection controls; the owner executes it on the next tick.
+        public static void QueueInput(BoltConnection connection, BoltEntity entity, INetworkCommandData input) {
+            if (entity.controller != connection) throw new InvalidOperationException(connection + " does not control " + entity.name);
+            BoltRuntime.CrossFields(input);
+            entity.commands.Enqueue(input.RootCommand);
+        }
+
+        public static void Stream(BoltConnection connection, UdpChannelName channel, byte[] data) {
+            var d = new UdpStreamData { Channel = channel, Data = (byte[])data.Clone() };
+            BoltRuntime.Raise(l => l.StreamDataReceived(connection, d));
+        }
+
+        public static void Disconnect(BoltConnection connection, IProtocolToken token = null) {
+            BoltRuntime.Disconnect(connection, token, true);
+        }
+
+        public static void SceneLoaded(BoltConnection connection) {
+            BoltRuntime.Raise(l => l.SceneLoadRemoteDone(connection));
+        }
+
+        // --- the remote host when this peer is a client ---
+
+        public static UdpSession AddSession(string hostName, IProtocolToken hostToken, int current, int max, string address) {
+            var s = new UdpSession { HostName = hostName, token = hostToken, ConnectionsCurrent = current, ConnectionsMax = max, WanEndPoint = UdpEndPoint.Parse(address) };
+            sessions.Add(s);
+            return s;
+        }
+
+        public static void RaiseFromServer(Event evnt) { Raise(BoltNetwork.server, evnt); }
+
+        public static void HostDisconnect(IProtocolToken token = null) { Disconnect(BoltNetwork.server, token); }
+    }
+}

@@ -1,0 +1,28 @@
+using System;
+using System.IO;
+using UnityEngine.StandIn;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Each test starts the game as the example does, with its own empty data folder.
+public abstract class GameTest : IDisposable {
+    protected readonly string dataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+
+    protected GameTest() {
+        Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataPath);
+    }
+
+    // Boots the game (again, for a restart) and runs its first frame.
+    protected void Start() {
+        Boot.Start();
+        Engine.Frame();
+    }
+
+    public virtual void Dispose() {
+        Engine.Reset();
+        if (Directory.Exists(dataPath)) {
+            Directory.Delete(dataPath, true);
+        }
+    }
+}
