@@ -43,6 +43,7 @@ public static class Commands {
             case "click": Click(words[1], rest); Engine.Frame(); break;
             case "type": ((InputField)Field(words[1])).text = rest ?? ""; Engine.Frame(); break;
             case "choose": Choose(Field(words[1]), rest); Engine.Frame(); break;
+            case "peer": Peer.Run(line.Substring(4).Trim()); break;
             case "show": Console.WriteLine(words.Length > 1 ? Show(Find(words[1])) : ShowScene()); break;
             default: Console.WriteLine("Unknown command: " + words[0]); break;
         }

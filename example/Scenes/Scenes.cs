@@ -2,10 +2,13 @@ using UnityEngine;
 using UnityEngine.StandIn;
 
 // The objects of each scene, as Unity would load them from the scene file: only the
-// objects, components and field values that the game's code reads.
-public static class Scenes {
+// objects, components and field values that the game's code reads. One file a group of scenes.
+public static partial class Scenes {
     public static void Register() {
         Engine.RegisterScene(Boot.firstScene, Intro);
+        RegisterMenus();
+        RegisterLobby();
+        RegisterMaps();
     }
 
     static void Intro() {

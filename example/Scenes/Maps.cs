@@ -1,0 +1,7 @@
+using UnityEngine;
+using UnityEngine.StandIn;
+
+public static partial class Scenes {
+    static void RegisterMaps() {
+    }
+}
