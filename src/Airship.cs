@@ -149,7 +149,6 @@ public class Airship : Bolt.EntityBehaviour<IAirshipBase>
         FaderObject.SetActive(false);
         parkedBottom = false;
         state.ParkedBottom = parkedBottom;
-        // The departure timer is reset to 45, not the starting 30.
-        timeTilShipLeaves = 45f;
+        timeTilShipLeaves = 30f;
     }   
 }

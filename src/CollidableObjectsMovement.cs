@@ -163,9 +163,7 @@ public class CollidableObjectsMovement : MonoBehaviour
         else
         {
             max = new Vector2(colliderBox.bounds.max.x - tolerance, colliderBox.bounds.max.y - tolerance);//up
-            // Movement is negative here, so min.x minus movement moves min right by the move size,
-            // so the trailing face sits inside the box, not at its edge.
-            min = new Vector2(colliderBox.bounds.min.x - movement, colliderBox.bounds.min.y + tolerance);//down
+            min = new Vector2(colliderBox.bounds.min.x + movement, colliderBox.bounds.min.y + tolerance);//down
         }
     }
 
@@ -180,7 +178,7 @@ public class CollidableObjectsMovement : MonoBehaviour
         else
         {
             max = new Vector2(colliderBox.bounds.max.x - tolerance, colliderBox.bounds.max.y - tolerance);//up
-            min = new Vector2(colliderBox.bounds.min.x + tolerance, colliderBox.bounds.min.y - movement);//down
+            min = new Vector2(colliderBox.bounds.min.x + tolerance, colliderBox.bounds.min.y + movement);//down
         }
     }
 

@@ -27,9 +27,9 @@ public class Dominion : GameModeBase
 		respawnTime = 5f;
 	}
 
-	protected override void Awake()
+	public override void SceneLoaded()
 	{
-		base.Awake();
+		base.SceneLoaded();
 		thePayload = FindObjectOfType<Payload>();
 		thePayload.gameLogic = this;
 		CapturePoint = FindObjectOfType<CapturePoint>();
@@ -80,6 +80,17 @@ public class Dominion : GameModeBase
 			ev.Send();
 		} else {
 			Debug.Log("change can only happen at server");
+		}
+	}
+
+	// Type 1 is the payload's end, type 2 the points'; the server sends the recorded winner once.
+	public override void GameWon(int type)
+	{
+		if (BoltNetwork.isServer && !gameEnded) {
+			_gameEnded = true;
+			GameVictoryEvent ev = GameVictoryEvent.Create(Bolt.GlobalTargets.Everyone);
+			ev.victoryTeam = type == 1 ? thePayload.theWinner : CapturePoint.theWinner;
+			ev.Send();
 		}
 	}
 

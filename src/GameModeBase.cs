@@ -687,17 +687,17 @@ public class GameModeBase : Bolt.GlobalEventListener {
         roundEnd = false;
 
         if (Manager.singleton.AliveCharacters.Count > 0) {
-            RoundWinnerEvent msg = RoundWinnerEvent.Create(Bolt.GlobalTargets.Everyone);
+            RoundWinnerEvent msg = RoundWinnerEvent.Create(Bolt.GlobalTargets.Others);
             // Whoever is first in AliveCharacters is taken as the round winner, as a team index
             // when teams are on or a player id when they are not.
             msg.winnerID = (hasTeams ? Manager.singleton.AliveCharacters[0].playerManager.playerTeam : Manager.singleton.AliveCharacters[0].playerManager.playerID);
             msg.Send();
-            // Sending with GlobalTargets.Everyone is paired with a direct local OnEvent call so
-            // the host applies the result too. Round counts and scores are updated before the
-            // victory check below reads them.
+            // Sending with GlobalTargets.Others is paired with a direct local OnEvent call so
+            // the host applies the result once too. Round counts and scores are updated before
+            // the victory check below reads them.
             OnEvent(msg);
         } else {
-            RoundWinnerEvent msg = RoundWinnerEvent.Create(Bolt.GlobalTargets.Everyone);
+            RoundWinnerEvent msg = RoundWinnerEvent.Create(Bolt.GlobalTargets.Others);
             msg.winnerID = -1;
             msg.Send();
             OnEvent(msg);

@@ -137,8 +137,8 @@ public class JoinServerMenu : GlobalEventListener
 
     public void EnterSession(string password)
     {
-        // isConnectingToSession blocks a second connect while one is pending; it is cleared only
-        // by the timeout in Update.
+        // isConnectingToSession blocks a second connect while one is pending; it is cleared by
+        // the timeout in Update or by a refused or failed attempt.
         if (selectedSessionItem != null && !isConnectingToSession)
         {
             ConnectToken connectToken = new ConnectToken();
@@ -313,8 +313,14 @@ public class JoinServerMenu : GlobalEventListener
         SortSessions();
     }
 
+    // NetworkCallBacks shows the message; here the attempt only stops pending.
     public override void SessionConnectFailed(UdpSession session, IProtocolToken token)
     {
-        CanvasCreator.singleton.ConnectionFailed();
+        isConnectingToSession = false;
+    }
+
+    public override void ConnectRefused(UdpEndPoint endpoint, IProtocolToken token)
+    {
+        isConnectingToSession = false;
     }
 }

@@ -60,10 +60,6 @@ public class NetworkCallBacks : Bolt.GlobalEventListener {
         CanvasCreator.singleton.ConnectionFailed();
     }
 
-    public override void SessionConnectFailed(UdpSession session, Bolt.IProtocolToken token) {
-        CanvasCreator.singleton.ConnectionFailed();
-    }
-
     public override void ConnectRequest(UdpEndPoint endpoint, Bolt.IProtocolToken token) {
         ConnectToken receivedToken = (ConnectToken)token;
 
@@ -161,8 +157,9 @@ public class NetworkCallBacks : Bolt.GlobalEventListener {
             }
         }
         else {
-            if(Manager.singleton != null) {
-                PlayerManager toDestroy = Manager.singleton.FindPlayerManagerByConnection(connection);
+            PlayerManager toDestroy = Manager.singleton != null ? Manager.singleton.FindPlayerManagerByConnection(connection) : null;
+            // A late joiner that leaves before picking a team has no PlayerManager.
+            if(toDestroy != null) {
 
                 SystemMessage message = SystemMessage.Create(Bolt.GlobalTargets.OnlyServer);
                 message.message = toDestroy.playerName + " Disconnected";

@@ -38,9 +38,9 @@ public class OnlyCapturePoint : GameModeBase
 	}
 
 
-    protected override void Awake()
+    public override void SceneLoaded()
     {
-        base.Awake();
+        base.SceneLoaded();
         CapturePoint = FindObjectOfType<CapturePoint1>();
         CapturePoint.gameLogic = this;
 
@@ -91,6 +91,23 @@ public class OnlyCapturePoint : GameModeBase
         {
             Debug.Log("change can only happen at server");
         }
+    }
+
+    // The server sends the recorded winner once; every peer then shows the end screen.
+    public override void GameWon(int type)
+    {
+        if (BoltNetwork.isServer && !gameEnded)
+        {
+            _gameEnded = true;
+            GameVictoryEvent evnt = GameVictoryEvent.Create(Bolt.GlobalTargets.Everyone);
+            evnt.victoryTeam = CapturePoint.theWinner;
+            evnt.Send();
+        }
+    }
+
+    public override void OnEvent(GameVictoryEvent evnt)
+    {
+        gameOverScreen.SetActive(true);
     }
 
     /// <summary>

@@ -41,8 +41,10 @@ public class SessionListItem : MonoBehaviour, IPointerDownHandler {
         } else {
             gameMode.text = string.Empty;
         }
-        if (sessionToken.mapID >= 0 && sessionToken.mapID < GameModesData.maps.Count()) {
-            mapName.text = GameModesData.maps[sessionToken.mapID];
+        // mapID is the lobby's index into the mode's allowedMaps.
+        byte[] allowedMaps = sessionToken.gameModeID < GameModesData.gameModesList.Count() ? GameModesData.gameModesList[sessionToken.gameModeID].allowedMaps : new byte[0];
+        if (sessionToken.mapID < allowedMaps.Length) {
+            mapName.text = GameModesData.maps[allowedMaps[sessionToken.mapID]];
         } else {
             mapName.text = string.Empty;
         }

@@ -34,7 +34,6 @@ public class TeleportPad : MonoBehaviour
         if (boxCastCheck.collider != null)
         {
             GameObject tEffect = (GameObject)Instantiate(teleportEffect, boxCastCheck.collider.transform.position, Quaternion.identity);
-            tEffect = (GameObject)Instantiate(teleportEffect, boxCastCheck.collider.gameObject.transform.position, Quaternion.identity);
             
             source.Play();
             // The player is moved locally on every peer; only the server also calls

@@ -24,7 +24,14 @@ namespace TeleportBrawlData
         public static GameModesDataItem[] gameModesList = new GameModesDataItem[]
         {
             new GameModesDataItem("Elimination",        true, typeof(EliminationMode),  new byte[]{6}),
-            new GameModesDataItem("Free For All",       false,typeof(FreeForAllMode),   new byte[]{7})
+            new GameModesDataItem("Free For All",       false,typeof(FreeForAllMode),   new byte[]{7}),
+            new GameModesDataItem("Team Deathmatch",    true, typeof(TeamDeathMatchMode),  new byte[]{6}),
+            new GameModesDataItem("Team Competitive",   true, typeof(TeamCompetitiveMode), new byte[]{6}),
+            new GameModesDataItem("FFA Deathmatch",     false,typeof(FFADeathMatchMode),   new byte[]{7}),
+            new GameModesDataItem("FFA Competitive",    false,typeof(FFACompetitiveMode),  new byte[]{7}),
+            new GameModesDataItem("Dominion",           true, typeof(Dominion),            new byte[]{2}),
+            new GameModesDataItem("Payload",            true, typeof(PayloadOnlyMap),      new byte[]{3}),
+            new GameModesDataItem("Capture Point",      true, typeof(OnlyCapturePoint),    new byte[]{4})
         };
     }
 
