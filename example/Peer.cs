@@ -10,7 +10,8 @@ using UnityEngine.StandIn;
 
 // The example's "peer" commands: remote players played by the network stand-in's loopback.
 // Remote clients of this server, by name: connect, team, chat, teamchat, ready, unready, pick,
-// input, ping, loaded, leave, show. The remote host of this client: session, answer, drop.
+// input, ping, loaded, leave, show. The remote host of this client: session, answer, drop,
+// host-scene, host-player, host-state, host-destroy, show host.
 public static class Peer {
     static readonly Dictionary<string, BoltConnection> peers = new Dictionary<string, BoltConnection>(StringComparer.OrdinalIgnoreCase);
     static readonly Dictionary<BoltConnection, string[]> held = new Dictionary<BoltConnection, string[]>();
@@ -23,6 +24,7 @@ public static class Peer {
     }
 
     public static BoltConnection Connection(string name) {
+        if (name == "host" && BoltNetwork.server != null) return BoltNetwork.server;
         if (!peers.TryGetValue(name, out var c)) throw new ArgumentException("no peer " + name);
         return c;
     }
@@ -31,12 +33,12 @@ public static class Peer {
     public static string Run(string arguments) {
         string[] w = arguments.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         string text = w.Length > 2 ? string.Join(" ", w.Skip(2)) : "";
-        string report = w.Length == 0 ? "peer: connect|team|chat|teamchat|ready|unready|pick|input|ping|loaded|leave|show NAME ...; session|answer|drop" : null;
+        string report = w.Length == 0 ? "peer: connect|team|chat|teamchat|ready|unready|pick|input|ping|loaded|leave|show NAME ...; session|answer|drop|host-scene|host-player|host-state|host-destroy" : null;
         switch (w.Length == 0 ? "" : w[0]) {
             case "": break;
             case "connect": report = Connect(w[1], Arg(w, 2, "-") == "-" ? "" : w[2], Arg(w, 3, GameData.gameVersion)); break;
             case "team":
-                int team = w[2] == "red" || w[2] == "1" ? 1 : 0;
+                int team = Team(w[2]);
                 // The lobby's change-team button, or the late joiner's team selection canvas.
                 if (Loopback.Remote(Connection(w[1])).scene == "Lobby") { var e = ChangeTeamEvent.Create(GlobalTargets.OnlyServer); e.team = team; Send(w[1], e); }
                 else { var e = SelectTeamEvent.Create(GlobalTargets.OnlyServer); e.teamID = team; Send(w[1], e); }
@@ -74,6 +76,20 @@ public static class Peer {
                 Loopback.answerToken = Loopback.answer == HostAnswer.Refuse ? Reason(Arg(w, 2, "0")) : Accepted(w.Skip(2).ToArray());
                 break;
             case "drop": Loopback.HostDisconnect(w.Length > 1 ? Reason(w[1]) : null); break;
+            case "host-scene": {
+                // The scene's name may have spaces; a last number is the game mode of its MapLoadToken.
+                bool mode = w.Length > 2 && int.TryParse(w[^1], out _);
+                Loopback.HostScene(string.Join(" ", w[1..(mode ? ^1 : ^0)]), mode ? new MapLoadToken { gameModeID = int.Parse(w[^1]) } : null);
+                break;
+            }
+            case "host-player": {
+                int id = Manager.singleton.PlayerManagerList.Select(p => p.playerID).DefaultIfEmpty(-1).Max() + 1;
+                var token = new PlayerManagerAttachToken { playerName = w[1], playerID = id };
+                Loopback.HostEntity(BoltPrefabs.PlayeManager, token, Arg(w, 3, "") == "mine", null, ("playerTeam", Team(Arg(w, 2, "0"))));
+                break;
+            }
+            case "host-state": Loopback.HostState(Entity(w[1]), w[2], string.Join(" ", w.Skip(3))); break;
+            case "host-destroy": Loopback.HostDestroy(Entity(w[1])); break;
             default: report = "peer: unknown " + w[0]; break;
         }
         if (report != null) Console.WriteLine(report);
@@ -81,6 +97,13 @@ public static class Peer {
     }
 
     static string Arg(string[] w, int i, string otherwise) { return w.Length > i ? w[i] : otherwise; }
+    static int Team(string s) { return s == "red" || s == "1" ? 1 : 0; }
+
+    // An entity of the host on this client: a player's name for its PlayerManager, otherwise the object's name.
+    static BoltEntity Entity(string name) {
+        return BoltNetwork.entities.FirstOrDefault(e => e.name == name || (e.GetComponent<PlayerManager>() is PlayerManager p && p.playerName == name))
+            ?? throw new ArgumentException("no entity " + name);
+    }
     static float Number(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
     static DisconnectToken Reason(string id) { return new DisconnectToken { disconnectReasonID = int.Parse(id) }; }
 
@@ -122,6 +145,8 @@ public static class Peer {
         RemotePeer r = Loopback.Remote(c);
         shown.TryGetValue(c, out int from);
         shown[c] = r.events.Count;
+        if (c == BoltNetwork.server)
+            return string.Join("\n", r.events.Skip(from).Select(e => "  got " + Describe(e)).Prepend("host: scene " + r.scene + ", got " + r.commands.Count + " commands"));
         var lines = new List<string> {
             name + ": scene " + r.scene + ", controls " + string.Join(", ", Controlled(c).Select(e => e.name + " " + e.networkId))
                 + ", sees " + r.scope.Count(e => e) + " entities" + (r.disconnected ? ", disconnected " + Describe(r.disconnectToken) : ""),

@@ -69,14 +69,14 @@ public class BasicDirectionalProjectile : ProjectileController
 		// Allies take no damage or knockback but still give the owner ultimate points.
 		if (!hit.isAllyTo (projectileOwner)) {
 			if (damage != 0) {
-				hit.DealDamage (projectileOwner, 15);
+				hit.DealDamage (projectileOwner, damage);
 			}
 			if (knockbackDistance != 0) {
 				hit.AddKnockbackDistance (projectileMovement.normalized * knockbackDistance);
 			}
 		}
 		if (ultimatePointsReward != 0) {
-			projectileOwner.AddUltimatePoints (6);
+			projectileOwner.AddUltimatePoints (ultimatePointsReward);
 		}
 	}
 

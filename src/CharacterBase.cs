@@ -1403,7 +1403,7 @@ public class CharacterBase : EntityEventListener<ICharacterBase>, IKiller
 
     public override void OnEvent(CreateProjectileTargetPositionEvent evnt)
     {
-        if (!IsValidSkillID(evnt.skillID))
+        if (evnt.skillID < 0)
             return;
 
         ReceivedProjectileTargetPosition(evnt.origin, evnt.target, evnt.skillID, evnt.projectileUniqueID);

@@ -303,14 +303,15 @@ public class EliminationMode : GameModeBase
 
 	public override void OnEvent(OpenChangeCharacterMenuEvent evnt)
 	{
-		// On a client this branch handles the server's reply and just opens the menu.
+		// On a client the second branch handles the server's reply and just opens the menu; a
+		// refused request opens nothing.
 		if (BoltNetwork.isServer && ableToOpenChangeCharacterMenu()) {
 			//Ressetar o personagem do player
 			RessetPlayerCharacterSelection(Manager.singleton.FindPlayerManagerByConnection(evnt.RaisedBy));
 			//enviar evento para aquele player abrir o personagem :D
 			OpenChangeCharacterMenuEvent ev = OpenChangeCharacterMenuEvent.Create(evnt.RaisedBy);
 			ev.Send();
-		} else { //CLIENT
+		} else if (!BoltNetwork.isServer) { //CLIENT
 			DefaultOpenChangeCharacterMenu();
 		}
 	}

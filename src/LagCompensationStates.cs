@@ -47,7 +47,7 @@ public class LagCompensationStates : MonoBehaviour
 			}
 			return characterStates [delayedState];
 		} else {
-			return characterStates [current];
+			return characterStates [(current + statesAmount - 1) % statesAmount];
 		}
 	}
 		

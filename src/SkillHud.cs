@@ -372,7 +372,7 @@ public class SkillHud : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
         public ChargeIcon(GameObject iconObj)
         {
             this.iconObject = iconObj;
-            this.iconFill = iconObject.GetComponentInChildren<Image>();
+            this.iconFill = iconObject.GetComponentInChildren<Image>(true);
         }
 
         public void SetEnabled(bool v)

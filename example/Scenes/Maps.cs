@@ -8,13 +8,14 @@ using UnityEngine.UI;
 // following camera. "Tutorial" adds its game mode, the dummies' markers and the exit portal.
 public static partial class Scenes {
     static void RegisterMaps() {
-        Engine.RegisterScene("City Outskirts", () => Map(20).SetActive(true));
-        Engine.RegisterScene("Inner City", () => Map(16).SetActive(true));
+        Engine.RegisterScene("City Outskirts", () => Map(20, 8).SetActive(true));
+        Engine.RegisterScene("Inner City", () => Map(16, 8).SetActive(true));
         Engine.RegisterScene("Tutorial", Tutorial);
     }
 
-    // The map, inactive, halfWidth units each side of x = 0, from y = -1 to 13.
-    static GameObject Map(float halfWidth) {
+    // The map, inactive, halfWidth units each side of x = 0, from y = -1 to 13, with that many
+    // default spawn points spread from its left end.
+    static GameObject Map(float halfWidth, int spawnCount) {
         GameObject map = Root("Map");
         Add<EventSystem>(map, "EventSystem");
         MapBox(map, "Floor", MapInfo.floorLayerID, new Vector2(0, -0.5f), new Vector2(halfWidth * 2 + 2, 1));
@@ -31,7 +32,7 @@ public static partial class Scenes {
         MapSet(info, "_SuddenDeathPhase1LeftOffset", -halfWidth / 2);
         MapSet(info, "_SuddenDeathPhase1RightOffset", halfWidth / 2);
         Transform spawns = MapPoint(map, "DefaultSpawns", Vector2.zero);
-        for (int i = 0; i < 8; i++) MapPoint(spawns.gameObject, "Spawn" + i, new Vector2((i - 3.5f) * halfWidth / 4.5f, 0.5f));
+        for (int i = 0; i < spawnCount; i++) MapPoint(spawns.gameObject, "Spawn" + i, new Vector2(-halfWidth + 2 + i * (halfWidth - 2) / 3.5f, 0.5f));
         MapSet(info, "defaultSpawnList", spawns);
         Transform[] teamSpawns = new Transform[2];
         info.teamSpawnAreas = new TeamSpawnArea[2];
@@ -59,7 +60,7 @@ public static partial class Scenes {
     }
 
     static void Tutorial() {
-        GameObject map = Map(20);
+        GameObject map = Map(20, 1);
         GameObject modeObject = Root("TutorialGameMode");
         TutorialGameMode mode = modeObject.AddComponent<TutorialGameMode>();
         mode.blockTutorialSpawnPos = MapPoint(map, "BlockTutorialSpawn", new Vector2(2, 0.5f));

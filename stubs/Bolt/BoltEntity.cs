@@ -17,6 +17,7 @@ public class BoltEntity : MonoBehaviour {
     public IProtocolToken controlGainedToken { get; internal set; }
     public IProtocolToken controlLostToken { get; internal set; }
     internal readonly Queue<Command> commands = new Queue<Command>();
+    internal IState state;
 
     bool Owned(string what) {
         if (isAttached && isOwner) return true;

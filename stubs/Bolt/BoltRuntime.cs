@@ -104,13 +104,15 @@ static class BoltRuntime {
         foreach (var e in entities.ToArray()) {
             if (!e || !e.isAttached) continue;
             if (e.hasControl) e.Each(b => b.SimulateController());
+            // The owner executes the queued commands; a controller that is not the owner runs them once too and sends them to the host.
             while (e.isAttached && e.commands.Count > 0) {
                 var cmd = e.commands.Dequeue();
                 cmd.IsFirstExecution = true;
                 cmd.ServerFrame = frame;
                 e.Each(b => b.ExecuteCommand(cmd, false));
+                if (!e.isOwner && server != null) server.remote.commands.Add(cmd);
             }
-            if (e.isAttached) e.Each(b => b.SimulateOwner());
+            if (e.isAttached && e.isOwner) e.Each(b => b.SimulateOwner());
         }
     }
 
@@ -133,23 +135,34 @@ static class BoltRuntime {
                 if (typeof(IProtocolToken).IsAssignableFrom(f.FieldType)) f.SetValue(o, Cross((IProtocolToken)f.GetValue(o)));
     }
 
-    // Scenes: the token callbacks when a token was given, the plain ones otherwise.
+    // Scenes: the token callbacks when a token was given, the plain ones otherwise. A client loads the scene its server has loaded.
     internal static void LoadScene(string name, IProtocolToken token) {
         if (!BoltNetwork.isServer) { Debug.LogError("LoadScene: only the server loads scenes"); return; }
+        foreach (var c in connections) { c.remote.scene = name; c.remote.sceneToken = Cross(token); }
+        Load(name, token);
+    }
+    internal static void Load(string name, IProtocolToken token) {
         scene = loading = name;
         sceneToken = loadingToken = token;
-        foreach (var c in connections) { c.remote.scene = name; c.remote.sceneToken = Cross(token); }
         if (token != null) Raise(l => l.SceneLoadLocalBegin(name, token)); else Raise(l => l.SceneLoadLocalBegin(name));
         SceneManager.LoadScene(name);
     }
+    // As in Unity, the scene's objects start first; then its entities are attached (owned on the server) and SceneLoadLocalDone follows.
     static void SceneLoaded(Scene s, LoadSceneMode m) {
         if (mode == Mode.None || loading == null || s.name != loading) return;
-        var token = loadingToken;
         loading = null;
-        if (BoltNetwork.isServer)
+        new GameObject("BoltSceneLoad").AddComponent<SceneLoadDone>().token = loadingToken;
+    }
+    class SceneLoadDone : MonoBehaviour {
+        internal IProtocolToken token;
+        void Start() {
+            Object.Destroy(gameObject);
+            var s = gameObject.scene;
+            if (mode == Mode.None || s != SceneManager.GetActiveScene()) return;
             foreach (var e in Object.FindObjectsOfType<BoltEntity>())
-                if (!e.isAttached && e.gameObject.scene == s) Attach(e, null);
-        if (token != null) Raise(l => l.SceneLoadLocalDone(s.name, token)); else Raise(l => l.SceneLoadLocalDone(s.name));
+                if (!e.isAttached && e.gameObject.scene == s) Attach(e, null, BoltNetwork.isServer);
+            if (token != null) Raise(l => l.SceneLoadLocalDone(s.name, token)); else Raise(l => l.SceneLoadLocalDone(s.name));
+        }
     }
 
     // Entities.
@@ -157,19 +170,21 @@ static class BoltRuntime {
         if (!BoltNetwork.isServer) { Debug.LogError("Instantiate: only the server creates entities here"); return null; }
         if (prefab == null || prefab.GetComponent<BoltEntity>() == null) throw new ArgumentException("Bolt prefab without a BoltEntity: " + prefab);
         var e = Object.Instantiate(prefab, position, rotation).GetComponent<BoltEntity>();
-        Attach(e, token);
+        Attach(e, token, true);
         return e;
     }
-    internal static void Attach(BoltEntity e, IProtocolToken token) {
+    // A proxy (owner false) comes with the state its owner has set.
+    internal static void Attach(BoltEntity e, IProtocolToken token, bool owner, (string, object)[] values = null) {
         e.networkId = new NetworkId(++lastId);
         e.attachToken = token;
-        e.isAttached = e.isOwner = true;
-        IState state = null;
+        e.isAttached = true;
+        e.isOwner = owner;
         foreach (var b in e.GetComponents<EntityBehaviour>()) {
             if (b.StateType == null) continue;
-            if (state == null) state = CreateState(b.StateType, e);
-            b.SetState(state);
+            if (e.state == null) e.state = CreateState(b.StateType, e);
+            b.SetState(e.state);
         }
+        if (values != null) foreach (var (p, v) in values) SetState(e, p, v);
         entities.Add(e);
         e.Each(b => b.Attached());
         Raise(l => l.EntityAttached(e));
@@ -184,6 +199,13 @@ static class BoltRuntime {
         var s = (NetworkState)Activator.CreateInstance(type);
         s.entity = e;
         return s;
+    }
+    // A property of the game's state class by name; its change callbacks fire.
+    internal static void SetState(BoltEntity e, string property, object value) {
+        var p = e.state?.GetType().GetProperty(property) ?? throw new ArgumentException(e.name + " has no state property " + property);
+        if (value is IProtocolToken t) value = Cross(t);
+        else if (value is IConvertible && !p.PropertyType.IsInstanceOfType(value)) value = Convert.ChangeType(value, p.PropertyType, System.Globalization.CultureInfo.InvariantCulture);
+        p.SetValue(e.state, value);
     }
     internal static void Detach(BoltEntity e) {
         e.isAttached = false;
@@ -221,6 +243,8 @@ static class BoltRuntime {
                 bool exceptController = t == EntityTargets.EveryoneExceptController || t == EntityTargets.EveryoneExceptOwnerAndController;
                 foreach (var c in others) if (c.remote.scope.Contains(e) && !(exceptController && c == e.controller)) remotes.Add(c);
             }
+            // A client sends the entity's events through its server, which owns the entity.
+            if (from == null && !own && server != null && t != EntityTargets.OnlySelf && !(t == EntityTargets.OnlyController && ctl)) remotes.Add(server);
         }
         foreach (var c in remotes) c.remote.events.Add(ev.Copy());
         if (!local) return;
@@ -274,6 +298,7 @@ static class BoltRuntime {
                 var c = server = new BoltConnection { ConnectionId = ++lastConnection, RemoteEndPoint = ep, ConnectToken = token, AcceptToken = Cross(Loopback.answerToken) };
                 c.remote.connectToken = Cross(token);
                 Connected(c);
+                if (Loopback.hostScene != null) Loopback.HostScene(Loopback.hostScene, Loopback.hostSceneToken);
             } else if (Loopback.answer == HostAnswer.Refuse) {
                 var t = Cross(Loopback.answerToken);
                 Raise(l => l.ConnectRefused(ep, t));

@@ -10,6 +10,7 @@ namespace Bolt.StandIn {
     public class RemotePeer {
         public readonly List<Event> events = new List<Event>();
         public readonly List<UdpStreamData> streams = new List<UdpStreamData>();
+        public readonly List<Command> commands = new List<Command>();
         public readonly HashSet<BoltEntity> scope = new HashSet<BoltEntity>();
         public readonly Dictionary<BoltEntity, IProtocolToken> control = new Dictionary<BoltEntity, IProtocolToken>();
         public IProtocolToken connectToken, acceptToken, controlLostToken, disconnectToken, sceneToken;
@@ -32,13 +33,16 @@ namespace Bolt.StandIn {
         // How the remote host answers this client's Connect, and the token it answers with.
         public static HostAnswer answer;
         public static IProtocolToken answerToken;
+        // The scene the remote host has loaded (HostScene), which this client loads once accepted.
+        public static string hostScene;
+        public static IProtocolToken hostSceneToken;
         internal static readonly List<UdpSession> sessions = new List<UdpSession>();
         internal static readonly List<ConnectAttempt> pending = new List<ConnectAttempt>();
         static int clients;
         static Loopback() { BoltRuntime.Init(); } // so that Engine.Reset clears this state too
 
         internal static void Clear() {
-            answer = HostAnswer.Accept; answerToken = null; clients = 0;
+            answer = HostAnswer.Accept; answerToken = hostSceneToken = null; hostScene = null; clients = 0;
             sessions.Clear(); pending.Clear();
         }
 
@@ -97,6 +101,43 @@ namespace Bolt.StandIn {
         }
 
         public static void RaiseFromServer(Event evnt) { Raise(BoltNetwork.server, evnt); }
+
+        // The host loads a scene: this client follows at once when connected, otherwise once accepted.
+        public static void HostScene(string name, IProtocolToken token = null) {
+            hostScene = name;
+            hostSceneToken = token;
+            var server = BoltNetwork.server;
+            if (server == null) return;
+            server.remote.scene = name;
+            server.remote.sceneToken = token;
+            BoltRuntime.Load(name, BoltRuntime.Cross(token));
+        }
+
+        // An entity the host owns and scopes to this client: a proxy with the host's state, optionally controlled here.
+        public static BoltEntity HostEntity(PrefabId prefab, IProtocolToken attachToken, bool control = false, IProtocolToken controlToken = null, params (string property, object value)[] state) {
+            if (BoltNetwork.server == null) throw new InvalidOperationException("The loopback host needs a connected client");
+            var p = UnityEngine.Resources.Load<UnityEngine.GameObject>(prefab.path)?.GetComponent<BoltEntity>() ?? throw new ArgumentException("No Bolt prefab at Resources/" + prefab.path);
+            var e = UnityEngine.Object.Instantiate(p.gameObject, p.transform.position, p.transform.rotation).GetComponent<BoltEntity>();
+            BoltRuntime.Attach(e, BoltRuntime.Cross(attachToken), false, state);
+            if (control && e.isAttached) {
+                e.hasControl = true;
+                e.controlGainedToken = BoltRuntime.Cross(controlToken);
+                e.Each(b => b.ControlGained());
+            }
+            return e;
+        }
+
+        // The host changes a property of an entity's state (the game's state class property of that name).
+        public static void HostState(BoltEntity entity, string property, object value) {
+            if (entity.isOwner) throw new InvalidOperationException(entity.name + " is owned here");
+            BoltRuntime.SetState(entity, property, value);
+        }
+
+        public static void HostDestroy(BoltEntity entity) {
+            if (entity.isOwner) throw new InvalidOperationException(entity.name + " is owned here");
+            BoltRuntime.Detach(entity);
+            UnityEngine.Object.Destroy(entity.gameObject);
+        }
 
         public static void HostDisconnect(IProtocolToken token = null) { Disconnect(BoltNetwork.server, token); }
     }

@@ -1,21 +1,26 @@
+using System;
+using System.Globalization;
+using System.Linq;
 using Bolt;
 using Bolt.StandIn;
-using TeleportBrawlData;
 using UdpKit;
 using UnityEngine;
 using UnityEngine.StandIn;
+using UnityEngine.UI;
 using Xunit;
+using Characters = TeleportBrawlData.CharactersData.Characters;
 
-// The characters on a match map, hosted here, with the remote player Bob on the loopback.
+// The characters on a match map hosted here: the host plays with keys and mouse, the remote
+// player Bob sends his commands through the loopback as his client would each network tick.
 public class CharacterTests : GameTest {
     BoltConnection bob;
     CharacterBase me, his;
 
-    // A Free For All match on "City Outskirts" as the game runs it on the host: both players load
-    // the map, pick their loadouts, and the game mode spawns them and starts the round.
-    void Match(CharactersData.Characters mine, CharactersData.Characters bobs, params int[] bobsCards) {
+    // A Free For All round on "City Outskirts" as the host runs it: both players load the map and
+    // pick their loadouts, then the game mode spawns the characters and starts the round.
+    void Match(Characters mine, Characters bobs, params int[] bobsCards) {
         Start();
-        Object.Instantiate(Resources.Load<GameObject>("Menu/CanvasManager"));
+        UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Menu/CanvasManager"));
         Scenes.MenuMusic();
         BoltLauncher.StartServer(new UdpEndPoint(UdpIPv4Address.Any, 15937));
         Manager.CreatePlayerManagerForHost();
@@ -27,24 +32,433 @@ public class CharacterTests : GameTest {
         Loopback.Raise(bob, loaded);
         Engine.Run(1.5f);
         PlayerManager.my.SetCharacterSelection(new PlayerData.LoadoutData(mine));
-        var pick = new PlayerData.LoadoutData(bobs);
-        for (int i = 0; i < bobsCards.Length; i++) pick.cards[i] = bobsCards[i];
+        var loadout = new PlayerData.LoadoutData(bobs);
+        bobsCards.CopyTo(loadout.cards, 0);
         var choose = ChooseCharacterEvent.Create(GlobalTargets.OnlyServer, ReliabilityModes.ReliableOrdered);
         var token = new CharacterSelectionToken();
-        token.SetToken(pick);
+        token.SetToken(loadout);
         choose.characterSelectionToken = token;
         Loopback.Raise(bob, choose);
-        Engine.Run(8f);
+        Engine.Run(7f);
         me = PlayerManager.my.playerCharacter;
         his = Manager.singleton.FindPlayerManagerByConnection(bob).playerCharacter;
+        Engine.FixedTick += SendBobsInput;
+        Assert.True(GameModeBase.singleton.roundPlaying);
+    }
+
+    // What Bob's client sends every network tick while he controls his character.
+    string bobsInput = "";
+
+    void SendBobsInput() {
+        if (his == null || his.entity.controller != bob) return;
+        var cmd = CharacterCommands.Create();
+        cmd.SkillInputID = -1;
+        foreach (var pair in bobsInput.Split(' ', StringSplitOptions.RemoveEmptyEntries)) {
+            string[] kv = pair.Split('=');
+            var p = typeof(ICharacterCommandsInput).GetProperty(kv[0]);
+            if (kv[0] == "Token") cmd.Token = new ArcherArrowToken { arrowID = byte.Parse(kv[1]) };
+            else if (p.PropertyType == typeof(Vector3)) p.SetValue(cmd, (Vector3)Point(kv[1]));
+            else p.SetValue(cmd, Convert.ChangeType(kv[1], p.PropertyType, CultureInfo.InvariantCulture));
+        }
+        Loopback.QueueInput(bob, his.entity, cmd);
+    }
+
+    // Bob's command ("Field=value ..." of ICharacterCommandsInput, Token=n for the bow's arrow) for
+    // one tick, or every tick for the given seconds; then he sends empty commands again.
+    void Bob(string input, float seconds = 0) {
+        bobsInput = input;
+        Engine.Run(Math.Max(seconds, 1f / 60));
+        bobsInput = "";
+    }
+
+    static Vector2 Point(string xy) {
+        float[] v = xy.Split(',').Select(s => float.Parse(s, CultureInfo.InvariantCulture)).ToArray();
+        return new Vector2(v[0], v[1]);
+    }
+    static string At(Vector2 p) { return FormattableString.Invariant($"{p.x},{p.y}"); }
+
+    // The side of Bob the host is on (a MovementX).
+    int Side { get { return me.transform.position.x < his.transform.position.x ? -1 : 1; } }
+
+    // Bob walks toward the host until he stands this far from him.
+    void Approach(float distance) {
+        for (int i = 0; i < 600 && Mathf.Abs(his.transform.position.x - me.transform.position.x) > distance; i++)
+            Bob("MovementX=" + Side);
+        Bob("", 0.1f);
+    }
+
+    // The host holds a key for the given seconds, with the pointer on a world point.
+    void Host(KeyCode key, float seconds, Vector2 aim) {
+        Engine.mousePosition = Camera.main.WorldToScreenPoint(aim);
+        Engine.Press(key);
+        Engine.Run(seconds);
+        Engine.Release(key);
+        Engine.Frame();
+    }
+
+    public override void Dispose() {
+        Engine.FixedTick -= SendBobsInput;
+        base.Dispose();
+    }
+
+    static void NoFaults() { Assert.True(Engine.exceptions.Count == 0, string.Join("\n", Engine.exceptions)); }
+
+    static bool Shows(CharacterBase c, string text) {
+        return c.characterWorldHUD.GetComponentsInChildren<Text>(true).Any(t => t.text == text && t.gameObject.activeSelf);
+    }
+
+    // Steps "seconds:command" separated by '|'; {0} is the host's centre, {1} that centre from Bob's,
+    // {2} the side the host is on.
+    [Theory]
+    [InlineData(Characters.Swordsman, 9, "0:SkillInputID=0 SkillInputType=1 MovementX={2}|0.6:")]
+    [InlineData(Characters.Archer, 10, "0:SkillInputID=0 SkillInputType=1 SkillTargetPosition={0}|0.5:SkillInputID=0 SkillInputType=2 SkillTargetPosition={0}|"
+        + "0:SkillInputID=0 SkillInputType=3 Token=2 SkillTargetPosition={0}|0.6:SkillTargetPosition={0}")]
+    [InlineData(Characters.Assassin, 15, "0:SkillInputID=0 SkillInputType=1 MovementX={2}|0.8:")]
+    [InlineData(Characters.Shield, 7, "0:SkillInputID=0 SkillInputType=1 MovementX={2}|0.8:")]
+    [InlineData(Characters.Sniper, 15, "0:SkillInputID=0 SkillInputType=1 SkillTargetPosition={0}|0.8:SkillTargetPosition=-20,0.6")]
+    [InlineData(Characters.Nightmare, 10, "0:SkillInputID=0 SkillInputType=1 SkillTargetPosition={1}|1.2:SkillTargetPosition={1}")]
+    public void EachCharacterSpawnsWalksAndHitsWithItsBasicAttack(Characters character, int damage, string steps) {
+        Match(Characters.Assassin, character);
+        Assert.Equal(his.maxHealth, his.healthRemaining);
+        Approach(1.2f);
+        string center = At(me.characterCenter), offset = At(me.characterCenter - his.characterCenter);
+        foreach (string step in steps.Split('|')) {
+            string[] s = step.Split(':');
+            Bob(string.Format(s[1], center, offset, Side), float.Parse(s[0], CultureInfo.InvariantCulture));
+        }
+        Assert.Equal(me.maxHealth - damage, me.healthRemaining);
+        NoFaults();
     }
 
     [Fact]
-    public void SwordsmanSpawns() {
-        Match(CharactersData.Characters.Swordsman, CharactersData.Characters.Swordsman);
-        Assert.Empty(Engine.exceptions);
-        Assert.True(GameModeBase.singleton.roundPlaying);
-        Assert.Equal(100, me.healthRemaining);
-        Assert.Equal(100, his.healthRemaining);
+    public void BobWalksFacesJumpsDoubleJumpsOntoAPlatformAndDropsThrough() {
+        Match(Characters.Assassin, Characters.Swordsman);
+        float x = his.transform.position.x;
+        Bob("MovementX=1", 0.5f);
+        Assert.InRange(his.transform.position.x - x, 2.3f, 2.6f);
+        Assert.True(his.state.Running && his.state.facingRight && his.transform.localScale.x == 1);
+        Bob("MovementX=-1", 0.1f);
+        Assert.True(!his.state.facingRight && his.transform.localScale.x == -1);
+        Assert.Equal(his.transform.position, his.state.Position);
+
+        // Held jump against a jump let go at once: the short jump is cut when the button is up.
+        float Peak(string first, string then, float seconds) {
+            Bob(first);
+            bobsInput = then;
+            float top = his.transform.position.y;
+            for (int i = 0; i < seconds * 60; i++) { Engine.Frame(); top = Mathf.Max(top, his.transform.position.y); }
+            bobsInput = "";
+            return top;
+        }
+        float full = Peak("Jump=1", "Jump=2", 1.2f), cut = Peak("Jump=1", "", 1.2f);
+        Assert.True(his.characterController.isLanded);
+        Assert.InRange(full, 2.5f, 3.2f);
+        Assert.True(cut < full - 1, cut + " against " + full);
+
+        // Under a one-way platform: the extra jump lifts him through it and he lands on top; a
+        // third press in the air does nothing; down and jump drop him through it.
+        var platform = UnityEngine.Object.FindObjectsOfType<BoxCollider2D>().Where(c => c.gameObject.layer == 14 && c.bounds.max.y < 5)
+            .OrderBy(c => Mathf.Abs(c.bounds.center.x - his.transform.position.x)).First();
+        for (int i = 0; i < 600 && Mathf.Abs(his.transform.position.x - platform.bounds.center.x) > 0.3f; i++)
+            Bob("MovementX=" + (his.transform.position.x > platform.bounds.center.x ? -1 : 1));
+        Peak("Jump=1", "Jump=2", 0.4f);
+        Peak("Jump=1", "Jump=2", 0.5f);
+        Assert.Equal(0, his.extraJumpsLeft);
+        Peak("Jump=1", "", 1f);
+        Assert.True(his.characterController.isLanded);
+        Assert.Equal(platform.bounds.max.y, his.transform.position.y, 2);
+        Bob("MovementY=-1 Jump=1");
+        Bob("", 1f);
+        Assert.True(his.characterController.isLanded && his.transform.position.y < platform.bounds.min.y);
+        NoFaults();
+    }
+
+    [Fact]
+    public void AHitConfirmsToTheDealerAKillIsFedAndRespawnRestoresHealth() {
+        Match(Characters.Assassin, Characters.Swordsman);
+        CharacterBase killedBy = null, victim = null;
+        his.hasKilledEvent += v => victim = v;
+        me.killedByEvent += k => killedBy = k as CharacterBase;
+        Approach(1.2f);
+        me.DealDamage(me.healthRemaining - 5, GenericKillers.Killers.Trap);
+        Bob("SkillInputID=0 SkillInputType=1 MovementX=" + Side);
+        Bob("", 0.6f);
+        Assert.Contains(Loopback.Remote(bob).events, e => e is HitConfirmEvent);
+        Assert.True(me.isDead && me.healthRemaining == 0);
+        Assert.Contains(me, Manager.singleton.DeadCharacters);
+        Assert.DoesNotContain(me, Manager.singleton.AliveCharacters);
+        Assert.Same(me, victim);
+        Assert.Same(his, killedBy);
+        Assert.Equal(1, his.killStreakManager.currentKillStreak);
+        Assert.Contains(UnityEngine.Object.FindObjectsOfType<KillInfoHud>(), k => k.killerField.text == "Bob");
+
+        Engine.Run(7f);
+        Assert.False(me.isDead);
+        Assert.Equal(me.maxHealth, me.healthRemaining);
+        Assert.Contains(me, Manager.singleton.AliveCharacters);
+        Assert.True(me.entity.hasControl);
+        me.DealDamage(me.maxHealth, GenericKillers.Killers.Fall);
+        Engine.Frame();
+        Assert.True(me.isDead);
+        Assert.Contains(UnityEngine.Object.FindObjectsOfType<KillInfoHud>(), k => k.killerField.text == "Fall");
+        NoFaults();
+    }
+
+    [Fact]
+    public void DamageIsScaledSkippedWhenProtectedAndPassedToCallbacksByPriority() {
+        Match(Characters.Assassin, Characters.Swordsman);
+        int hp = me.healthRemaining;
+        his.damageScaleModifier = 2;
+        me.DealDamage(his, 5);
+        Assert.Equal(hp -= 10, me.healthRemaining);
+        me.DealDamage(his, 5, false, false);
+        Assert.Equal(hp -= 5, me.healthRemaining);
+        me.isInvulnerable = true;
+        me.DealDamage(his, 5);
+        me.isInvulnerable = false;
+        me.isUntouchable = true;
+        me.DealDamage(his, 5);
+        me.isUntouchable = false;
+        Assert.Equal(hp, me.healthRemaining);
+
+        // A hit runs the callbacks in priority order up to the first one that ignores it (the hit is
+        // then lost); each runs once, the rest wait for the next hit.
+        string calls = "";
+        void Add(int priority, bool ignore, string name) {
+            me.AddReceivedDamageCallback(new CharacterBase.ReceivedDamageCallBack(priority, ignore, a => calls += name));
+        }
+        Add(20, false, "d");
+        Add(5, false, "b");
+        Add(10, true, "c");
+        Add(-3, false, "a");
+        me.DealDamage(his, 5);
+        Assert.Equal("abc", calls);
+        Assert.Equal(hp, me.healthRemaining);
+        me.DealDamage(his, 5);
+        Assert.Equal("abcd", calls);
+        Assert.Equal(hp -= 10, me.healthRemaining);
+        me.Heal(me, 1000);
+        Assert.Equal(me.maxHealth, me.healthRemaining);
+        NoFaults();
+    }
+
+    // Issue 4: the two-argument forms that buffs and projectiles call are the long forms with
+    // their defaults (damage scaled with hit confirm, healing not scaled).
+    [Fact]
+    public void TwoArgumentHealAndDealDamageChangeHealthAsTheLongForms() {
+        Match(Characters.Assassin, Characters.Swordsman);
+        his.damageScaleModifier = 1.5f;
+        int hp = me.healthRemaining, confirms = Loopback.Remote(bob).events.Count(e => e is HitConfirmEvent);
+        me.DealDamage(his, 10);
+        Assert.Equal(hp - 15, me.healthRemaining);
+        me.DealDamage(his, 10, true, true);
+        Assert.Equal(hp - 30, me.healthRemaining);
+        Assert.Equal(confirms + 2, Loopback.Remote(bob).events.Count(e => e is HitConfirmEvent));
+        me.Heal(his, 10);
+        Assert.Equal(hp - 20, me.healthRemaining);
+        me.Heal(his, 10, false);
+        Assert.Equal(hp - 10, me.healthRemaining);
+        NoFaults();
+    }
+
+    [Fact]
+    public void AStunRevokesControlUntilItEndsAndSlowsExpireOrGoOnDeath() {
+        Match(Characters.Assassin, Characters.Swordsman);
+        // The host hits Bob's block: the Swordsman's block stuns the attacker.
+        Approach(1.2f);
+        int bobsHealth = his.healthRemaining, bobsPoints = his.state.ultimatePoints;
+        Bob("SkillInputID=3 SkillInputType=1");
+        Host(KeyCode.Mouse0, 0.05f, his.characterCenter);
+        Engine.Run(0.3f);
+        Assert.Equal(bobsHealth, his.healthRemaining);
+        Assert.True(his.state.ultimatePoints >= bobsPoints + 10);
+        Assert.Contains(Loopback.Remote(bob).events, e => e is SkillCustomEventReliable);
+        Assert.NotNull(me.FindBuff<B_BlockedStun>());
+        Assert.True(me.isStunned && !me.entity.hasControl);
+        Assert.True(Shows(me, Localization.game.stunnedStatus));
+        Engine.Run(0.5f);
+        Assert.Null(me.FindBuff<B_BlockedStun>());
+        Assert.True(!me.isStunned && me.entity.hasControl);
+        Assert.True(((CharacterGainControlToken)me.entity.controlGainedToken).stunEnd);
+
+        // Bob's own client loses control while stunned and gets it back with the stunEnd token.
+        his.AddBuff<B_BlockedStun>(me);
+        Assert.Contains(Loopback.Remote(bob).events, e => e is AttachBuffEvent a && a.buffTarget == his.entity);
+        Assert.False(Loopback.Remote(bob).control.ContainsKey(his.entity));
+        Assert.True(((CharacterLostControlToken)Loopback.Remote(bob).controlLostToken).stunned);
+        Engine.Run(0.6f);
+        Assert.True(((CharacterGainControlToken)Loopback.Remote(bob).control[his.entity]).stunEnd);
+        Assert.Contains(Loopback.Remote(bob).events, e => e is RemoveBuffEvent);
+
+        his.AddBuff<B_GhostArrowSlow>(me);
+        Assert.Equal(0.5f, his.movementVelScale);
+        Assert.True(Shows(his, Localization.game.slowedStatus));
+        Engine.Run(3.1f);
+        Assert.Equal(1f, his.movementVelScale);
+        Assert.Empty(his.buffList);
+        his.AddBuff<B_GhostArrowSlow>(me);
+        his.DealDamage(999, GenericKillers.Killers.Trap);
+        Engine.Frame();
+        Assert.Empty(his.buffList);
+        Assert.Null(his.GetComponent<BuffBase>());
+        Assert.Equal(1f, his.movementVelScale);
+        NoFaults();
+    }
+
+    [Fact]
+    public void ABlockTakesTheHitBeforeAShieldWhichTakesTheNext() {
+        Match(Characters.Archer, Characters.Shield);
+        Approach(3f);
+        Bob("SkillInputID=4 SkillInputType=1");
+        Bob("", 0.2f);
+        Assert.NotNull(his.FindBuff<B_Shield_Shield>());
+        int hp = his.healthRemaining;
+        Bob("SkillInputID=3 SkillInputType=1");
+        Host(KeyCode.Mouse0, 0.5f, his.characterCenter);
+        Engine.Run(0.5f);
+        Assert.Equal(hp, his.healthRemaining);
+        Assert.NotNull(his.FindBuff<B_Shield_Shield>());
+        Host(KeyCode.Mouse0, 0.5f, his.characterCenter);
+        Engine.Run(0.5f);
+        Assert.Equal(hp, his.healthRemaining);
+        Assert.Null(his.FindBuff<B_Shield_Shield>());
+        Host(KeyCode.Mouse0, 0.5f, his.characterCenter);
+        Engine.Run(0.5f);
+        Assert.Equal(hp - 10, his.healthRemaining);
+        NoFaults();
+    }
+
+    // Bob draws his bow toward a point and lets go with the given arrow (2: the plain one).
+    void BobShoots(Vector2 target, int arrow) {
+        string at = " SkillTargetPosition=" + At(target);
+        Bob("SkillInputID=0 SkillInputType=1" + at);
+        Bob("SkillInputID=0 SkillInputType=2" + at, 0.45f);
+        Bob("SkillInputID=0 SkillInputType=3 Token=" + arrow + at);
+        bobsInput = at;
+    }
+
+    [Fact]
+    public void ArrowsFlyWithUniqueIdsHitWithTheirOwnDamageAndStopAtWalls() {
+        Match(Characters.Assassin, Characters.Archer);
+        int hp = me.healthRemaining;
+        BobShoots(me.characterCenter, 2);
+        Engine.Run(0.05f);
+        var arrow = Assert.Single(Manager.singleton.createdProjectiles);
+        float x = arrow.transform.position.x;
+        Engine.Frame();
+        Assert.Equal(Side, Math.Sign(arrow.transform.position.x - x));
+        Engine.Run(0.4f);
+        Assert.Equal(hp - 10, me.healthRemaining);
+        Assert.Contains(Loopback.Remote(bob).events, e => e is RemoveProjectileEvent r && r.projectileUniqueID == arrow.projectileUniqueID);
+        Assert.True(arrow == null && Manager.singleton.createdProjectiles.Count == 0);
+
+        // Away from the host into the wall; the next one gets its own id.
+        BobShoots(his.characterCenter - new Vector2(50 * Side, 0), 2);
+        Engine.Run(0.05f);
+        var second = Assert.Single(Manager.singleton.createdProjectiles);
+        Assert.NotEqual(arrow.projectileUniqueID, second.projectileUniqueID);
+        Engine.Run(1f);
+        Assert.True(second == null);
+        Assert.Equal(hp - 10, me.healthRemaining);
+
+        // The scatter arrow splits at the wall into five arrows on the host too (skill id 10).
+        Engine.Run(1f);
+        BobShoots(his.characterCenter - new Vector2(50 * Side, 0), 1);
+        for (int i = 0; i < 120 && !Manager.singleton.createdProjectiles.OfType<ArcherScatteredArrow>().Any(); i++) Engine.Frame();
+        Assert.Equal(5, Manager.singleton.createdProjectiles.OfType<ArcherScatteredArrow>().Count());
+        NoFaults();
+    }
+
+    [Fact]
+    public void TheSnipersBlastLeavesItsSlowFieldOnTheHost() {
+        Match(Characters.Assassin, Characters.Sniper);
+        string at = "SkillTargetPosition=" + At(me.characterCenter);
+        Bob("SkillInputID=2 SkillInputType=1 " + at);
+        Bob(at, 0.6f);
+        Assert.Single(Manager.singleton.createdProjectiles.OfType<SniperSlowField>());
+        Assert.NotNull(me.FindBuff<B_Sniper_GravitySlow>());
+        Assert.Equal(me.maxHealth - 10, me.healthRemaining);
+        NoFaults();
+    }
+
+    // The host's own and AI characters cast without rewind and are checked against the newest
+    // state; a remote caster's latency rewinds that many commands (plus one frame).
+    [Fact]
+    public void LagCompensationPicksTheNewestStateWithoutRewindAndOlderOnesForLatency() {
+        Match(Characters.Assassin, Characters.Swordsman);
+        var centers = new System.Collections.Generic.List<Vector2>();
+        for (int i = 0; i < 8; i++) {
+            Bob("MovementX=-1");
+            centers.Add(his.characterCenter);
+        }
+        Assert.Equal(centers[7], his.lagCompensationStates.RetrieveLagCompensatedState(-1).colliderCenterPosition);
+        Assert.Equal(centers[4], his.lagCompensationStates.RetrieveLagCompensatedState(0.055f).colliderCenterPosition);
+        Assert.Equal(centers[7], his.lagCompensationStates.RetrieveLagCompensatedState(0).colliderCenterPosition);
+    }
+
+    [Fact]
+    public void UltimatePointsComeFromHitsAndTheAutoChargeAndTheUltimateNeedsAFullMeter() {
+        Match(Characters.Assassin, Characters.Swordsman);
+        Approach(1.2f);
+        int bobs = his.state.ultimatePoints;
+        Bob("SkillInputID=0 SkillInputType=1 MovementX=" + Side);
+        Bob("", 0.6f);
+        Assert.InRange(his.state.ultimatePoints, bobs + 4, bobs + 6);
+
+        // The step delay comes from OnValidate: 2 points every 300 / (100 / 2) = 6 seconds.
+        Assert.Equal(6f, me.ultimateChargerStepDelay, 3);
+        int points = me.state.ultimatePoints;
+        me.ultimateAutoChargerCounter = 0;
+        Engine.Run(5.9f);
+        Assert.Equal(points, me.state.ultimatePoints);
+        Engine.Run(0.2f);
+        Assert.Equal(points + 2, me.state.ultimatePoints);
+        Host(KeyCode.R, 0.05f, his.characterCenter);
+        Assert.Null(me.skillBeingCast);
+        me.AddUltimatePoints(500);
+        Assert.Equal(me.ultimateMaxPoints, me.state.ultimatePoints);
+        Host(KeyCode.R, 0.05f, his.characterCenter);
+        Assert.IsType<S_Assassin_Ultimate>(me.skillBeingCast);
+        Assert.Equal(0, me.state.ultimatePoints);
+        NoFaults();
+    }
+
+    [Fact]
+    public void LoadoutCardsModifyTheCharacterWhenItAttaches() {
+        Match(Characters.Assassin, Characters.Swordsman, 0, 1, 2);
+        Assert.Equal(85, his.maxHealth);
+        Assert.Equal(85, his.healthRemaining);
+        Assert.Equal(1.2f, his.damageScaleModifier, 3);
+        var block = his.GetComponent<S_Swordsman_Block>();
+        Assert.True(block.hasCharges && block.maxSkillCharge == 2 && block.cooldownTime == 6f && block.card_BlockDmgBuff);
+        Approach(1.2f);
+        Bob("SkillInputID=0 SkillInputType=1 MovementX=" + Side);
+        Bob("", 0.6f);
+        Assert.Equal(me.maxHealth - 11, me.healthRemaining);
+        NoFaults();
+    }
+
+    // Joe joins Hal's running match: Hal's character on Joe's client is a proxy of Hal's state.
+    [Fact]
+    public void AnotherPlayersCharacterOnAClientFollowsTheHostsState() {
+        Start();
+        Peer.Run("answer accept 1 7");
+        Peer.Run("host-scene Inner City 1");
+        Peer.Run("session Den progress=true");
+        foreach (string c in new[] { "key Escape", "release Escape", "click MultiplayerMenu.JoinGame", "wait 0.1",
+            "click SessionListItem[Den].OnPointerDown", "click JoinServerMenu.EnterSession", "wait 0.1" }) Commands.Run(c);
+        Peer.Run("host-player Hal");
+        Peer.Run("host-player Joe 0 mine");
+        var entity = Loopback.HostEntity(new PrefabId(9, "Characters/Swordsman"), new CharacterAttachedToken { selectedCardsID = new[] { -1, -1, -1 } }, false, null, ("HealthRemaining", 100));
+        var hal = entity.GetComponent<CharacterBase>();
+        Loopback.HostState(entity, "Position", new Vector3(4, 1, 0));
+        Loopback.HostState(entity, "facingRight", false);
+        Loopback.HostState(entity, "HealthRemaining", 60);
+        Engine.Frame();
+        Assert.Equal(new Vector3(4, 1, 0), hal.transform.position);
+        Assert.Equal(-1, hal.transform.localScale.x);
+        Assert.Equal(2, hal.characterAnimator.GetFloat("AirState"));
+        Assert.Equal(0.6f, hal.characterWorldHUD.GetComponentsInChildren<Slider>(true).Min(x => x.value), 3);
+        NoFaults();
     }
 }

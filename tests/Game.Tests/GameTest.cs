@@ -20,6 +20,8 @@ public abstract class GameTest : IDisposable {
     }
 
     public virtual void Dispose() {
+        // The game's slow motion is static, as a new process would not keep it.
+        TimeManager.RemoveSlowMotionController();
         Engine.Reset();
         if (Directory.Exists(dataPath)) {
             Directory.Delete(dataPath, true);

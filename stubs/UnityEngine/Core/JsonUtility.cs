@@ -72,6 +72,7 @@ namespace UnityEngine {
                 var path = rf.GetString();
                 var g = path == "" ? root : root.transform.Find(path)?.gameObject;
                 if (g == null) { Debug.LogError("Prefab " + root.name + ": no object at " + path); return null; }
+                if (v.TryGetProperty("type", out var ct)) return g.GetComponent(PrefabLoader.Resolve(ct.GetString()));
                 if (t.IsInstanceOfType(g)) return g;
                 if (typeof(Transform).IsAssignableFrom(t)) return g.transform;
                 return g.GetComponent(t);

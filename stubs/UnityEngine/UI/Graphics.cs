@@ -2,6 +2,8 @@
 using UnityEngine.EventSystems;
 
 namespace UnityEngine {
+    public class Canvas : Behaviour { }
+
     public class CanvasRenderer : Component {
         float alpha = 1f;
         public float GetAlpha() => alpha;
