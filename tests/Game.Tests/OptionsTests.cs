@@ -38,6 +38,8 @@ public class OptionsTests : MenuTest {
 
         SoundManager.masterMixer.SetFloat("BGMVol", 0);
         ToOptions();
+        Assert.Equal(1280, Screen.width);
+        Assert.False(Screen.fullScreen);
         Assert.Equal(1, QualitySettings.vSyncCount);
         Assert.Equal(0.5f, AudioListener.volume);
         Assert.Equal(-80f, Mixer("BGMVol"));

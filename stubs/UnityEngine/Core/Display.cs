@@ -1,18 +1,21 @@
-// Stand-in for Unity's Screen, Resolution, Cursor and QualitySettings: plain holders with a fixed window size.
+// Stand-in for Unity's Screen, Resolution, Cursor and QualitySettings: plain holders; the window size and mode
+// are kept in PlayerPrefs, as Unity's player keeps them.
 namespace UnityEngine {
     public struct Resolution {
         public int width, height, refreshRate;
     }
 
     public static class Screen {
-        internal static int w = 1920, h = 1080;
-        public static int width => w;
-        public static int height => h;
-        public static bool fullScreen { get; set; } = true;
+        const string kWidth = "Screenmanager Resolution Width", kHeight = "Screenmanager Resolution Height", kFull = "Screenmanager Fullscreen mode";
+        public static int width => PlayerPrefs.GetInt(kWidth, 1920);
+        public static int height => PlayerPrefs.GetInt(kHeight, 1080);
+        public static bool fullScreen { get => PlayerPrefs.GetInt(kFull, 1) == 1; set => PlayerPrefs.SetInt(kFull, value ? 1 : 0); }
         public static Resolution[] resolutions => new[] {
             new Resolution { width = 1280, height = 720, refreshRate = 60 }, new Resolution { width = 1600, height = 900, refreshRate = 60 },
             new Resolution { width = 1920, height = 1080, refreshRate = 60 } };
-        public static void SetResolution(int width, int height, bool fullscreen) { w = width; h = height; fullScreen = fullscreen; }
+        public static void SetResolution(int width, int height, bool fullscreen) {
+            PlayerPrefs.SetInt(kWidth, width); PlayerPrefs.SetInt(kHeight, height); fullScreen = fullscreen;
+        }
     }
 
     public static class Cursor {

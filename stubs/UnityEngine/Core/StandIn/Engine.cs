@@ -63,7 +63,7 @@ namespace UnityEngine.StandIn {
             Time.fixedDt = Settings.fixedDeltaTime;
             Input.held.Clear(); Input.down.Clear(); Input.up.Clear();
             mousePosition = Vector3.zero; quitRequested = false; loadingScene = false; frameStep = 1f / 60f;
-            Screen.w = 1920; Screen.h = 1080; Screen.fullScreen = true; Cursor.visible = true;
+            Cursor.visible = true;
             PlayerPrefs.Forget();
             OnReset?.Invoke();
         }
