@@ -67,7 +67,7 @@ public static class Peer {
                 else held[Connection(w[1])] = values;
                 break;
             case "ping": Loopback.SetPing(Connection(w[1]), Number(w[2]) / 1000f); break;
-            case "loaded": Loopback.SceneLoaded(Connection(w[1])); break;
+            case "loaded": Loaded(Connection(w[1])); break;
             case "leave": held.Remove(Connection(w[1])); Loopback.Disconnect(Connection(w[1]), w.Length > 2 ? Reason(w[2]) : null); break;
             case "show": report = Show(w[1]); break;
             case "session": report = Session(w[1], w.Skip(2)); break;
@@ -140,6 +140,17 @@ public static class Peer {
     }
 
     // What the remote has received: its state, then the events since the last show.
+    // That client's scene loader: done loading the host's scene and, on a map, with a player
+    // of its own (not a late joiner), it reports finishedLoading.
+    static void Loaded(BoltConnection c) {
+        Loopback.SceneLoaded(c);
+        if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "Lobby" && Manager.singleton.FindPlayerManagerByConnection(c) != null) {
+            SetPlayerStateEvent e = SetPlayerStateEvent.Create(GlobalTargets.OnlyServer, ReliabilityModes.ReliableOrdered);
+            e.state = (int)PlayerManager.status.finishedLoading;
+            Loopback.Raise(c, e);
+        }
+    }
+
     static string Show(string name) {
         var c = Connection(name);
         RemotePeer r = Loopback.Remote(c);

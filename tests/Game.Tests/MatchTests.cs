@@ -26,21 +26,12 @@ public abstract class MatchTest : NetTest {
     protected static void Loaded(params string[] peers) {
         foreach (string p in peers) {
             Peer.Run("loaded " + p);
-            SetPlayerStateEvent e = SetPlayerStateEvent.Create(GlobalTargets.OnlyServer, ReliabilityModes.ReliableOrdered);
-            e.state = (int)PlayerManager.status.finishedLoading;
-            Loopback.Raise(Peer.Connection(p), e);
         }
         Do("wait 1");
     }
 
     // A remote player's pick from its selection screen.
-    protected static void Pick(string peer, int character) {
-        ChooseCharacterEvent e = ChooseCharacterEvent.Create(GlobalTargets.OnlyServer, ReliabilityModes.ReliableOrdered);
-        CharacterSelectionToken token = new CharacterSelectionToken();
-        token.SetToken(new PlayerData.LoadoutData(character));
-        e.characterSelectionToken = token;
-        Loopback.Raise(Peer.Connection(peer), e);
-    }
+    protected static void Pick(string peer, int character) { Peer.Run("pick " + peer + " " + character); }
 
     // The host takes the offered loadout, each remote player picks the Assassin, then the countdown runs out.
     protected static void PickAll(params string[] peers) {
@@ -137,6 +128,14 @@ public class MatchTests : MatchTest {
         Assert.Contains(hal.mainSkills[1].skillName, Texts(hud));
         hud.skillsHuds[1].OnPointerExit(null);
         Assert.DoesNotContain(hal.mainSkills[1].skillName, Texts(hud));
+
+        // Teleport spends one of its two charges: one full pip of two, and the icon's cooldown runs.
+        Transform pips = hud.skillsHuds[1].transform.Find("ChargeIcons");
+        Engine.mousePosition = Camera.main.WorldToScreenPoint(hal.characterCenter + Vector2.right * 3);
+        Key("Mouse1");
+        Do("wait 0.5");
+        Assert.Equal(new[] { true, false }, pips.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.Find("Fill").gameObject.activeSelf));
+        Assert.InRange(hud.skillsHuds[1].cooldownOverlay.fillAmount, 0.01f, 0.99f);
 
         // The camera follows the character into its side of the map.
         Assert.Same(hal, DynamicCamera.singleton.targetCharacter);
