@@ -32,14 +32,13 @@ public class ArcherScatterArrow : ProjectileControllerArrows
 
         if (BoltNetwork.isServer)
         {      
-            // Reserves one projectile id per scattered arrow so the ids handed out by the server
-            // line up with those the spawned volley uses.
-            for(int i = 0; i < scatterArrowSkill.scatteredArrowsCount; i ++)
+            // The event takes the volley's first id; the ids after it are reserved for the other
+            // scattered arrows, which use consecutive ids from there.
+            projectileOwner.CreateProjectileTargetDirectionControllerPredicted(fixedPosition, direction, 10);
+            for(int i = 1; i < scatterArrowSkill.scatteredArrowsCount; i ++)
             {
                 Manager.singleton.ServerGetCurrentProjectileID();
             }
-
-            projectileOwner.CreateProjectileTargetDirectionControllerPredicted(fixedPosition, direction, 10);
         }
         else
         {

@@ -476,6 +476,7 @@ public class S_Assassin_ShadowSwitch : SkillSelfCast
 	public override void SkillCanceled()
 	{
 		base.SkillCanceled();
+		characterBase.isUntouchable = false;
 		if (shadowMarkTarget != null)
 		{
 			shadowMarkTarget.DetachBuff();
@@ -643,6 +644,7 @@ public class S_WraithForm : SkillTargetPosition
 				if (skillLocalFrame < inoutroFrames)
 				{
 					SkillCanceled();
+					return;
 				}
 				else if (skillLocalFrame < endLoopFrame)
 				{

@@ -45,8 +45,8 @@ public class B_InvisDmgBuff : BuffBase  {
 	//Write everything this Effect should do apply while it's applied.
 	public override void ApplyEffect() {
 		base.ApplyEffect();
-		// RemoveEffect and EffectDetachedForced each subtract the same dmgUpAmt, so dmgUpAmt must
-		// not change while the buff is applied.
+		// RemoveEffect (also run by ForcedDetach) subtracts the same dmgUpAmt, so dmgUpAmt must not
+		// change while the buff is applied.
 		buffTarget.damageScaleModifier += dmgUpAmt;
 	}
 
@@ -60,7 +60,6 @@ public class B_InvisDmgBuff : BuffBase  {
 	}
 	public override void EffectDetachedForced(){
 		base.EffectDetachedForced();
-		buffTarget.damageScaleModifier -= dmgUpAmt;
 		Destroy (dmgEffect);
 	}
 }

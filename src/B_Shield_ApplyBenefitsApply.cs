@@ -49,9 +49,6 @@ public class B_Shield_ApplyBenefitsApply : BuffBase
     public override void ForcedDetach()
     {
         base.ForcedDetach();
-
-        // The forced path removes the modifier and the icon itself.
-        buffTarget.damageScaleModifier -= 0.15f;
         Destroy(dmgEffect);
     }
 }

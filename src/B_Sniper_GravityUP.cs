@@ -41,8 +41,7 @@ public class B_Sniper_GravityUP : BuffBase
 
         if (BoltNetwork.isServer || buffTarget.isMine)
         {
-            // Removal sets the modifier to exactly 1 rather than taking back the 0.4.
-            buffTarget.gravityScaleModifier = 1;
+            buffTarget.gravityScaleModifier -= 0.4f;
             buffTarget.SetControllerGravityScale();
         }
     }

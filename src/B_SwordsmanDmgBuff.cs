@@ -39,7 +39,7 @@ public class B_SwordsmanDmgBuff : BuffBase  {
 	//Write everything this Effect should do apply while it's applied.
 	public override void ApplyEffect() {
 		base.ApplyEffect();
-		// +0.25 damage scale; RemoveEffect and ForcedDetach take the same 0.25 back.
+		// +0.25 damage scale; RemoveEffect (also run by ForcedDetach) takes the same 0.25 back.
 		buffTarget.damageScaleModifier += 0.25f;
 	}
 
@@ -53,7 +53,6 @@ public class B_SwordsmanDmgBuff : BuffBase  {
 	}
 	public override void ForcedDetach(){
 		base.ForcedDetach();
-		buffTarget.damageScaleModifier -= 0.25f;
 		Destroy (dmgEffect);
 	}
 }

@@ -78,7 +78,7 @@ public class C_Nightmare : CharacterBase
             DealDamage(this, 5, false, false);
             hitSelf = true;
         }
-        base.HorizontalCollisionEnter(coll);
+        base.VerticalCollisionEnter(coll);
     }
 
     void OnDashEffectRotationChange()

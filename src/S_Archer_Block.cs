@@ -66,9 +66,9 @@ public class S_Archer_Block : SkillBlock
 
         characterBase.state.StopAnimations();
 
-        // The owner is excluded from the send; the rest are told the hit direction so they play
-        // the matching side animation.
-        CreateSkillEffectPosition skillEffectInput = CreateSkillEffectPosition.Create(characterBase.entity, EntityTargets.EveryoneExceptOwner);
+        // Everyone, the server included, is told the hit direction so they play the matching
+        // side animation.
+        CreateSkillEffectPosition skillEffectInput = CreateSkillEffectPosition.Create(characterBase.entity, EntityTargets.Everyone);
         skillEffectInput.skillID = skillID;
         skillEffectInput.targetPosition = AttackDirection(characterBase, Attacker);
         skillEffectInput.Send();

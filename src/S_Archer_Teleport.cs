@@ -159,6 +159,7 @@ public class S_Archer_Teleport : SkillTargetPosition
         base.SkillCanceled();
 
         skillFrameAtTeleport = -100;
+        characterBase.isUntouchable = false;
     }
 
     public override void SkillCanceled_ClientLostControl()

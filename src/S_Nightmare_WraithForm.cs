@@ -71,6 +71,7 @@ public class S_Nightmare_WraithForm : SkillTargetPosition
             if (skillLocalFrame < introFrames)
             {
                 SkillCanceled();
+                return;
             }
             else if (skillLocalFrame < endLoopFrame)
             {

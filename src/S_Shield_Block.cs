@@ -89,7 +89,7 @@ public class S_Shield_Block : SkillBlock
     public override void Blocked_Controller()
     {
         base.Blocked_Controller();
-        if (immolateScript.energy != 1)
+        if (immolateScript.energy != 1 && !card_BlockEffectOne)
         {
             immolateScript.RessetSkill();
         }

@@ -52,15 +52,15 @@ public class S_Sniper_Block : SkillBlock
     {
         base.Blocked_Server(Attacker);
 
-        // Only this server-side path sends the hit-side effect to the other peers. The owner
-        // reacts in Blocked_Controller.
+        // Only this server-side path sends the hit-side effect to every peer. The controller
+        // resets the cooldown in Blocked_Controller.
         if(explodeScript.isInCooldown)
             explodeScript.RessetSkill();
 
         characterBase.state.StopAnimations();
 
         CreateSkillEffectPosition createSkillEffectPosition;
-        createSkillEffectPosition = CreateSkillEffectPosition.Create(characterBase.entity, EntityTargets.EveryoneExceptOwner);
+        createSkillEffectPosition = CreateSkillEffectPosition.Create(characterBase.entity, EntityTargets.Everyone);
 
         createSkillEffectPosition.skillID = skillID;
         // Only the sign of x is used on receipt, to pick the hit-left or hit-right animation.

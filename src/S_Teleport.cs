@@ -40,6 +40,12 @@ public class S_Teleport : SkillTargetPosition
     }
     #endregion
 
+    public override void SkillCanceled()
+    {
+        base.SkillCanceled();
+        characterBase.isUntouchable = false;
+    }
+
     protected override void ProcessSkillFrame(CharacterCommands cmd)
     {
         base.ProcessSkillFrame(cmd);

@@ -1,0 +1,333 @@
+using System;
+using Bolt;
+using Bolt.StandIn;
+using UdpKit;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+using Characters = TeleportBrawlData.CharactersData.Characters;
+
+// A Free For All round on "City Outskirts" hosted here, as in CharacterTests: the host plays with
+// keys and mouse, the remote player Bob sends his commands through the loopback each tick.
+public abstract class AsShMatch : GameTest {
+    protected BoltConnection bob;
+    protected CharacterBase me, his;
+    protected string bobsInput = "";
+
+    protected void Match(Characters mine, int[] myCards, Characters bobs, params int[] bobsCards) { Match(1, mine, myCards, bobs, bobsCards); }
+    protected void Match(int mode, Characters mine, int[] myCards, Characters bobs, params int[] bobsCards) {
+        Start();
+        UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Menu/CanvasManager"));
+        Scenes.MenuMusic();
+        BoltLauncher.StartServer(new UdpEndPoint(UdpIPv4Address.Any, 15937));
+        Manager.CreatePlayerManagerForHost();
+        bob = Loopback.Connect(new ConnectToken { playerName = "Bob", password = "", gameVersion = GameData.gameVersion }).connection;
+        Manager.CreatePlayerManagerForConnection(bob);
+        BoltNetwork.LoadScene("City Outskirts", new MapLoadToken { gameModeID = mode });
+        var loaded = SetPlayerStateEvent.Create(GlobalTargets.OnlyServer, ReliabilityModes.ReliableOrdered);
+        loaded.state = (int)PlayerManager.status.finishedLoading;
+        Loopback.Raise(bob, loaded);
+        Engine.Run(1.5f);
+        var my = new PlayerData.LoadoutData(mine);
+        myCards.CopyTo(my.cards, 0);
+        PlayerManager.my.SetCharacterSelection(my);
+        var loadout = new PlayerData.LoadoutData(bobs);
+        bobsCards.CopyTo(loadout.cards, 0);
+        var choose = ChooseCharacterEvent.Create(GlobalTargets.OnlyServer, ReliabilityModes.ReliableOrdered);
+        var token = new CharacterSelectionToken();
+        token.SetToken(loadout);
+        choose.characterSelectionToken = token;
+        Loopback.Raise(bob, choose);
+        Engine.Run(7f);
+        me = PlayerManager.my.playerCharacter;
+        his = Manager.singleton.FindPlayerManagerByConnection(bob).playerCharacter;
+        Engine.FixedTick += SendBobsInput;
+        Assert.True(GameModeBase.singleton.roundPlaying);
+    }
+
+    // Bob's command ("Field=n ..." of ICharacterCommandsInput's int fields) for one tick, or every
+    // tick for the given seconds; then he sends empty commands again.
+    protected void Bob(string input, float seconds = 0) {
+        bobsInput = input;
+        Engine.Run(Math.Max(seconds, 1f / 60));
+        bobsInput = "";
+    }
+
+    void SendBobsInput() {
+        if (his == null || his.entity.controller != bob) return;
+        var cmd = CharacterCommands.Create();
+        cmd.SkillInputID = -1;
+        foreach (var pair in bobsInput.Split(' ', StringSplitOptions.RemoveEmptyEntries))
+            typeof(ICharacterCommandsInput).GetProperty(pair.Split('=')[0]).SetValue(cmd, int.Parse(pair.Split('=')[1]));
+        Loopback.QueueInput(bob, his.entity, cmd);
+    }
+
+    // The side of Bob the host is on (a MovementX).
+    protected int Side { get { return me.transform.position.x < his.transform.position.x ? -1 : 1; } }
+
+    // Bob walks toward the host until he stands this far from him.
+    protected void Approach(float distance) {
+        for (int i = 0; i < 600 && Mathf.Abs(his.transform.position.x - me.transform.position.x) > distance; i++)
+            Bob("MovementX=" + Side);
+        Bob("", 0.1f);
+    }
+
+    // The host holds a key for the given seconds, with the pointer on a world point.
+    protected void Host(KeyCode key, float seconds, Vector2 aim) {
+        Engine.mousePosition = Camera.main.WorldToScreenPoint(aim);
+        Engine.Press(key);
+        Engine.Run(seconds);
+        Engine.Release(key);
+        Engine.Frame();
+    }
+
+    protected T Skill<T>(CharacterBase c) where T : SkillBase { return c.GetComponent<T>(); }
+
+    // The skill in the host's HUD slot (0 mouse 0 ... 4 E).
+    protected static SkillBase Slot(int i) { return GameCharacterHUD.singleton.skillsHuds[i].skillBase; }
+
+    public override void Dispose() {
+        Engine.FixedTick -= SendBobsInput;
+        base.Dispose();
+    }
+
+    protected static void NoFaults() { Assert.True(Engine.exceptions.Count == 0, string.Join("\n", Engine.exceptions)); }
+}
+
+// The host plays the Assassin (slots: mouse 0 basic, mouse 1 wraith form, Shift mark/switch, Q
+// block, E invisibility, R ultimate) against Bob.
+public class AssassinTests : AsShMatch {
+    static readonly int[] none = { -1, -1, -1 };
+
+    [Fact]
+    public void TheBasicAttackDamagesKnocksBackGivesPointsAndHealsWithTheCard() {
+        Match(Characters.Assassin, new[] { 15, -1, -1 }, Characters.Swordsman);
+        Approach(1.2f);
+        me.DealDamage(10, GenericKillers.Killers.Trap);
+        int hp = me.healthRemaining, points = me.state.ultimatePoints;
+        float gap = Mathf.Abs(his.transform.position.x - me.transform.position.x);
+        Host(KeyCode.Mouse0, 0.05f, his.characterCenter);
+        Engine.Run(0.6f);
+        Assert.Equal(his.maxHealth - 15, his.healthRemaining);
+        Assert.Equal(hp + 2, me.healthRemaining);
+        Assert.InRange(me.state.ultimatePoints, points + 6, points + 8);
+        Assert.True(Mathf.Abs(his.transform.position.x - me.transform.position.x) > gap + 1);
+        NoFaults();
+    }
+
+    [Fact]
+    public void WraithFormFliesTowardTheCursorUntouchableThroughTerrainAndSlowsWithTheCard() {
+        Match(Characters.Assassin, new[] { 19, -1, -1 }, Characters.Swordsman);
+        Approach(4f);
+        int side = Side;
+        Vector2 start = me.transform.position, aim = his.characterCenter + new Vector2(-2 * Side, 3);
+        Engine.mousePosition = Camera.main.WorldToScreenPoint(aim);
+        Engine.Press(KeyCode.Mouse1);
+        Engine.Run(0.5f);
+        Assert.True(me.isUntouchable);
+        Assert.Equal(MapInfo.singleton.GetUncrossableLayer(me), (int)me.characterController.layerCollisionMask);
+        // The camera follows, so the point under the still pointer moves on ahead.
+        Engine.Run(0.5f);
+        Assert.True(side * (start.x - me.transform.position.x) > 4 && me.transform.position.y > start.y + 1);
+        Assert.NotNull(his.FindBuff<B_Assassin_WraithFormSlow>());
+        Assert.Equal(0.7f, his.movementVelScale, 3);
+        Engine.Release(KeyCode.Mouse1);
+        Engine.Run(0.4f);
+        Assert.Null(me.skillBeingCast);
+        Assert.False(me.isUntouchable);
+        Assert.True(Skill<S_WraithForm>(me).isInCooldown);
+        NoFaults();
+    }
+
+    // Issue 11: a wraith form let go at its fifth frame, and a shadow switch cut short by a stun,
+    // left the assassin untouchable.
+    [Fact]
+    public void ACanceledWraithFormOrShadowSwitchLeavesEveryoneTouchable() {
+        Match(Characters.Assassin, none, Characters.Swordsman);
+        Approach(3f);
+        Engine.mousePosition = Camera.main.WorldToScreenPoint(me.characterCenter + new Vector2(0, 5));
+        Engine.Press(KeyCode.Mouse1);
+        for (int i = 0; i < 6; i++) Engine.Frame();
+        Engine.Release(KeyCode.Mouse1);
+        Engine.Run(0.3f);
+        Assert.Null(me.skillBeingCast);
+        Assert.False(me.isUntouchable);
+
+        Host(KeyCode.LeftShift, 0.05f, his.characterCenter);
+        Engine.Run(0.5f);
+        Host(KeyCode.LeftShift, 0.05f, his.characterCenter);
+        Engine.Run(0.2f);
+        Assert.True(me.isUntouchable && his.isUntouchable && his.isStunned);
+        me.AddBuff<B_BlockedStun>(his);
+        Engine.Frame();
+        Assert.Null(me.skillBeingCast);
+        Assert.False(me.isUntouchable || his.isUntouchable || his.isStunned);
+        Assert.Null(his.FindBuff<B_Assassin_ShadowMark>());
+        NoFaults();
+    }
+
+    [Fact]
+    public void AShadowMarkHurtsTheTargetAndTheSwitchTeleportsBehindItStunsThenSlowsIt() {
+        Match(Characters.Assassin, none, Characters.Swordsman);
+        Approach(3f);
+        Host(KeyCode.LeftShift, 0.05f, his.characterCenter);
+        Engine.Run(0.5f);
+        Assert.NotNull(his.FindBuff<B_Assassin_ShadowMark>());
+        Assert.IsType<S_Assassin_ShadowSwitch>(Slot(2));
+        int hp = his.healthRemaining, points = me.state.ultimatePoints;
+        Engine.Run(1.05f);
+        Assert.Equal(hp - 2, his.healthRemaining);
+        Assert.InRange(me.state.ultimatePoints, points + 1, points + 3);
+
+        Bob("MovementX=" + Side);
+        bool right = his.state.facingRight;
+        Host(KeyCode.LeftShift, 0.05f, his.characterCenter);
+        Assert.NotNull(his.FindBuff<B_Assassin_ShadowMarkStun>());
+        Assert.True(his.isStunned && !his.spriteRenderer.enabled);
+        Engine.Run(0.6f);
+        Assert.Equal(his.transform.position.x + (right ? -2 : 2), me.transform.position.x, 2);
+        Assert.Equal(right, me.state.facingRight);
+        Engine.Run(0.5f);
+        Assert.False(his.isStunned);
+        Assert.NotNull(his.FindBuff<B_Assassin_ShadowSwitchSlow>());
+        Assert.Null(his.FindBuff<B_Assassin_ShadowMark>());
+        Assert.IsType<S_Assassin_ShadowMark>(Slot(2));
+        Assert.False(me.isUntouchable);
+        NoFaults();
+    }
+
+    // With the charges card the slot keeps the mark and a mark lasts 6 s.
+    [Fact]
+    public void WithTheChargesCardTheSlotKeepsTheMarkWhichLastsASecondLonger() {
+        Match(Characters.Assassin, new[] { 18, -1, -1 }, Characters.Swordsman);
+        Approach(3f);
+        Host(KeyCode.LeftShift, 0.05f, his.characterCenter);
+        Engine.Run(0.5f);
+        Assert.Equal(6f, his.FindBuff<B_Assassin_ShadowMark>().duration);
+        Assert.IsType<S_Assassin_ShadowMark>(Slot(2));
+        NoFaults();
+    }
+
+    [Fact]
+    public void ABlockedHitResetsTheShadowMarkCooldown() {
+        Match(Characters.Assassin, none, Characters.Swordsman);
+        Approach(1.2f);
+        Host(KeyCode.LeftShift, 0.05f, his.characterCenter - new Vector2(0, 20));
+        Engine.Run(0.4f);
+        Assert.True(Skill<S_Assassin_ShadowMark>(me).isInCooldown);
+        Host(KeyCode.Q, 0.05f, his.characterCenter);
+        Bob("SkillInputID=0 SkillInputType=1 MovementX=" + Side);
+        Bob("", 0.6f);
+        Assert.Equal(me.maxHealth, me.healthRemaining);
+        Assert.False(Skill<S_Assassin_ShadowMark>(me).isInCooldown);
+        NoFaults();
+    }
+
+    // A key ends it at once and the timer after 6 s, each leaving the damage buff that the next
+    // basic attack, its 4 s or a death end; with the card a kill makes it ready again.
+    [Fact]
+    public void InvisibilityEndsByKeyOrTimerLeavingADamageBuffAndAKillMakesItReadyWithTheCard() {
+        Match(Characters.Assassin, new[] { 16, -1, -1 }, Characters.Swordsman);
+        Approach(1.2f);
+        Host(KeyCode.E, 0.05f, his.characterCenter);
+        Assert.NotNull(me.FindBuff<B_Assassin_Invisible>());
+        Assert.True(me.isUntargetable);
+        Assert.Equal(0.5f, me.spriteRenderer.color.a);
+        Host(KeyCode.Mouse0, 0.05f, his.characterCenter);
+        Engine.Run(0.5f);
+        Assert.Equal(his.maxHealth, his.healthRemaining);
+        Assert.Null(me.FindBuff<B_Assassin_Invisible>());
+        Assert.False(me.isUntargetable);
+        Assert.Equal(2.2f, me.damageScaleModifier, 3);
+        Engine.Run(0.6f);
+        Host(KeyCode.Mouse0, 0.05f, his.characterCenter);
+        Engine.Run(0.6f);
+        Assert.Equal(his.maxHealth - 33, his.healthRemaining);
+        Assert.Null(me.FindBuff<B_InvisDmgBuff>());
+        Assert.Equal(1f, me.damageScaleModifier, 3);
+
+        Assert.True(Skill<S_Assassin_Invisible>(me).isInCooldown);
+        his.DealDamage(his.healthRemaining - 1, GenericKillers.Killers.Trap);
+        Approach(1.2f);
+        Engine.Run(1f);
+        Host(KeyCode.Mouse0, 0.05f, his.characterCenter);
+        Engine.Run(0.6f);
+        Assert.True(his.isDead);
+        Assert.False(Skill<S_Assassin_Invisible>(me).isInCooldown);
+        Engine.Run(1.5f);
+        Host(KeyCode.E, 0.05f, me.characterCenter);
+        Engine.Run(5.8f);
+        Assert.NotNull(me.FindBuff<B_Assassin_Invisible>());
+        Engine.Run(0.8f);
+        Assert.Null(me.FindBuff<B_Assassin_Invisible>());
+        Assert.NotNull(me.FindBuff<B_InvisDmgBuff>());
+        // Issue 11: a forced removal took the bonus off twice.
+        me.DealDamage(999, GenericKillers.Killers.Trap);
+        Engine.Run(10f);
+        Assert.False(me.isDead);
+        Assert.Equal(1f, me.damageScaleModifier, 3);
+        NoFaults();
+    }
+
+    // On the host an invisible remote enemy is nearly transparent and nameless; his own client
+    // ends it (the exit skill, id 6, forced when its timer runs out).
+    [Fact]
+    public void AnInvisibleEnemyIsAlmostUnseenNamelessAndUntargetableUntilHisClientExits() {
+        Match(Characters.Swordsman, none, Characters.Assassin);
+        Bob("SkillInputID=4 SkillInputType=1");
+        Bob("", 0.2f);
+        Assert.Equal(0.05f, his.spriteRenderer.color.a, 3);
+        Assert.True(his.localHidePlayerNameHUD && his.isUntargetable);
+        Engine.Run(7f);
+        Assert.NotNull(his.FindBuff<B_Assassin_Invisible>());
+        Bob("SkillInputID=6 SkillInputType=6");
+        Bob("", 0.6f);
+        Assert.Null(his.FindBuff<B_Assassin_Invisible>());
+        Assert.Equal(1f, his.spriteRenderer.color.a);
+        Assert.False(his.localHidePlayerNameHUD || his.isUntargetable);
+        Assert.NotNull(his.FindBuff<B_InvisDmgBuff>());
+        NoFaults();
+    }
+
+    // With the card the exit takes no frames and the buff is +0.8; a stun ends invisibility.
+    [Fact]
+    public void WithTheCardTheExitIsInstantAndWeakerAndAStunEndsInvisibility() {
+        Match(Characters.Assassin, new[] { 17, -1, -1 }, Characters.Swordsman);
+        Host(KeyCode.E, 0.05f, me.characterCenter);
+        Host(KeyCode.Q, 0.05f, me.characterCenter);
+        Assert.Null(me.skillBeingCast);
+        Assert.Equal(1.8f, me.damageScaleModifier, 3);
+        Skill<S_Assassin_Invisible>(me).RessetSkill();
+        Engine.Run(1f);
+        Host(KeyCode.E, 0.05f, me.characterCenter);
+        Assert.NotNull(me.FindBuff<B_Assassin_Invisible>());
+        me.AddBuff<B_BlockedStun>(his);
+        Engine.Frame();
+        Assert.Null(me.FindBuff<B_Assassin_Invisible>());
+        Assert.False(me.isUntargetable);
+        NoFaults();
+    }
+
+    [Fact]
+    public void TheUltimateMarksEveryTouchableEnemyAndStopsChargingForSevenSeconds() {
+        Match(Characters.Assassin, none, Characters.Swordsman);
+        me.AddUltimatePoints(500);
+        Host(KeyCode.R, 0.05f, me.characterCenter);
+        Engine.Run(1f);
+        Assert.NotNull(his.FindBuff<B_Assassin_UltShadowMark>());
+        Assert.True(Skill<S_Assassin_ShadowMark>(me).isInCooldown);
+        Assert.IsType<S_Assassin_ShadowSwitch>(Slot(2));
+        me.AddUltimatePoints(50);
+        Engine.Run(5.5f);
+        Assert.Equal(0, me.state.ultimatePoints);
+        Engine.Run(1.5f);
+        Assert.Null(his.FindBuff<B_Assassin_UltShadowMark>());
+        me.AddUltimatePoints(500);
+        his.isUntouchable = true;
+        Host(KeyCode.R, 0.05f, me.characterCenter);
+        Engine.Run(1f);
+        Assert.Equal(0, me.state.ultimatePoints);
+        Assert.Null(his.FindBuff<B_Assassin_UltShadowMark>());
+        NoFaults();
+    }
+}

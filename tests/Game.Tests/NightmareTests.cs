@@ -1,0 +1,185 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+using Characters = TeleportBrawlData.CharactersData.Characters;
+
+// Issue 12: the Nightmare's skills by their keys (LMB dash, RMB wraith form, Shift wall, Q block,
+// R ultimate) against Bob, a Swordsman.
+public class NightmareTests : SkillDuel {
+    S_Nightmare_BasicAttack Dash { get { return me.GetComponent<S_Nightmare_BasicAttack>(); } }
+
+    // The dash aims for 15 frames at the pointer (3 to 8 units), then hits at its end.
+    [Fact]
+    public void TheDashHitsAndKnocksBackAtItsEndAndHasTwoCharges() {
+        Match(Characters.Nightmare, Characters.Swordsman);
+        Approach(5f);
+        int points = me.state.ultimatePoints;
+        float x = me.transform.position.x, bx = his.transform.position.x;
+        Host(KeyCode.Mouse0, 0.8f, his.characterCenter);
+        Assert.Equal(his.maxHealth - 10, his.healthRemaining);
+        Assert.Equal(points + 3, me.state.ultimatePoints);
+        Assert.InRange(me.transform.position.x - x, 4f, 5.5f);
+        Assert.InRange(bx - his.transform.position.x, 4f, 7.5f);
+        Assert.NotNull(his.FindBuff<B_Nightmare_KnockbackStunCheck>());
+        Assert.Equal(new[] { "Cast", "EndEarly" }, ((C_Nightmare)me).dashAnimator.firedTriggers);
+        Engine.Run(0.5f);
+        Assert.Null(his.FindBuff<B_Nightmare_KnockbackStunCheck>());
+        Assert.Null(his.FindBuff<B_NightmareWallStun>());
+        // An aim a unit away still dashes 3; the third press finds no charge.
+        x = me.transform.position.x;
+        Host(KeyCode.Mouse0, 0.8f, me.characterCenter + new Vector2(1, 0));
+        Assert.InRange(me.transform.position.x - x, 2.8f, 3.4f);
+        x = me.transform.position.x;
+        Host(KeyCode.Mouse0, 0.8f, me.characterCenter + new Vector2(5, 0));
+        Assert.Equal(x, me.transform.position.x);
+        Assert.True(Dash.chargesLeft == 0 && Dash.isInCooldown);
+        NoFaults();
+    }
+
+    // A knocked-back enemy that hits an uncrossable wall within 0.5 s takes 10 more and is
+    // stunned 1.2 s; the Unholy Force card gives a dash charge back.
+    [Fact]
+    public void AnEnemyKnockedIntoAWallIsDamagedAndStunnedAndTheCardRefundsADash() {
+        Match(Characters.Nightmare, Characters.Swordsman, 36);
+        Bob("MovementX=1", 2f);
+        me.transform.position = his.transform.position - new Vector3(4, 0);
+        Engine.Run(0.2f);
+        Host(KeyCode.Mouse0, 0.8f, his.characterCenter - new Vector2(0.6f, 0));
+        Assert.Equal(his.maxHealth - 20, his.healthRemaining);
+        Assert.NotNull(his.FindBuff<B_NightmareWallStun>());
+        Assert.True(his.isStunned);
+        Assert.Equal(2, Dash.chargesLeft);
+        Engine.Run(1.2f);
+        Assert.False(his.isStunned);
+        NoFaults();
+    }
+
+    // Held toward the pointer the Nightmare flies through the floor, untouchable; letting go ends
+    // it with 5 damage and a knockback to the enemies within 3.
+    [Fact]
+    public void WraithFormFliesThroughTerrainAndHitsAroundOnExit() {
+        Match(Characters.Nightmare, Characters.Swordsman);
+        Approach(2f);
+        Vector2 down = me.characterCenter + new Vector2(0, -4), up = down + new Vector2(0, 8);
+        Aim(down);
+        Engine.Press(KeyCode.Mouse1);
+        for (int i = 0; i < 30; i++) { Aim(down); Engine.Frame(); }
+        Assert.True(me.transform.position.y < -1.5f && me.isUntouchable && me.state.Untouchable);
+        for (int i = 0; i < 30; i++) { Aim(up); Engine.Frame(); }
+        Engine.Release(KeyCode.Mouse1);
+        Engine.Run(0.6f);
+        Assert.Equal(his.maxHealth - 5, his.healthRemaining);
+        Assert.InRange(Mathf.Abs(his.transform.position.x - me.transform.position.x), 4f, 9f);
+        Assert.False(me.isUntouchable);
+        Assert.True(me.characterController.isLanded && me.transform.position.y >= 0);
+        Assert.True(me.GetComponent<S_Nightmare_WraithForm>().isInCooldown);
+        NoFaults();
+    }
+
+    // Letting go before the flight starts (frame 16) cancels it, at whatever frame (issue 12's
+    // mend: a cancel at frame 10 left the Nightmare untouchable for good).
+    [Fact]
+    public void WraithFormLetGoEarlyIsCancelledWithoutCooldownOrUntouchability() {
+        Match(Characters.Nightmare, Characters.Swordsman);
+        var wraith = me.GetComponent<S_Nightmare_WraithForm>();
+        for (int n = 1; n < 15; n++) {
+            Engine.Press(KeyCode.Mouse1);
+            for (int i = 0; i < n; i++) Engine.Frame();
+            Engine.Release(KeyCode.Mouse1);
+            Engine.Run(0.2f);
+            Assert.False(me.isUntouchable || wraith.isInCooldown || me.skillBeingCast != null, "held " + n);
+        }
+        NoFaults();
+    }
+
+    // A drag places an upright wall at its start; it turns solid 0.4 s later and blocks for 8 s.
+    // Shadow Blockade's card roots (and silences) the enemies beside it while it grows.
+    [Fact]
+    public void TheWallTurnsSolidBlocksAndWithTheCardRootsEnemiesBesideIt() {
+        Match(Characters.Nightmare, Characters.Swordsman, 40);
+        Approach(4f);
+        int side = me.transform.position.x < his.transform.position.x ? -1 : 1;
+        Vector2 at = his.characterCenter + new Vector2(0.6f * side, 0);
+        Host(KeyCode.LeftShift, 0.3f, at, at + new Vector2(0, 2));
+        Engine.Run(0.45f);
+        var wall = Object.FindObjectOfType<P_Nightmare_Wall>();
+        Assert.Equal(at.x, wall.transform.position.x, 1);
+        Assert.False(wall.colliderBox.enabled);
+        Assert.NotNull(his.FindBuff<B_NightmareWallRoot>());
+        Assert.NotNull(his.FindBuff<B_SkillSilence>());
+        Assert.Equal(0f, his.movementVelScale);
+        Engine.Run(1f);
+        Assert.True(wall.colliderBox.enabled);
+        Assert.Null(his.FindBuff<B_NightmareWallRoot>());
+        Bob("MovementX=" + side, 1f);
+        Assert.True((his.transform.position.x - wall.transform.position.x) * side < 0);
+        Engine.Run(7f);
+        Assert.True(wall == null);
+        Bob("MovementX=" + side, 1f);
+        Assert.True((his.transform.position.x - at.x) * side > 0);
+        NoFaults();
+    }
+
+    // A blocked hit costs nothing and gives back a dash charge; with the card the block also heals 6.
+    [Fact]
+    public void ABlockedHitGivesBackADashChargeAndWithTheCardHeals() {
+        Match(Characters.Nightmare, Characters.Swordsman, 35);
+        Approach(1.2f);
+        Dash.ApplyCooldown();
+        me.DealDamage(20, GenericKillers.Killers.Trap);
+        Host(KeyCode.Q, 0.05f, his.characterCenter);
+        Bob("SkillInputID=0 SkillInputType=1 MovementX=" + (me.transform.position.x < his.transform.position.x ? -1 : 1));
+        Bob("", 0.6f);
+        Assert.Equal(me.maxHealth - 14, me.healthRemaining);
+        Assert.Equal(2, Dash.chargesLeft);
+        NoFaults();
+    }
+
+    // The ultimate roots and silences the enemies within 12 for 4 s; a dash on a rooted enemy
+    // stuns him as a wall would.
+    [Fact]
+    public void TheUltimateRootsAndSilencesEnemiesInRangeAndADashThenStuns() {
+        Match(Characters.Nightmare, Characters.Swordsman);
+        me.transform.position = his.transform.position - new Vector3(13, 0);
+        Engine.Run(0.2f);
+        me.AddUltimatePoints(500);
+        Host(KeyCode.R, 0.05f, me.characterCenter);
+        Engine.Run(1.3f);
+        Assert.Null(his.FindBuff<B_NightmareUltRoot>());
+        Approach(5f);
+        me.AddUltimatePoints(500);
+        Host(KeyCode.R, 0.05f, me.characterCenter);
+        Engine.Run(1.3f);
+        Assert.NotNull(his.FindBuff<B_NightmareUltRoot>());
+        Assert.NotNull(his.FindBuff<B_SkillSilence>());
+        float x = his.transform.position.x;
+        Bob("MovementX=1 Jump=1", 0.5f);
+        Assert.Equal(x, his.transform.position.x);
+        Host(KeyCode.Mouse0, 0.8f, his.characterCenter);
+        Assert.NotNull(his.FindBuff<B_NightmareWallStun>());
+        Assert.Equal(his.maxHealth - 20, his.healthRemaining);
+        Engine.Run(3f);
+        Assert.Null(his.FindBuff<B_NightmareUltRoot>());
+        Assert.Equal(1f, his.movementVelScale);
+        NoFaults();
+    }
+}
+
+// Issue 12's mend of C_Nightmare.VerticalCollisionEnter: landing on a moving platform parents the
+// Nightmare to it like everyone else, so the DominionTest elevator carries it up.
+public class NightmareElevatorTests : MapTest {
+    [Fact]
+    public void TheElevatorCarriesTheNightmare() {
+        Play(6, (int)Characters.Nightmare, "Ana");
+        CharacterBase me = CharOf(null);
+        Assert.IsType<C_Nightmare>(me);
+        Elevator elevator = Object.FindObjectOfType<Elevator>();
+        while (elevator.transform.position.y > elevator.point1.position.y + 0.01f) Do("wait 0.1");
+        Place(me, -16, elevator.transform.position.y + 0.25f);
+        Do("wait 0.2");
+        float height = me.transform.position.y - elevator.transform.position.y;
+        while (elevator.transform.position.y < elevator.point2.position.y - 0.01f) Do("wait 0.1");
+        Assert.Equal(elevator.transform.position.y + height, me.transform.position.y, 1);
+    }
+}

@@ -1,0 +1,316 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using Bolt;
+using Bolt.StandIn;
+using UdpKit;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+using Characters = TeleportBrawlData.CharactersData.Characters;
+
+// A Free For All round on "City Outskirts" for the Sniper and Nightmare skills: the host plays one of
+// them with keys and mouse, the remote player Bob (whose commands go through the loopback each tick)
+// stands in as the target or plays the other side.
+public abstract class SkillDuel : GameTest {
+    protected BoltConnection bob;
+    protected CharacterBase me, his;
+    string bobsInput = "";
+
+    protected void Match(Characters mine, Characters bobs, params int[] myCards) { Match(1, mine, bobs, myCards); }
+
+    protected void Match(int mode, Characters mine, Characters bobs, params int[] myCards) {
+        Start();
+        UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Menu/CanvasManager"));
+        Scenes.MenuMusic();
+        BoltLauncher.StartServer(new UdpEndPoint(UdpIPv4Address.Any, 15937));
+        Manager.CreatePlayerManagerForHost();
+        bob = Loopback.Connect(new ConnectToken { playerName = "Bob", password = "", gameVersion = GameData.gameVersion }).connection;
+        Manager.CreatePlayerManagerForConnection(bob);
+        BoltNetwork.LoadScene("City Outskirts", new MapLoadToken { gameModeID = mode });
+        var loaded = SetPlayerStateEvent.Create(GlobalTargets.OnlyServer, ReliabilityModes.ReliableOrdered);
+        loaded.state = (int)PlayerManager.status.finishedLoading;
+        Loopback.Raise(bob, loaded);
+        Engine.Run(1.5f);
+        var loadout = new PlayerData.LoadoutData(mine);
+        myCards.CopyTo(loadout.cards, 0);
+        PlayerManager.my.SetCharacterSelection(loadout);
+        var choose = ChooseCharacterEvent.Create(GlobalTargets.OnlyServer, ReliabilityModes.ReliableOrdered);
+        var token = new CharacterSelectionToken();
+        token.SetToken(new PlayerData.LoadoutData(bobs));
+        choose.characterSelectionToken = token;
+        Loopback.Raise(bob, choose);
+        Engine.Run(7f);
+        me = PlayerManager.my.playerCharacter;
+        his = Manager.singleton.FindPlayerManagerByConnection(bob).playerCharacter;
+        Engine.FixedTick += SendBobsInput;
+        Assert.True(GameModeBase.singleton.roundPlaying);
+    }
+
+    void SendBobsInput() {
+        if (his == null || his.entity.controller != bob) return;
+        var cmd = CharacterCommands.Create();
+        cmd.SkillInputID = -1;
+        foreach (var pair in bobsInput.Split(' ', StringSplitOptions.RemoveEmptyEntries)) {
+            string[] kv = pair.Split('=');
+            var p = typeof(ICharacterCommandsInput).GetProperty(kv[0]);
+            if (p.PropertyType == typeof(Vector3)) {
+                float[] v = kv[1].Split(',').Select(s => float.Parse(s, CultureInfo.InvariantCulture)).ToArray();
+                p.SetValue(cmd, new Vector3(v[0], v[1]));
+            } else p.SetValue(cmd, Convert.ChangeType(kv[1], p.PropertyType, CultureInfo.InvariantCulture));
+        }
+        Loopback.QueueInput(bob, his.entity, cmd);
+    }
+
+    // Bob's command ("Field=value ..." of ICharacterCommandsInput) for one tick or the given seconds.
+    protected void Bob(string input, float seconds = 0) {
+        bobsInput = input;
+        Engine.Run(Math.Max(seconds, 1f / 60));
+        bobsInput = "";
+    }
+    protected static string At(Vector2 p) { return FormattableString.Invariant($"{p.x},{p.y}"); }
+
+    // Bob walks until he stands this far from the host.
+    protected void Approach(float distance) {
+        for (int i = 0; i < 600 && Mathf.Abs(his.transform.position.x - me.transform.position.x) > distance; i++)
+            Bob("MovementX=" + (me.transform.position.x < his.transform.position.x ? -1 : 1));
+        Bob("", 0.1f);
+    }
+
+    protected static void Aim(Vector2 at) { Engine.mousePosition = Camera.main.WorldToScreenPoint(at); }
+
+    // The host holds a key for the given seconds with the pointer kept on a world point (the
+    // camera follows the pointer), or dragged from it to a second one.
+    protected static void Host(KeyCode key, float seconds, Vector2 aim, Vector2? to = null) {
+        Aim(aim);
+        Engine.Press(key);
+        Engine.Frame();
+        for (float t = 0; t < seconds; t += Engine.frameStep) {
+            Aim(to ?? aim);
+            Engine.Frame();
+        }
+        Engine.Release(key);
+        Engine.Frame();
+    }
+
+    public override void Dispose() {
+        Engine.FixedTick -= SendBobsInput;
+        base.Dispose();
+    }
+
+    // Values rounded to three places, for comparing several at once.
+    protected static string F(params float[] v) { return string.Join(" ", v.Select(x => x.ToString("0.###", CultureInfo.InvariantCulture))); }
+
+    protected static void NoFaults() { Assert.True(Engine.exceptions.Count == 0, string.Join("\n", Engine.exceptions)); }
+}
+
+// Issue 12: the Sniper's skills by their keys (LMB beam, RMB eagle vision, Shift gravity blast,
+// Q block, double jump flight, R ultimate).
+public class SniperTests : SkillDuel {
+    static readonly Vector2 Right = new Vector2(2, 0);
+    S_Sniper_BasicAttack Beam { get { return me.GetComponent<S_Sniper_BasicAttack>(); } }
+    int Rings { get { return ((C_Sniper)me).ringAnims.Count(r => r.gameObject.activeSelf); } }
+
+    // Beams dragged from Bob to his right, one after the other.
+    void Shoot(int shots) {
+        for (int i = 0; i < shots; i++) {
+            Host(KeyCode.Mouse0, 0.2f, his.characterCenter, his.characterCenter + Right);
+            Engine.Run(0.8f);
+        }
+    }
+
+    // A drag from a point fires a beam from there along the drag. Each shot spends one of three
+    // charges and restarts the 3 s refill, which brings all of them back at once.
+    [Fact]
+    public void TheBeamHitsWhereTheDragStartsAndItsThreeChargesComeBackTogether() {
+        Match(Characters.Sniper, Characters.Swordsman);
+        Approach(6f);
+        int points = me.state.ultimatePoints;
+        float x = his.transform.position.x;
+        Shoot(1);
+        Assert.Equal(his.maxHealth - 15, his.healthRemaining);
+        Assert.InRange(his.transform.position.x - x, 0.6f, 0.75f);
+        Assert.Equal(points + 4, me.state.ultimatePoints);
+        Assert.Equal((2, 2, 2), (Beam.chargesLeft, me.state.ExtraState, Rings));
+        // A drag shorter than a unit fires nothing.
+        Host(KeyCode.Mouse0, 0.2f, his.characterCenter, his.characterCenter + Right / 4);
+        Engine.Run(0.5f);
+        Assert.Equal(2, Beam.chargesLeft);
+        Shoot(2);
+        Assert.Equal((0, 0, true), (Beam.chargesLeft, Rings, Beam.isInCooldown));
+        Shoot(1);
+        Assert.Equal(his.maxHealth - 45, his.healthRemaining);
+        Engine.Run(0.9f);
+        Assert.Equal(0, Beam.chargesLeft);
+        Engine.Run(0.3f);
+        Assert.Equal((3, 3, false), (Beam.chargesLeft, Rings, Beam.isInCooldown));
+        NoFaults();
+    }
+
+    // Concentrated Beam +15 %, Astral Transfer -10 % and a speed-up on a hit: 15 x 1.05 = 16.
+    [Fact]
+    public void TheBeamCardsScaleItsDamageAndTheSpeedCardHastensTheSniperOnAHit() {
+        Match(Characters.Sniper, Characters.Swordsman, 28, 29);
+        Approach(6f);
+        Host(KeyCode.Mouse0, 0.2f, his.characterCenter, his.characterCenter + Right);
+        Engine.Run(0.8f);
+        Assert.Equal(his.maxHealth - 16, his.healthRemaining);
+        Assert.NotNull(me.FindBuff<B_Sniper_HitSpeed>());
+        Assert.Equal(1.3f, me.movementVelScale, 3);
+        Engine.Run(2f);
+        Assert.Equal(1f, me.movementVelScale, 3);
+        NoFaults();
+    }
+
+    // In a team mode the beam is refused from inside the own spawn area and into the enemy one.
+    [Fact]
+    public void TheBeamIsRefusedFromTheOwnAndIntoTheEnemySpawnAreaInTeamModes() {
+        Match(2, Characters.Sniper, Characters.Swordsman);
+        var areas = MapInfo.singleton.teamSpawnAreas;
+        Vector2 open = new Vector2(0, 1), enemy = areas[me.enemyTeam].transform.position;
+        Assert.True(me.isInsideSpawnArea);
+        Host(KeyCode.Mouse0, 0.2f, open, open + Right);
+        Assert.Equal(3, Beam.chargesLeft);
+        me.transform.position = new Vector2(0, 0);
+        Engine.Run(0.2f);
+        Host(KeyCode.Mouse0, 0.2f, enemy, enemy + Right);
+        Host(KeyCode.Mouse0, 0.2f, open, enemy);
+        Assert.Equal(3, Beam.chargesLeft);
+        Host(KeyCode.Mouse0, 0.2f, open, open + Right);
+        Assert.Equal(2, Beam.chargesLeft);
+        NoFaults();
+    }
+
+    [Fact]
+    public void EagleVisionWidensTheViewAndShowsInsideBuildingsForFourSeconds() {
+        Match(Characters.Sniper, Characters.Swordsman);
+        float normal = DynamicCamera.singleton.maxOffset;
+        Host(KeyCode.Mouse1, 0.3f, me.characterCenter);
+        Assert.NotNull(me.FindBuff<B_Sniper_EagleVision>());
+        Assert.Equal(normal * 3, DynamicCamera.singleton.maxOffset, 3);
+        Assert.True(BuildingArea.clearVision && ((C_Sniper)me).eaglevisionEffect.activeSelf);
+        Engine.Run(4f);
+        Assert.Equal(normal, DynamicCamera.singleton.maxOffset, 3);
+        Assert.False(BuildingArea.clearVision || ((C_Sniper)me).eaglevisionEffect.activeSelf);
+        NoFaults();
+    }
+
+    // The blast hits around its point; the field it leaves slows (and with Silence Field silences)
+    // the enemies inside for 4 s.
+    [Fact]
+    public void TheGravityBlastDamagesAroundAndLeavesAFieldThatSlowsEnemiesInsideIt() {
+        Match(Characters.Sniper, Characters.Swordsman, 31);
+        Approach(6f);
+        int points = me.state.ultimatePoints;
+        Host(KeyCode.LeftShift, 0.05f, his.characterCenter + new Vector2(1, 0));
+        Engine.Run(0.4f);
+        Assert.Equal(his.maxHealth - 10, his.healthRemaining);
+        Assert.Equal(points + 3, me.state.ultimatePoints);
+        Assert.Equal(12f, me.GetComponent<S_Sniper_GravityExplode>().cooldownTime);
+        var field = Assert.Single(UnityEngine.Object.FindObjectsOfType<SniperSlowField>());
+        Assert.NotNull(his.FindBuff<B_SkillSilence>());
+        Assert.Equal("0.4 0.4 2", F(his.movementVelScale, his.gravityScaleModifier, his.jumpVel));
+        Bob("MovementX=-1", 1f);
+        Assert.Null(his.FindBuff<B_Sniper_GravitySlow>());
+        Assert.Equal("1 1", F(his.movementVelScale, his.gravityScaleModifier));
+        Engine.Run(3f);
+        Assert.True(field == null);
+        Assert.Contains(UnityEngine.Object.FindObjectsOfType<DelayedEffectDestory>(), e => e.name.StartsWith("SlowFieldEnd"));
+        NoFaults();
+    }
+
+    // Issue 12: the gravity-up buff ends by taking back its own 0.4, not by setting gravity to 1.
+    [Fact]
+    public void GravityUpEndsWithoutUndoingTheFieldsSlow() {
+        Match(Characters.Sniper, Characters.Swordsman);
+        Approach(6f);
+        Host(KeyCode.LeftShift, 0.05f, his.characterCenter);
+        Engine.Run(0.3f);
+        his.AddBuff<B_Sniper_GravityUP>(me);
+        Assert.Equal(0.8f, his.gravityScaleModifier, 3);
+        his.FindBuff<B_Sniper_GravityUP>().DetachBuff();
+        Engine.Frame();
+        Assert.Equal(0.4f, his.gravityScaleModifier, 3);
+        NoFaults();
+    }
+
+    // A hit on the block does nothing to the Sniper and resets the blast's cooldown; the host sees
+    // the block effect react.
+    [Fact]
+    public void ABlockedHitResetsTheBlastCooldown() {
+        Match(Characters.Sniper, Characters.Swordsman);
+        Approach(1.2f);
+        Host(KeyCode.LeftShift, 0.05f, me.characterCenter + new Vector2(0, 4));
+        Engine.Run(0.5f);
+        Assert.True(me.GetComponent<S_Sniper_GravityExplode>().isInCooldown);
+        int hp = me.healthRemaining;
+        Host(KeyCode.Q, 0.05f, his.characterCenter);
+        Bob("SkillInputID=0 SkillInputType=1 MovementX=" + (me.transform.position.x < his.transform.position.x ? -1 : 1));
+        Bob("", 0.5f);
+        Assert.Equal(hp, me.healthRemaining);
+        Assert.False(me.GetComponent<S_Sniper_GravityExplode>().isInCooldown);
+        Assert.Contains(me.GetComponent<S_Sniper_Block>().blockAnimator.firedTriggers, t => t.StartsWith("Hit"));
+        NoFaults();
+    }
+
+    // A second jump press within half a second flies (up and down freely) while held and energy
+    // lasts: 5 s of flight, refilled over 6 s after 1.5 s.
+    [Fact]
+    public void ADoubleTapFliesWhileEnergyLastsAndTheEnergyRefills() {
+        Match(Characters.Sniper, Characters.Swordsman);
+        var energy = me.GetComponent<S_FlyingPassive>();
+        void Tap() { Engine.Press(KeyCode.Space); Engine.Frame(); Engine.Release(KeyCode.Space); }
+        Tap();
+        Engine.Run(0.6f);
+        Tap();
+        Engine.Run(0.1f);
+        Assert.False(((C_Sniper)me).isFlying);
+        Engine.Run(1f);
+        Tap();
+        Engine.Run(0.2f);
+        Engine.Press(KeyCode.Space);
+        Engine.Run(0.05f);
+        Assert.True(((C_Sniper)me).isFlying && ((C_Sniper)me).airEffect.activeSelf);
+        float y = me.transform.position.y;
+        Engine.Press(KeyCode.W);
+        Engine.Run(1f);
+        Engine.Release(KeyCode.W);
+        Assert.InRange(me.transform.position.y - y, 6f, 8f);
+        Assert.Equal(0.8f, energy.energy, 1);
+        Engine.Run(4.5f);
+        Assert.Equal(0f, energy.energy);
+        Assert.False(((C_Sniper)me).isFlying);
+        Engine.Release(KeyCode.Space);
+        Engine.Run(1.5f);
+        Assert.True(me.characterController.isLanded);
+        Engine.Run(3f);
+        Assert.InRange(energy.energy, 0.4f, 0.6f);
+        NoFaults();
+    }
+
+    // Hellfire Blizzard: 8 s in place with unlimited beams; the other keyed skills are off.
+    [Fact]
+    public void TheUltimateHoldsTheSniperInPlaceWithUnlimitedBeamsForEightSeconds() {
+        Match(Characters.Sniper, Characters.Swordsman);
+        Approach(6f);
+        me.AddUltimatePoints(500);
+        Host(KeyCode.R, 0.05f, me.characterCenter);
+        Engine.Run(1f);
+        var sniper = (C_Sniper)me;
+        Assert.True(sniper.ultimateActive && me.FindBuff<B_HellfireBlizzard>() != null);
+        Assert.Equal((4, 3, 0f), (me.state.ExtraState, Rings, me.movementVelScale));
+        Assert.True(me.characterSkills[1].isDisabled && me.characterSkills[3].isDisabled && me.characterSkills[4].isDisabled);
+        float y = me.transform.position.y;
+        Engine.Press(KeyCode.Space);
+        Engine.Run(0.3f);
+        Engine.Release(KeyCode.Space);
+        Assert.Equal(y, me.transform.position.y);
+        Shoot(5);
+        Assert.Equal(his.maxHealth - 75, his.healthRemaining);
+        Engine.Run(5f);
+        Assert.False(sniper.ultimateActive || me.characterSkills[1].isDisabled);
+        Assert.Equal((3, 3, 1f), (Beam.maxSkillCharge, me.state.ExtraState, me.movementVelScale));
+        NoFaults();
+    }
+}
+
