@@ -6,8 +6,9 @@ public static class BuffController
 {
     public static class buffType
     {
-        // A gravity mine blast gives allies B_Sniper_HitSpeed's short speed-up and enemies
-        // B_Sniper_GravityUP's heavier gravity.
+        // Read only by P_Sniper_GravityMine, whose skill no Sniper slot holds. Enemies get
+        // B_Sniper_GravityUP, the one gravity buff nothing else applies; allies a guess,
+        // B_Sniper_HitSpeed.
         public const int roundGravityMineAlly = 37;
         public const int roundGravityMineEnemy = 15;
     }

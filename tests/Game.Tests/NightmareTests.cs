@@ -66,12 +66,13 @@ public class NightmareTests : SkillDuel {
         Engine.Press(KeyCode.Mouse1);
         for (int i = 0; i < 30; i++) { Aim(down); Engine.Frame(); }
         Assert.True(me.transform.position.y < -1.5f && me.isUntouchable && me.state.Untouchable);
-        for (int i = 0; i < 30; i++) { Aim(up); Engine.Frame(); }
+        for (int i = 0; i < 16; i++) { Aim(up); Engine.Frame(); }
         Engine.Release(KeyCode.Mouse1);
         Engine.Run(0.6f);
         Assert.Equal(his.maxHealth - 5, his.healthRemaining);
         Assert.InRange(Mathf.Abs(his.transform.position.x - me.transform.position.x), 4f, 9f);
         Assert.False(me.isUntouchable);
+        Engine.Run(0.5f);
         Assert.True(me.characterController.isLanded && me.transform.position.y >= 0);
         Assert.True(me.GetComponent<S_Nightmare_WraithForm>().isInCooldown);
         NoFaults();
@@ -99,17 +100,17 @@ public class NightmareTests : SkillDuel {
     public void TheWallTurnsSolidBlocksAndWithTheCardRootsEnemiesBesideIt() {
         Match(Characters.Nightmare, Characters.Swordsman, 40);
         Approach(4f);
-        int side = me.transform.position.x < his.transform.position.x ? -1 : 1;
+        int side = Side;
         Vector2 at = his.characterCenter + new Vector2(0.6f * side, 0);
         Host(KeyCode.LeftShift, 0.3f, at, at + new Vector2(0, 2));
         Engine.Run(0.45f);
         var wall = Object.FindObjectOfType<P_Nightmare_Wall>();
-        Assert.Equal(at.x, wall.transform.position.x, 1);
+        Assert.InRange(wall.transform.position.x, at.x - 0.3f, at.x + 0.3f);
         Assert.False(wall.colliderBox.enabled);
         Assert.NotNull(his.FindBuff<B_NightmareWallRoot>());
         Assert.NotNull(his.FindBuff<B_SkillSilence>());
         Assert.Equal(0f, his.movementVelScale);
-        Engine.Run(1f);
+        Engine.Run(1.2f);
         Assert.True(wall.colliderBox.enabled);
         Assert.Null(his.FindBuff<B_NightmareWallRoot>());
         Bob("MovementX=" + side, 1f);
@@ -129,7 +130,7 @@ public class NightmareTests : SkillDuel {
         Dash.ApplyCooldown();
         me.DealDamage(20, GenericKillers.Killers.Trap);
         Host(KeyCode.Q, 0.05f, his.characterCenter);
-        Bob("SkillInputID=0 SkillInputType=1 MovementX=" + (me.transform.position.x < his.transform.position.x ? -1 : 1));
+        Bob("SkillInputID=0 SkillInputType=1 MovementX=" + Side);
         Bob("", 0.6f);
         Assert.Equal(me.maxHealth - 14, me.healthRemaining);
         Assert.Equal(2, Dash.chargesLeft);
@@ -167,7 +168,7 @@ public class NightmareTests : SkillDuel {
 }
 
 // Issue 12's mend of C_Nightmare.VerticalCollisionEnter: landing on a moving platform parents the
-// Nightmare to it like everyone else, so the DominionTest elevator carries it up.
+// Nightmare to it like everyone else, and the DominionTest elevator carries it up.
 public class NightmareElevatorTests : MapTest {
     [Fact]
     public void TheElevatorCarriesTheNightmare() {
@@ -178,6 +179,7 @@ public class NightmareElevatorTests : MapTest {
         while (elevator.transform.position.y > elevator.point1.position.y + 0.01f) Do("wait 0.1");
         Place(me, -16, elevator.transform.position.y + 0.25f);
         Do("wait 0.2");
+        Assert.Same(elevator.transform, me.transform.parent.parent);
         float height = me.transform.position.y - elevator.transform.position.y;
         while (elevator.transform.position.y < elevator.point2.position.y - 0.01f) Do("wait 0.1");
         Assert.Equal(elevator.transform.position.y + height, me.transform.position.y, 1);

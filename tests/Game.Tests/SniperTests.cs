@@ -9,9 +9,9 @@ using UnityEngine.StandIn;
 using Xunit;
 using Characters = TeleportBrawlData.CharactersData.Characters;
 
-// A Free For All round on "City Outskirts" for the Sniper and Nightmare skills: the host plays one of
-// them with keys and mouse, the remote player Bob (whose commands go through the loopback each tick)
-// stands in as the target or plays the other side.
+// A round on "City Outskirts" (Free For All unless a mode is given) for the Sniper and Nightmare
+// skills: the host plays with keys and mouse, the remote player Bob sends his commands through the
+// loopback every network tick, as CharacterTests does.
 public abstract class SkillDuel : GameTest {
     protected BoltConnection bob;
     protected CharacterBase me, his;
@@ -53,27 +53,23 @@ public abstract class SkillDuel : GameTest {
         cmd.SkillInputID = -1;
         foreach (var pair in bobsInput.Split(' ', StringSplitOptions.RemoveEmptyEntries)) {
             string[] kv = pair.Split('=');
-            var p = typeof(ICharacterCommandsInput).GetProperty(kv[0]);
-            if (p.PropertyType == typeof(Vector3)) {
-                float[] v = kv[1].Split(',').Select(s => float.Parse(s, CultureInfo.InvariantCulture)).ToArray();
-                p.SetValue(cmd, new Vector3(v[0], v[1]));
-            } else p.SetValue(cmd, Convert.ChangeType(kv[1], p.PropertyType, CultureInfo.InvariantCulture));
+            typeof(ICharacterCommandsInput).GetProperty(kv[0]).SetValue(cmd, int.Parse(kv[1]));
         }
         Loopback.QueueInput(bob, his.entity, cmd);
     }
 
-    // Bob's command ("Field=value ..." of ICharacterCommandsInput) for one tick or the given seconds.
+    // Bob's command ("Field=n ..." of ICharacterCommandsInput) for one tick or the given seconds.
     protected void Bob(string input, float seconds = 0) {
         bobsInput = input;
         Engine.Run(Math.Max(seconds, 1f / 60));
         bobsInput = "";
     }
-    protected static string At(Vector2 p) { return FormattableString.Invariant($"{p.x},{p.y}"); }
 
-    // Bob walks until he stands this far from the host.
+    // The side of Bob the host is on (a MovementX); Bob walks that way until this far from him.
+    protected int Side { get { return me.transform.position.x < his.transform.position.x ? -1 : 1; } }
     protected void Approach(float distance) {
         for (int i = 0; i < 600 && Mathf.Abs(his.transform.position.x - me.transform.position.x) > distance; i++)
-            Bob("MovementX=" + (me.transform.position.x < his.transform.position.x ? -1 : 1));
+            Bob("MovementX=" + Side);
         Bob("", 0.1f);
     }
 
@@ -98,7 +94,7 @@ public abstract class SkillDuel : GameTest {
         base.Dispose();
     }
 
-    // Values rounded to three places, for comparing several at once.
+    // Values rounded to three places, to compare several at once.
     protected static string F(params float[] v) { return string.Join(" ", v.Select(x => x.ToString("0.###", CultureInfo.InvariantCulture))); }
 
     protected static void NoFaults() { Assert.True(Engine.exceptions.Count == 0, string.Join("\n", Engine.exceptions)); }
@@ -196,7 +192,7 @@ public class SniperTests : SkillDuel {
     }
 
     // The blast hits around its point; the field it leaves slows (and with Silence Field silences)
-    // the enemies inside for 4 s.
+    // the enemies inside for 4 s. Issue 12: a gravity-up ending meanwhile takes back only its 0.4.
     [Fact]
     public void TheGravityBlastDamagesAroundAndLeavesAFieldThatSlowsEnemiesInsideIt() {
         Match(Characters.Sniper, Characters.Swordsman, 31);
@@ -210,27 +206,17 @@ public class SniperTests : SkillDuel {
         var field = Assert.Single(UnityEngine.Object.FindObjectsOfType<SniperSlowField>());
         Assert.NotNull(his.FindBuff<B_SkillSilence>());
         Assert.Equal("0.4 0.4 2", F(his.movementVelScale, his.gravityScaleModifier, his.jumpVel));
+        his.AddBuff<B_Sniper_GravityUP>(me);
+        Assert.Equal("0.8", F(his.gravityScaleModifier));
+        his.FindBuff<B_Sniper_GravityUP>().DetachBuff();
+        Engine.Frame();
+        Assert.Equal("0.4", F(his.gravityScaleModifier));
         Bob("MovementX=-1", 1f);
         Assert.Null(his.FindBuff<B_Sniper_GravitySlow>());
         Assert.Equal("1 1", F(his.movementVelScale, his.gravityScaleModifier));
         Engine.Run(3f);
         Assert.True(field == null);
         Assert.Contains(UnityEngine.Object.FindObjectsOfType<DelayedEffectDestory>(), e => e.name.StartsWith("SlowFieldEnd"));
-        NoFaults();
-    }
-
-    // Issue 12: the gravity-up buff ends by taking back its own 0.4, not by setting gravity to 1.
-    [Fact]
-    public void GravityUpEndsWithoutUndoingTheFieldsSlow() {
-        Match(Characters.Sniper, Characters.Swordsman);
-        Approach(6f);
-        Host(KeyCode.LeftShift, 0.05f, his.characterCenter);
-        Engine.Run(0.3f);
-        his.AddBuff<B_Sniper_GravityUP>(me);
-        Assert.Equal(0.8f, his.gravityScaleModifier, 3);
-        his.FindBuff<B_Sniper_GravityUP>().DetachBuff();
-        Engine.Frame();
-        Assert.Equal(0.4f, his.gravityScaleModifier, 3);
         NoFaults();
     }
 
@@ -245,7 +231,7 @@ public class SniperTests : SkillDuel {
         Assert.True(me.GetComponent<S_Sniper_GravityExplode>().isInCooldown);
         int hp = me.healthRemaining;
         Host(KeyCode.Q, 0.05f, his.characterCenter);
-        Bob("SkillInputID=0 SkillInputType=1 MovementX=" + (me.transform.position.x < his.transform.position.x ? -1 : 1));
+        Bob("SkillInputID=0 SkillInputType=1 MovementX=" + Side);
         Bob("", 0.5f);
         Assert.Equal(hp, me.healthRemaining);
         Assert.False(me.GetComponent<S_Sniper_GravityExplode>().isInCooldown);
