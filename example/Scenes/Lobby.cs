@@ -12,8 +12,7 @@ public static partial class Scenes {
     }
 
     static void HostGameScene() {
-        MenuMusic();
-        GameObject canvas = Root("Canvas");
+        GameObject canvas = MenuCanvas();
         HostServerMenu menu = canvas.AddComponent<HostServerMenu>();
         menu.portInputField = Add<InputField>(canvas, "Port");
         menu.sessionNameField = Add<InputField>(canvas, "SessionName");
@@ -26,8 +25,7 @@ public static partial class Scenes {
     }
 
     static void GameBrowserScene() {
-        MenuMusic();
-        GameObject canvas = Root("Canvas");
+        GameObject canvas = MenuCanvas();
         JoinServerMenu menu = canvas.AddComponent<JoinServerMenu>();
         menu.ipInputField = Add<InputField>(canvas, "Ip");
         menu.portInputField = Add<InputField>(canvas, "Port");

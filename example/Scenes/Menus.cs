@@ -11,8 +11,7 @@ public static partial class Scenes {
     }
 
     static void MultiplayerMenu() {
-        MenuMusic();
-        GameObject canvas = Root("Canvas");
+        GameObject canvas = MenuCanvas();
         MultiplayerMenu menu = canvas.AddComponent<MultiplayerMenu>();
         menu.canvasManagerPrefab = Resources.Load<GameObject>("Menu/CanvasManager");
         menu.playerNameInput = Add<InputField>(canvas, "PlayerName");
@@ -34,8 +33,7 @@ public static partial class Scenes {
     }
 
     static void LoadoutMenu() {
-        MenuMusic();
-        GameObject canvas = Root("Canvas");
+        GameObject canvas = MenuCanvas();
         GameObject root = new GameObject("LoadoutMenu");
         root.transform.SetParent(canvas.transform);
         LoadoutMenu menu = root.AddComponent<LoadoutMenu>();

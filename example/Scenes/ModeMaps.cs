@@ -1,6 +1,4 @@
-using System.Reflection;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 
@@ -17,13 +15,13 @@ public static partial class Scenes {
     static void DominionTest() {
         GameObject map = ModeMap(30, "ScoreCanvas", out MapInfo info);
         // A pit with a kill zone at its bottom, bridged by a breakable pad.
-        ModeBox(map, "Floor", MapInfo.floorLayerID, new Vector2(-8.5f, -0.5f), new Vector2(45, 1));
-        ModeBox(map, "FloorRight", MapInfo.floorLayerID, new Vector2(23.5f, -0.5f), new Vector2(15, 1));
-        ModeBox(map, "PitBottom", MapInfo.floorLayerID, new Vector2(15, -5.5f), new Vector2(2, 1));
+        Box(map, "Floor", MapInfo.floorLayerID, new Vector2(-8.5f, -0.5f), new Vector2(45, 1));
+        Box(map, "FloorRight", MapInfo.floorLayerID, new Vector2(23.5f, -0.5f), new Vector2(15, 1));
+        Box(map, "PitBottom", MapInfo.floorLayerID, new Vector2(15, -5.5f), new Vector2(2, 1));
         ModePlace(map, "KillZone", 15, -3);
         ModePlace(map, "BreakablePad", 15, -0.25f);
-        ModeBox(map, "LeftPlatform", MapInfo.oneWayPlatformLayerID, new Vector2(-10, 3), new Vector2(6, 0.5f));
-        ModeBox(map, "RightPlatform", MapInfo.oneWayPlatformLayerID, new Vector2(10, 3), new Vector2(6, 0.5f));
+        Box(map, "LeftPlatform", MapInfo.oneWayPlatformLayerID, new Vector2(-10, 3), new Vector2(6, 0.5f));
+        Box(map, "RightPlatform", MapInfo.oneWayPlatformLayerID, new Vector2(10, 3), new Vector2(6, 0.5f));
         ModePlace(map, "PowerUpSpawner", -10, 3.25f);
         ModePlace(map, "PowerUpSpawner", 10, 3.25f);
         ModePlace(map, "CapturePoint", 0, 5);
@@ -37,22 +35,22 @@ public static partial class Scenes {
         ModePlace(map, "TeleportPad", 19, 0.1f).transform.Find("Destination").position = new Vector2(0, 6.5f);
         ModePlace(map, "SpawnBlock", -22, 3);
         ModePlace(map, "SpawnBlock", 22, 3);
-        ModeValidate(ModePlace(map, "Building", 6, 1.5f).GetComponent<BuildingArea>());
+        Validate(ModePlace(map, "Building", 6, 1.5f).GetComponent<BuildingArea>());
         ModePlace(map, "Background/Space", 0, 10).GetComponent<BackgroungEntitySpace>().UpdateFields();
         ModeOpen(map, info);
     }
 
     static void PayloadOnly() {
         GameObject map = ModeMap(30, "PayloadCanvas", out MapInfo info);
-        ModeBox(map, "Floor", MapInfo.floorLayerID, new Vector2(0, -0.5f), new Vector2(62, 1));
+        Box(map, "Floor", MapInfo.floorLayerID, new Vector2(0, -0.5f), new Vector2(62, 1));
         // The walkway's door opens at the first checkpoint.
-        ModeBox(map, "Walkway", MapInfo.oneWayPlatformLayerID, new Vector2(-8, 6), new Vector2(12, 0.5f));
-        ModeBox(map, "Door", MapInfo.uncrossableWallLayerID, new Vector2(-8, 7.5f), new Vector2(0.5f, 3));
+        Box(map, "Walkway", MapInfo.oneWayPlatformLayerID, new Vector2(-8, 6), new Vector2(12, 0.5f));
+        Box(map, "Door", MapInfo.uncrossableWallLayerID, new Vector2(-8, 7.5f), new Vector2(0.5f, 3));
         OnlyPayload payload = ModePlace(map, "OnlyPayload", 0, 0).GetComponentInChildren<OnlyPayload>(true);
         payload.blueSpawn = map.transform.Find("BlueSpawn").gameObject;
         payload.redSpawn = map.transform.Find("RedSpawn").gameObject;
         // The spawns' places: blue's first, blue's after the first checkpoint, red's.
-        payload.spawnTransforms = new[] { ModePoint(map, "BlueStart", new Vector2(-26, 2.5f)), ModePoint(map, "BlueForward", new Vector2(-12, 2.5f)), ModePoint(map, "RedStart", new Vector2(26, 2.5f)) };
+        payload.spawnTransforms = new[] { Point(map, "BlueStart", new Vector2(-26, 2.5f)), Point(map, "BlueForward", new Vector2(-12, 2.5f)), Point(map, "RedStart", new Vector2(26, 2.5f)) };
         payload.doorColliders = new[] { map.transform.Find("Door").GetComponent<BoxCollider2D>() };
         payload.payloadIndicator = map.transform.Find("PayloadCanvas/PayloadIndicator").GetComponent<Slider>();
         ModePlace(map, "Airship", 5, 0);
@@ -61,9 +59,9 @@ public static partial class Scenes {
 
     static void CapturePointOnly() {
         GameObject map = ModeMap(20, "ScoreCanvas", out MapInfo info);
-        ModeBox(map, "Floor", MapInfo.floorLayerID, new Vector2(0, -0.5f), new Vector2(42, 1));
-        ModeBox(map, "LeftPlatform", MapInfo.oneWayPlatformLayerID, new Vector2(-8, 3), new Vector2(6, 0.5f));
-        ModeBox(map, "RightPlatform", MapInfo.oneWayPlatformLayerID, new Vector2(8, 3), new Vector2(6, 0.5f));
+        Box(map, "Floor", MapInfo.floorLayerID, new Vector2(0, -0.5f), new Vector2(42, 1));
+        Box(map, "LeftPlatform", MapInfo.oneWayPlatformLayerID, new Vector2(-8, 3), new Vector2(6, 0.5f));
+        Box(map, "RightPlatform", MapInfo.oneWayPlatformLayerID, new Vector2(8, 3), new Vector2(6, 0.5f));
         ModePlace(map, "CapturePoint1", 0, 0.25f);
         ModeOpen(map, info);
     }
@@ -72,51 +70,33 @@ public static partial class Scenes {
     // mode's canvas, eight default spawns, a spawn object a team (area on it, points under it), the
     // camera. The floor is the caller's.
     static GameObject ModeMap(float halfWidth, string canvas, out MapInfo info) {
-        GameObject map = Root("Map");
-        Add<EventSystem>(map, "EventSystem");
-        ModeBox(map, "LeftWall", MapInfo.uncrossableWallLayerID, new Vector2(-halfWidth - 0.5f, 4), new Vector2(1, 20));
-        ModeBox(map, "RightWall", MapInfo.uncrossableWallLayerID, new Vector2(halfWidth + 0.5f, 4), new Vector2(1, 20));
-        ModeBox(map, "Ceiling", MapInfo.uncrossableWallLayerID, new Vector2(0, 14.5f), new Vector2(halfWidth * 2 + 2, 1));
+        GameObject map = MapRoot();
+        Walls(map, halfWidth, -6, 14);
         ModePlace(map, "UI/" + canvas, 0, 0);
 
-        info = map.AddComponent<MapInfo>();
-        ModeSet(info, "mapLimitsMax", ModePoint(map, "MapLimitsMax", new Vector2(halfWidth, 14)));
-        ModeSet(info, "mapLimitsMin", ModePoint(map, "MapLimitsMin", new Vector2(-halfWidth, -6)));
-        ModeSet(info, "_SuddenDeathPhase1LeftOffset", -halfWidth / 2);
-        ModeSet(info, "_SuddenDeathPhase1RightOffset", halfWidth / 2);
-        Transform spawns = ModePoint(map, "DefaultSpawns", Vector2.zero);
-        for (int i = 0; i < 8; i++) ModePoint(spawns.gameObject, "Spawn" + i, new Vector2((i - 3.5f) * 2.5f, 0.5f));
-        ModeSet(info, "defaultSpawnList", spawns);
+        info = AddMapInfo(map, halfWidth, -6, 14);
+        Transform spawns = Point(map, "DefaultSpawns", Vector2.zero);
+        for (int i = 0; i < 8; i++) Point(spawns.gameObject, "Spawn" + i, new Vector2((i - 3.5f) * 2.5f, 0.5f));
+        SetField(info, "defaultSpawnList", spawns);
         Transform[] teamSpawns = new Transform[2];
         info.teamSpawnAreas = new TeamSpawnArea[2];
         for (int t = 0; t < 2; t++) {
             float x = (t == 0 ? -1 : 1) * (halfWidth - 4);
-            TeamSpawnArea area = info.teamSpawnAreas[t] = Add<TeamSpawnArea>(map, t == 0 ? "BlueSpawn" : "RedSpawn");
-            area.transform.position = new Vector2(x, 2.5f);
-            area.size = new Vector2(3.5f, 2.5f);
-            area.OnValidate();
-            teamSpawns[t] = ModePoint(area.gameObject, "Points", new Vector2(x, 0.5f));
-            for (int i = 0; i < 4; i++) ModePoint(teamSpawns[t].gameObject, "Spawn" + i, new Vector2(x + i - 1.5f, 0.5f));
+            TeamSpawnArea area = info.teamSpawnAreas[t] = SpawnArea(map, t == 0 ? "BlueSpawn" : "RedSpawn", x);
+            teamSpawns[t] = Point(area.gameObject, "Points", new Vector2(x, 0.5f));
+            for (int i = 0; i < 4; i++) Point(teamSpawns[t].gameObject, "Spawn" + i, new Vector2(x + i - 1.5f, 0.5f));
         }
-        ModeSet(info, "TeamsSpawnList", teamSpawns);
-
-        GameObject camera = new GameObject("Main Camera");
-        camera.tag = "MainCamera";
-        camera.transform.SetParent(map.transform);
-        camera.transform.position = new Vector2(0, 6);
-        camera.AddComponent<Camera>();
-        camera.AddComponent<AudioListener>();
-        ModeValidate(camera.AddComponent<DynamicCamera>());
-        camera.AddComponent<SpectatorController>();
+        SetField(info, "TeamsSpawnList", teamSpawns);
+        MainCamera(map);
         return map;
     }
 
     // MapInfo's bounds and spawns, then the map's Awakes, then the buildings and power-up spawners
     // it lists (found among active objects only).
     static void ModeOpen(GameObject map, MapInfo info) {
-        ModeValidate(info);
+        Validate(info);
         map.SetActive(true);
-        ModeValidate(info);
+        Validate(info);
     }
 
     static GameObject ModePlace(GameObject map, string prefab, float x, float y) {
@@ -125,29 +105,5 @@ public static partial class Scenes {
         g.name = original.name;
         g.transform.position = new Vector2(x, y);
         return g;
-    }
-
-    static void ModeBox(GameObject map, string name, int layer, Vector2 position, Vector2 size) {
-        BoxCollider2D box = Add<BoxCollider2D>(map, name);
-        box.gameObject.layer = layer;
-        box.transform.position = position;
-        box.size = size;
-    }
-
-    static Transform ModePoint(GameObject parent, string name, Vector2 position) {
-        Transform t = new GameObject(name).transform;
-        t.SetParent(parent.transform);
-        t.position = position;
-        return t;
-    }
-
-    // A serialized field the scene file holds.
-    static void ModeSet(object target, string field, object value) {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
-    }
-
-    // The values the editor computes (OnValidate) and saves with the scene.
-    static void ModeValidate(Component c) {
-        c.GetType().GetMethod("OnValidate", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(c, null);
     }
 }

@@ -1,4 +1,6 @@
+using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 
 // The objects of each scene, as Unity would load them from the scene file: only the
@@ -42,5 +44,80 @@ public static partial class Scenes {
         music.AddComponent<AudioSource>().loop = true;
         music.AddComponent<AudioDontDestroyOnLoad>();
         music.SetActive(true);
+    }
+
+    // A menu screen: the music, then its canvas, inactive.
+    static GameObject MenuCanvas() {
+        MenuMusic();
+        return Root("Canvas");
+    }
+
+    // The inactive map with its event system.
+    static GameObject MapRoot() {
+        GameObject map = Root("Map");
+        Add<EventSystem>(map, "EventSystem");
+        return map;
+    }
+
+    // The walls and the ceiling of a map halfWidth units each side of x = 0, from y = bottom to top.
+    static void Walls(GameObject map, float halfWidth, float bottom, float top) {
+        Box(map, "LeftWall", MapInfo.uncrossableWallLayerID, new Vector2(-halfWidth - 0.5f, (bottom + top) / 2), new Vector2(1, top - bottom));
+        Box(map, "RightWall", MapInfo.uncrossableWallLayerID, new Vector2(halfWidth + 0.5f, (bottom + top) / 2), new Vector2(1, top - bottom));
+        Box(map, "Ceiling", MapInfo.uncrossableWallLayerID, new Vector2(0, top + 0.5f), new Vector2(halfWidth * 2 + 2, 1));
+    }
+
+    // A floor, a wall or a one-way platform, by its layer.
+    static void Box(GameObject map, string name, int layer, Vector2 position, Vector2 size) {
+        BoxCollider2D box = Add<BoxCollider2D>(map, name);
+        box.gameObject.layer = layer;
+        box.transform.position = position;
+        box.size = size;
+    }
+
+    static Transform Point(GameObject parent, string name, Vector2 position) {
+        Transform t = new GameObject(name).transform;
+        t.SetParent(parent.transform);
+        t.position = position;
+        return t;
+    }
+
+    // The map's MapInfo with its limits (the same bounds as the walls) and the sudden death's offsets.
+    static MapInfo AddMapInfo(GameObject map, float halfWidth, float bottom, float top) {
+        MapInfo info = map.AddComponent<MapInfo>();
+        SetField(info, "mapLimitsMax", Point(map, "MapLimitsMax", new Vector2(halfWidth, top)));
+        SetField(info, "mapLimitsMin", Point(map, "MapLimitsMin", new Vector2(-halfWidth, bottom)));
+        SetField(info, "_SuddenDeathPhase1LeftOffset", -halfWidth / 2);
+        SetField(info, "_SuddenDeathPhase1RightOffset", halfWidth / 2);
+        return info;
+    }
+
+    static TeamSpawnArea SpawnArea(GameObject map, string name, float x) {
+        TeamSpawnArea area = Add<TeamSpawnArea>(map, name);
+        area.transform.position = new Vector2(x, 2.5f);
+        area.size = new Vector2(3.5f, 2.5f);
+        area.OnValidate();
+        return area;
+    }
+
+    // The following camera.
+    static void MainCamera(GameObject map) {
+        GameObject camera = new GameObject("Main Camera");
+        camera.tag = "MainCamera";
+        camera.transform.SetParent(map.transform);
+        camera.transform.position = new Vector2(0, 6);
+        camera.AddComponent<Camera>();
+        camera.AddComponent<AudioListener>();
+        Validate(camera.AddComponent<DynamicCamera>());
+        camera.AddComponent<SpectatorController>();
+    }
+
+    // A serialized field the scene file holds.
+    static void SetField(object target, string field, object value) {
+        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+    }
+
+    // The values the editor computes (OnValidate) and saves with the scene.
+    static void Validate(Component c) {
+        c.GetType().GetMethod("OnValidate", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(c, null);
     }
 }

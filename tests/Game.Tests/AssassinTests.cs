@@ -1,102 +1,11 @@
-using System;
-using Bolt;
-using Bolt.StandIn;
-using UdpKit;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 using Characters = TeleportBrawlData.CharactersData.Characters;
 
-// A Free For All round on "City Outskirts" hosted here, as in CharacterTests: the host plays with
-// keys and mouse, the remote player Bob sends his commands through the loopback each tick.
-public abstract class AsShMatch : GameTest {
-    protected BoltConnection bob;
-    protected CharacterBase me, his;
-    protected string bobsInput = "";
-
-    protected void Match(Characters mine, int[] myCards, Characters bobs, params int[] bobsCards) { Match(1, mine, myCards, bobs, bobsCards); }
-    protected void Match(int mode, Characters mine, int[] myCards, Characters bobs, params int[] bobsCards) {
-        Start();
-        UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Menu/CanvasManager"));
-        Scenes.MenuMusic();
-        BoltLauncher.StartServer(new UdpEndPoint(UdpIPv4Address.Any, 15937));
-        Manager.CreatePlayerManagerForHost();
-        bob = Loopback.Connect(new ConnectToken { playerName = "Bob", password = "", gameVersion = GameData.gameVersion }).connection;
-        Manager.CreatePlayerManagerForConnection(bob);
-        BoltNetwork.LoadScene("City Outskirts", new MapLoadToken { gameModeID = mode });
-        var loaded = SetPlayerStateEvent.Create(GlobalTargets.OnlyServer, ReliabilityModes.ReliableOrdered);
-        loaded.state = (int)PlayerManager.status.finishedLoading;
-        Loopback.Raise(bob, loaded);
-        Engine.Run(1.5f);
-        var my = new PlayerData.LoadoutData(mine);
-        myCards.CopyTo(my.cards, 0);
-        PlayerManager.my.SetCharacterSelection(my);
-        var loadout = new PlayerData.LoadoutData(bobs);
-        bobsCards.CopyTo(loadout.cards, 0);
-        var choose = ChooseCharacterEvent.Create(GlobalTargets.OnlyServer, ReliabilityModes.ReliableOrdered);
-        var token = new CharacterSelectionToken();
-        token.SetToken(loadout);
-        choose.characterSelectionToken = token;
-        Loopback.Raise(bob, choose);
-        Engine.Run(7f);
-        me = PlayerManager.my.playerCharacter;
-        his = Manager.singleton.FindPlayerManagerByConnection(bob).playerCharacter;
-        Engine.FixedTick += SendBobsInput;
-        Assert.True(GameModeBase.singleton.roundPlaying);
-    }
-
-    // Bob's command ("Field=n ..." of ICharacterCommandsInput's int fields) for one tick, or every
-    // tick for the given seconds; then he sends empty commands again.
-    protected void Bob(string input, float seconds = 0) {
-        bobsInput = input;
-        Engine.Run(Math.Max(seconds, 1f / 60));
-        bobsInput = "";
-    }
-
-    void SendBobsInput() {
-        if (his == null || his.entity.controller != bob) return;
-        var cmd = CharacterCommands.Create();
-        cmd.SkillInputID = -1;
-        foreach (var pair in bobsInput.Split(' ', StringSplitOptions.RemoveEmptyEntries))
-            typeof(ICharacterCommandsInput).GetProperty(pair.Split('=')[0]).SetValue(cmd, int.Parse(pair.Split('=')[1]));
-        Loopback.QueueInput(bob, his.entity, cmd);
-    }
-
-    // The side of Bob the host is on (a MovementX).
-    protected int Side { get { return me.transform.position.x < his.transform.position.x ? -1 : 1; } }
-
-    // Bob walks toward the host until he stands this far from him.
-    protected void Approach(float distance) {
-        for (int i = 0; i < 600 && Mathf.Abs(his.transform.position.x - me.transform.position.x) > distance; i++)
-            Bob("MovementX=" + Side);
-        Bob("", 0.1f);
-    }
-
-    // The host holds a key for the given seconds, with the pointer on a world point.
-    protected void Host(KeyCode key, float seconds, Vector2 aim) {
-        Engine.mousePosition = Camera.main.WorldToScreenPoint(aim);
-        Engine.Press(key);
-        Engine.Run(seconds);
-        Engine.Release(key);
-        Engine.Frame();
-    }
-
-    protected T Skill<T>(CharacterBase c) where T : SkillBase { return c.GetComponent<T>(); }
-
-    // The skill in the host's HUD slot (0 mouse 0 ... 4 E).
-    protected static SkillBase Slot(int i) { return GameCharacterHUD.singleton.skillsHuds[i].skillBase; }
-
-    public override void Dispose() {
-        Engine.FixedTick -= SendBobsInput;
-        base.Dispose();
-    }
-
-    protected static void NoFaults() { Assert.True(Engine.exceptions.Count == 0, string.Join("\n", Engine.exceptions)); }
-}
-
 // The host plays the Assassin (slots: mouse 0 basic, mouse 1 wraith form, Shift mark/switch, Q
 // block, E invisibility, R ultimate) against Bob.
-public class AssassinTests : AsShMatch {
+public class AssassinTests : DuelTest {
     static readonly int[] none = { -1, -1, -1 };
 
     [Fact]

@@ -3,7 +3,6 @@ using System.Globalization;
 using System.Linq;
 using Bolt;
 using Bolt.StandIn;
-using UdpKit;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -12,97 +11,7 @@ using Characters = TeleportBrawlData.CharactersData.Characters;
 
 // The characters on a match map hosted here: the host plays with keys and mouse, the remote
 // player Bob sends his commands through the loopback as his client would each network tick.
-public class CharacterTests : GameTest {
-    BoltConnection bob;
-    CharacterBase me, his;
-
-    // A Free For All round on "City Outskirts" as the host runs it: both players load the map and
-    // pick their loadouts, then the game mode spawns the characters and starts the round.
-    void Match(Characters mine, Characters bobs, params int[] bobsCards) {
-        Start();
-        UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Menu/CanvasManager"));
-        Scenes.MenuMusic();
-        BoltLauncher.StartServer(new UdpEndPoint(UdpIPv4Address.Any, 15937));
-        Manager.CreatePlayerManagerForHost();
-        bob = Loopback.Connect(new ConnectToken { playerName = "Bob", password = "", gameVersion = GameData.gameVersion }).connection;
-        Manager.CreatePlayerManagerForConnection(bob);
-        BoltNetwork.LoadScene("City Outskirts", new MapLoadToken { gameModeID = 1 });
-        var loaded = SetPlayerStateEvent.Create(GlobalTargets.OnlyServer, ReliabilityModes.ReliableOrdered);
-        loaded.state = (int)PlayerManager.status.finishedLoading;
-        Loopback.Raise(bob, loaded);
-        Engine.Run(1.5f);
-        PlayerManager.my.SetCharacterSelection(new PlayerData.LoadoutData(mine));
-        var loadout = new PlayerData.LoadoutData(bobs);
-        bobsCards.CopyTo(loadout.cards, 0);
-        var choose = ChooseCharacterEvent.Create(GlobalTargets.OnlyServer, ReliabilityModes.ReliableOrdered);
-        var token = new CharacterSelectionToken();
-        token.SetToken(loadout);
-        choose.characterSelectionToken = token;
-        Loopback.Raise(bob, choose);
-        Engine.Run(7f);
-        me = PlayerManager.my.playerCharacter;
-        his = Manager.singleton.FindPlayerManagerByConnection(bob).playerCharacter;
-        Engine.FixedTick += SendBobsInput;
-        Assert.True(GameModeBase.singleton.roundPlaying);
-    }
-
-    // What Bob's client sends every network tick while he controls his character.
-    string bobsInput = "";
-
-    void SendBobsInput() {
-        if (his == null || his.entity.controller != bob) return;
-        var cmd = CharacterCommands.Create();
-        cmd.SkillInputID = -1;
-        foreach (var pair in bobsInput.Split(' ', StringSplitOptions.RemoveEmptyEntries)) {
-            string[] kv = pair.Split('=');
-            var p = typeof(ICharacterCommandsInput).GetProperty(kv[0]);
-            if (kv[0] == "Token") cmd.Token = new ArcherArrowToken { arrowID = byte.Parse(kv[1]) };
-            else if (p.PropertyType == typeof(Vector3)) p.SetValue(cmd, (Vector3)Point(kv[1]));
-            else p.SetValue(cmd, Convert.ChangeType(kv[1], p.PropertyType, CultureInfo.InvariantCulture));
-        }
-        Loopback.QueueInput(bob, his.entity, cmd);
-    }
-
-    // Bob's command ("Field=value ..." of ICharacterCommandsInput, Token=n for the bow's arrow) for
-    // one tick, or every tick for the given seconds; then he sends empty commands again.
-    void Bob(string input, float seconds = 0) {
-        bobsInput = input;
-        Engine.Run(Math.Max(seconds, 1f / 60));
-        bobsInput = "";
-    }
-
-    static Vector2 Point(string xy) {
-        float[] v = xy.Split(',').Select(s => float.Parse(s, CultureInfo.InvariantCulture)).ToArray();
-        return new Vector2(v[0], v[1]);
-    }
-    static string At(Vector2 p) { return FormattableString.Invariant($"{p.x},{p.y}"); }
-
-    // The side of Bob the host is on (a MovementX).
-    int Side { get { return me.transform.position.x < his.transform.position.x ? -1 : 1; } }
-
-    // Bob walks toward the host until he stands this far from him.
-    void Approach(float distance) {
-        for (int i = 0; i < 600 && Mathf.Abs(his.transform.position.x - me.transform.position.x) > distance; i++)
-            Bob("MovementX=" + Side);
-        Bob("", 0.1f);
-    }
-
-    // The host holds a key for the given seconds, with the pointer on a world point.
-    void Host(KeyCode key, float seconds, Vector2 aim) {
-        Engine.mousePosition = Camera.main.WorldToScreenPoint(aim);
-        Engine.Press(key);
-        Engine.Run(seconds);
-        Engine.Release(key);
-        Engine.Frame();
-    }
-
-    public override void Dispose() {
-        Engine.FixedTick -= SendBobsInput;
-        base.Dispose();
-    }
-
-    static void NoFaults() { Assert.True(Engine.exceptions.Count == 0, string.Join("\n", Engine.exceptions)); }
-
+public class CharacterTests : DuelTest {
     static bool Shows(CharacterBase c, string text) {
         return c.characterWorldHUD.GetComponentsInChildren<Text>(true).Any(t => t.text == text && t.gameObject.activeSelf);
     }
@@ -425,7 +334,7 @@ public class CharacterTests : GameTest {
 
     [Fact]
     public void LoadoutCardsModifyTheCharacterWhenItAttaches() {
-        Match(Characters.Assassin, Characters.Swordsman, 0, 1, 2);
+        Match(1, Characters.Assassin, null, Characters.Swordsman, new[] { 0, 1, 2 });
         Assert.Equal(85, his.maxHealth);
         Assert.Equal(85, his.healthRemaining);
         Assert.Equal(1.2f, his.damageScaleModifier, 3);

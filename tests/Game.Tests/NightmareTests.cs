@@ -6,7 +6,7 @@ using Characters = TeleportBrawlData.CharactersData.Characters;
 
 // Issue 12: the Nightmare's skills by their keys (LMB dash, RMB wraith form, Shift wall, Q block,
 // R ultimate) against Bob, a Swordsman.
-public class NightmareTests : SkillDuel {
+public class NightmareTests : DuelTest {
     S_Nightmare_BasicAttack Dash { get { return me.GetComponent<S_Nightmare_BasicAttack>(); } }
 
     // The dash aims for 15 frames at the pointer (3 to 8 units), then hits at its end.
@@ -16,7 +16,7 @@ public class NightmareTests : SkillDuel {
         Approach(5f);
         int points = me.state.ultimatePoints;
         float x = me.transform.position.x, bx = his.transform.position.x;
-        Host(KeyCode.Mouse0, 0.8f, his.characterCenter);
+        HostAims(KeyCode.Mouse0, 0.8f, his.characterCenter);
         Assert.Equal(his.maxHealth - 10, his.healthRemaining);
         Assert.Equal(points + 3, me.state.ultimatePoints);
         Assert.InRange(me.transform.position.x - x, 4f, 5.5f);
@@ -28,10 +28,10 @@ public class NightmareTests : SkillDuel {
         Assert.Null(his.FindBuff<B_NightmareWallStun>());
         // An aim a unit away still dashes 3; the third press finds no charge.
         x = me.transform.position.x;
-        Host(KeyCode.Mouse0, 0.8f, me.characterCenter + new Vector2(1, 0));
+        HostAims(KeyCode.Mouse0, 0.8f, me.characterCenter + new Vector2(1, 0));
         Assert.InRange(me.transform.position.x - x, 2.8f, 3.4f);
         x = me.transform.position.x;
-        Host(KeyCode.Mouse0, 0.8f, me.characterCenter + new Vector2(5, 0));
+        HostAims(KeyCode.Mouse0, 0.8f, me.characterCenter + new Vector2(5, 0));
         Assert.Equal(x, me.transform.position.x);
         Assert.True(Dash.chargesLeft == 0 && Dash.isInCooldown);
         NoFaults();
@@ -45,7 +45,7 @@ public class NightmareTests : SkillDuel {
         Bob("MovementX=1", 2f);
         me.transform.position = his.transform.position - new Vector3(4, 0);
         Engine.Run(0.2f);
-        Host(KeyCode.Mouse0, 0.8f, his.characterCenter - new Vector2(0.6f, 0));
+        HostAims(KeyCode.Mouse0, 0.8f, his.characterCenter - new Vector2(0.6f, 0));
         Assert.Equal(his.maxHealth - 20, his.healthRemaining);
         Assert.NotNull(his.FindBuff<B_NightmareWallStun>());
         Assert.True(his.isStunned);
@@ -102,7 +102,7 @@ public class NightmareTests : SkillDuel {
         Approach(4f);
         int side = Side;
         Vector2 at = his.characterCenter + new Vector2(0.6f * side, 0);
-        Host(KeyCode.LeftShift, 0.3f, at, at + new Vector2(0, 2));
+        HostAims(KeyCode.LeftShift, 0.3f, at, at + new Vector2(0, 2));
         Engine.Run(0.45f);
         var wall = Object.FindObjectOfType<P_Nightmare_Wall>();
         Assert.InRange(wall.transform.position.x, at.x - 0.3f, at.x + 0.3f);
@@ -129,7 +129,7 @@ public class NightmareTests : SkillDuel {
         Approach(1.2f);
         Dash.ApplyCooldown();
         me.DealDamage(20, GenericKillers.Killers.Trap);
-        Host(KeyCode.Q, 0.05f, his.characterCenter);
+        HostAims(KeyCode.Q, 0.05f, his.characterCenter);
         Bob("SkillInputID=0 SkillInputType=1 MovementX=" + Side);
         Bob("", 0.6f);
         Assert.Equal(me.maxHealth - 14, me.healthRemaining);
@@ -145,19 +145,19 @@ public class NightmareTests : SkillDuel {
         me.transform.position = his.transform.position - new Vector3(13, 0);
         Engine.Run(0.2f);
         me.AddUltimatePoints(500);
-        Host(KeyCode.R, 0.05f, me.characterCenter);
+        HostAims(KeyCode.R, 0.05f, me.characterCenter);
         Engine.Run(1.3f);
         Assert.Null(his.FindBuff<B_NightmareUltRoot>());
         Approach(5f);
         me.AddUltimatePoints(500);
-        Host(KeyCode.R, 0.05f, me.characterCenter);
+        HostAims(KeyCode.R, 0.05f, me.characterCenter);
         Engine.Run(1.3f);
         Assert.NotNull(his.FindBuff<B_NightmareUltRoot>());
         Assert.NotNull(his.FindBuff<B_SkillSilence>());
         float x = his.transform.position.x;
         Bob("MovementX=1 Jump=1", 0.5f);
         Assert.Equal(x, his.transform.position.x);
-        Host(KeyCode.Mouse0, 0.8f, his.characterCenter);
+        HostAims(KeyCode.Mouse0, 0.8f, his.characterCenter);
         Assert.NotNull(his.FindBuff<B_NightmareWallStun>());
         Assert.Equal(his.maxHealth - 20, his.healthRemaining);
         Engine.Run(3f);

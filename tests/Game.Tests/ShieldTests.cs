@@ -4,8 +4,8 @@ using Xunit;
 using Characters = TeleportBrawlData.CharactersData.Characters;
 
 // The host plays the SHIELD (slots: mouse 0 basic, mouse 1 throw/explode, Shift immolate, Q block,
-// E self shield, R overdrive) against Bob; helpers in AssassinTests.cs.
-public class ShieldTests : AsShMatch {
+// E self shield, R overdrive) against Bob.
+public class ShieldTests : DuelTest {
     static readonly int[] none = { -1, -1, -1 };
     C_SHIELD shield { get { return (C_SHIELD)me; } }
 

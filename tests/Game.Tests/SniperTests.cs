@@ -1,108 +1,12 @@
-using System;
-using System.Globalization;
 using System.Linq;
-using Bolt;
-using Bolt.StandIn;
-using UdpKit;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 using Characters = TeleportBrawlData.CharactersData.Characters;
 
-// A round on "City Outskirts" (Free For All unless a mode is given) for the Sniper and Nightmare
-// skills: the host plays with keys and mouse, the remote player Bob sends his commands through the
-// loopback every network tick, as CharacterTests does.
-public abstract class SkillDuel : GameTest {
-    protected BoltConnection bob;
-    protected CharacterBase me, his;
-    string bobsInput = "";
-
-    protected void Match(Characters mine, Characters bobs, params int[] myCards) { Match(1, mine, bobs, myCards); }
-
-    protected void Match(int mode, Characters mine, Characters bobs, params int[] myCards) {
-        Start();
-        UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Menu/CanvasManager"));
-        Scenes.MenuMusic();
-        BoltLauncher.StartServer(new UdpEndPoint(UdpIPv4Address.Any, 15937));
-        Manager.CreatePlayerManagerForHost();
-        bob = Loopback.Connect(new ConnectToken { playerName = "Bob", password = "", gameVersion = GameData.gameVersion }).connection;
-        Manager.CreatePlayerManagerForConnection(bob);
-        BoltNetwork.LoadScene("City Outskirts", new MapLoadToken { gameModeID = mode });
-        var loaded = SetPlayerStateEvent.Create(GlobalTargets.OnlyServer, ReliabilityModes.ReliableOrdered);
-        loaded.state = (int)PlayerManager.status.finishedLoading;
-        Loopback.Raise(bob, loaded);
-        Engine.Run(1.5f);
-        var loadout = new PlayerData.LoadoutData(mine);
-        myCards.CopyTo(loadout.cards, 0);
-        PlayerManager.my.SetCharacterSelection(loadout);
-        var choose = ChooseCharacterEvent.Create(GlobalTargets.OnlyServer, ReliabilityModes.ReliableOrdered);
-        var token = new CharacterSelectionToken();
-        token.SetToken(new PlayerData.LoadoutData(bobs));
-        choose.characterSelectionToken = token;
-        Loopback.Raise(bob, choose);
-        Engine.Run(7f);
-        me = PlayerManager.my.playerCharacter;
-        his = Manager.singleton.FindPlayerManagerByConnection(bob).playerCharacter;
-        Engine.FixedTick += SendBobsInput;
-        Assert.True(GameModeBase.singleton.roundPlaying);
-    }
-
-    void SendBobsInput() {
-        if (his == null || his.entity.controller != bob) return;
-        var cmd = CharacterCommands.Create();
-        cmd.SkillInputID = -1;
-        foreach (var pair in bobsInput.Split(' ', StringSplitOptions.RemoveEmptyEntries)) {
-            string[] kv = pair.Split('=');
-            typeof(ICharacterCommandsInput).GetProperty(kv[0]).SetValue(cmd, int.Parse(kv[1]));
-        }
-        Loopback.QueueInput(bob, his.entity, cmd);
-    }
-
-    // Bob's command ("Field=n ..." of ICharacterCommandsInput) for one tick or the given seconds.
-    protected void Bob(string input, float seconds = 0) {
-        bobsInput = input;
-        Engine.Run(Math.Max(seconds, 1f / 60));
-        bobsInput = "";
-    }
-
-    // The side of Bob the host is on (a MovementX); Bob walks that way until this far from him.
-    protected int Side { get { return me.transform.position.x < his.transform.position.x ? -1 : 1; } }
-    protected void Approach(float distance) {
-        for (int i = 0; i < 600 && Mathf.Abs(his.transform.position.x - me.transform.position.x) > distance; i++)
-            Bob("MovementX=" + Side);
-        Bob("", 0.1f);
-    }
-
-    protected static void Aim(Vector2 at) { Engine.mousePosition = Camera.main.WorldToScreenPoint(at); }
-
-    // The host holds a key for the given seconds with the pointer kept on a world point (the
-    // camera follows the pointer), or dragged from it to a second one.
-    protected static void Host(KeyCode key, float seconds, Vector2 aim, Vector2? to = null) {
-        Aim(aim);
-        Engine.Press(key);
-        Engine.Frame();
-        for (float t = 0; t < seconds; t += Engine.frameStep) {
-            Aim(to ?? aim);
-            Engine.Frame();
-        }
-        Engine.Release(key);
-        Engine.Frame();
-    }
-
-    public override void Dispose() {
-        Engine.FixedTick -= SendBobsInput;
-        base.Dispose();
-    }
-
-    // Values rounded to three places, to compare several at once.
-    protected static string F(params float[] v) { return string.Join(" ", v.Select(x => x.ToString("0.###", CultureInfo.InvariantCulture))); }
-
-    protected static void NoFaults() { Assert.True(Engine.exceptions.Count == 0, string.Join("\n", Engine.exceptions)); }
-}
-
 // Issue 12: the Sniper's skills by their keys (LMB beam, RMB eagle vision, Shift gravity blast,
 // Q block, double jump flight, R ultimate).
-public class SniperTests : SkillDuel {
+public class SniperTests : DuelTest {
     static readonly Vector2 Right = new Vector2(2, 0);
     S_Sniper_BasicAttack Beam { get { return me.GetComponent<S_Sniper_BasicAttack>(); } }
     int Rings { get { return ((C_Sniper)me).ringAnims.Count(r => r.gameObject.activeSelf); } }
@@ -110,7 +14,7 @@ public class SniperTests : SkillDuel {
     // Beams dragged from Bob to his right, one after the other.
     void Shoot(int shots) {
         for (int i = 0; i < shots; i++) {
-            Host(KeyCode.Mouse0, 0.2f, his.characterCenter, his.characterCenter + Right);
+            HostAims(KeyCode.Mouse0, 0.2f, his.characterCenter, his.characterCenter + Right);
             Engine.Run(0.8f);
         }
     }
@@ -129,7 +33,7 @@ public class SniperTests : SkillDuel {
         Assert.Equal(points + 4, me.state.ultimatePoints);
         Assert.Equal((2, 2, 2), (Beam.chargesLeft, me.state.ExtraState, Rings));
         // A drag shorter than a unit fires nothing.
-        Host(KeyCode.Mouse0, 0.2f, his.characterCenter, his.characterCenter + Right / 4);
+        HostAims(KeyCode.Mouse0, 0.2f, his.characterCenter, his.characterCenter + Right / 4);
         Engine.Run(0.5f);
         Assert.Equal(2, Beam.chargesLeft);
         Shoot(2);
@@ -148,7 +52,7 @@ public class SniperTests : SkillDuel {
     public void TheBeamCardsScaleItsDamageAndTheSpeedCardHastensTheSniperOnAHit() {
         Match(Characters.Sniper, Characters.Swordsman, 28, 29);
         Approach(6f);
-        Host(KeyCode.Mouse0, 0.2f, his.characterCenter, his.characterCenter + Right);
+        HostAims(KeyCode.Mouse0, 0.2f, his.characterCenter, his.characterCenter + Right);
         Engine.Run(0.8f);
         Assert.Equal(his.maxHealth - 16, his.healthRemaining);
         Assert.NotNull(me.FindBuff<B_Sniper_HitSpeed>());
@@ -165,14 +69,14 @@ public class SniperTests : SkillDuel {
         var areas = MapInfo.singleton.teamSpawnAreas;
         Vector2 open = new Vector2(0, 1), enemy = areas[me.enemyTeam].transform.position;
         Assert.True(me.isInsideSpawnArea);
-        Host(KeyCode.Mouse0, 0.2f, open, open + Right);
+        HostAims(KeyCode.Mouse0, 0.2f, open, open + Right);
         Assert.Equal(3, Beam.chargesLeft);
         me.transform.position = new Vector2(0, 0);
         Engine.Run(0.2f);
-        Host(KeyCode.Mouse0, 0.2f, enemy, enemy + Right);
-        Host(KeyCode.Mouse0, 0.2f, open, enemy);
+        HostAims(KeyCode.Mouse0, 0.2f, enemy, enemy + Right);
+        HostAims(KeyCode.Mouse0, 0.2f, open, enemy);
         Assert.Equal(3, Beam.chargesLeft);
-        Host(KeyCode.Mouse0, 0.2f, open, open + Right);
+        HostAims(KeyCode.Mouse0, 0.2f, open, open + Right);
         Assert.Equal(2, Beam.chargesLeft);
         NoFaults();
     }
@@ -181,7 +85,7 @@ public class SniperTests : SkillDuel {
     public void EagleVisionWidensTheViewAndShowsInsideBuildingsForFourSeconds() {
         Match(Characters.Sniper, Characters.Swordsman);
         float normal = DynamicCamera.singleton.maxOffset;
-        Host(KeyCode.Mouse1, 0.3f, me.characterCenter);
+        HostAims(KeyCode.Mouse1, 0.3f, me.characterCenter);
         Assert.NotNull(me.FindBuff<B_Sniper_EagleVision>());
         Assert.Equal(normal * 3, DynamicCamera.singleton.maxOffset, 3);
         Assert.True(BuildingArea.clearVision && ((C_Sniper)me).eaglevisionEffect.activeSelf);
@@ -198,7 +102,7 @@ public class SniperTests : SkillDuel {
         Match(Characters.Sniper, Characters.Swordsman, 31);
         Approach(6f);
         int points = me.state.ultimatePoints;
-        Host(KeyCode.LeftShift, 0.05f, his.characterCenter + new Vector2(1, 0));
+        HostAims(KeyCode.LeftShift, 0.05f, his.characterCenter + new Vector2(1, 0));
         Engine.Run(0.4f);
         Assert.Equal(his.maxHealth - 10, his.healthRemaining);
         Assert.Equal(points + 3, me.state.ultimatePoints);
@@ -226,11 +130,11 @@ public class SniperTests : SkillDuel {
     public void ABlockedHitResetsTheBlastCooldown() {
         Match(Characters.Sniper, Characters.Swordsman);
         Approach(1.2f);
-        Host(KeyCode.LeftShift, 0.05f, me.characterCenter + new Vector2(0, 4));
+        HostAims(KeyCode.LeftShift, 0.05f, me.characterCenter + new Vector2(0, 4));
         Engine.Run(0.5f);
         Assert.True(me.GetComponent<S_Sniper_GravityExplode>().isInCooldown);
         int hp = me.healthRemaining;
-        Host(KeyCode.Q, 0.05f, his.characterCenter);
+        HostAims(KeyCode.Q, 0.05f, his.characterCenter);
         Bob("SkillInputID=0 SkillInputType=1 MovementX=" + Side);
         Bob("", 0.5f);
         Assert.Equal(hp, me.healthRemaining);
@@ -280,7 +184,7 @@ public class SniperTests : SkillDuel {
         Match(Characters.Sniper, Characters.Swordsman);
         Approach(6f);
         me.AddUltimatePoints(500);
-        Host(KeyCode.R, 0.05f, me.characterCenter);
+        HostAims(KeyCode.R, 0.05f, me.characterCenter);
         Engine.Run(1f);
         var sniper = (C_Sniper)me;
         Assert.True(sniper.ultimateActive && me.FindBuff<B_HellfireBlizzard>() != null);
