@@ -7,7 +7,6 @@ namespace UnityEngine {
     public class AudioClip : Object {
         AudioClip() { }
         public float length => 0f;
-        public static AudioClip CreatePlaceholder(string name) => new AudioClip { name = name };
     }
 
     // Play starts the clip: a looped source plays until Stop; a clip without samples ends after the
@@ -40,7 +39,6 @@ namespace UnityEngine.Audio {
         readonly Dictionary<string, float> values = new Dictionary<string, float>();
         readonly Dictionary<string, AudioMixerGroup> groups = new Dictionary<string, AudioMixerGroup>();
         AudioMixer() { }
-        public static AudioMixer CreatePlaceholder(string name) => new AudioMixer { name = name };
 
         public bool SetFloat(string name, float value) { values[name] = value; return true; }
         public bool GetFloat(string name, out float value) => values.TryGetValue(name, out value);

@@ -1,12 +1,11 @@
-// Stand-in for Unity's Animator: no animation, the parameters, triggers and played state are kept for reading.
+// Stand-in for Unity's Animator: no animation, the parameters and triggers are kept for reading.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine {
     public class Animator : Behaviour {
-        // Every SetTrigger in order (a test may clear it), and the state named by the last Play.
+        // Every SetTrigger in order (a test may clear it).
         [NonSerialized] public List<string> firedTriggers = new List<string>();
-        [NonSerialized] public string playedState;
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         readonly Dictionary<string, int> ints = new Dictionary<string, int>();
         readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
@@ -18,6 +17,6 @@ namespace UnityEngine {
         public int GetInteger(string name) => ints.TryGetValue(name, out var v) ? v : 0;
         public void SetBool(string name, bool value) { bools[name] = value; }
         public bool GetBool(string name) => bools.TryGetValue(name, out var v) ? v : false;
-        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { playedState = stateName; }
+        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { }
     }
 }

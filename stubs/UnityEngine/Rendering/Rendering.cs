@@ -6,7 +6,6 @@ namespace UnityEngine {
     public class Sprite : Object {
         Sprite() { }
         public Bounds bounds => new Bounds(Vector3.zero, new Vector3(1, 1, 0));
-        public static Sprite CreatePlaceholder(string name) => new Sprite { name = name };
     }
 
     public class MaterialPropertyBlock {
