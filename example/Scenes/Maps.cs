@@ -3,10 +3,11 @@ using UnityEngine.StandIn;
 using UnityEngine.UI;
 
 // The maps: a floor between two walls, one-way platforms, spawn points and areas, MapInfo and the
-// following camera. "Tutorial" adds its game mode, the dummies' markers and the exit portal.
+// following camera. "City Outskirts" adds a power-up spawner; "Tutorial" adds its game mode, the
+// dummies' markers and the exit portal.
 public static partial class Scenes {
     static void RegisterMaps() {
-        Engine.RegisterScene("City Outskirts", () => Map(20, 8).SetActive(true));
+        Engine.RegisterScene("City Outskirts", CityOutskirts);
         Engine.RegisterScene("Inner City", () => Map(16, 8).SetActive(true));
         Engine.RegisterScene("Tutorial", Tutorial);
     }
@@ -37,6 +38,13 @@ public static partial class Scenes {
         Validate(info);
         MainCamera(map);
         return map;
+    }
+
+    // One power-up spawner high on the left wall, out of the spawns' and the fights' way.
+    static void CityOutskirts() {
+        GameObject map = Map(20, 8);
+        ModePlace(map, "PowerUpSpawner", -18, 10);
+        ModeOpen(map, map.GetComponent<MapInfo>());
     }
 
     static void Tutorial() {

@@ -76,6 +76,27 @@ public class MapElementTests : MapTest {
     }
 
     [Fact]
+    public void InEliminationThePowerUpSpawnerRunsInARoundAndStopsWhenSuddenDeathStarts() {
+        HostMatch(0, "Bob");
+        Loaded("Bob");
+        PickAll("Bob");
+        PowerUpSpawner spawner = Object.FindObjectOfType<PowerUpSpawner>();
+        Assert.Equal(new[] { spawner }, MapInfo.singleton.powerUpSpawners);
+        Assert.True(spawner.spawning);
+        Do("wait 10.5");
+        Assert.True(spawner.powerUpObject);
+        // The round clock runs out: sudden death takes the power-up away and stops the timer.
+        Until(() => ((EliminationMode)Mode).suddenDeathMapClosure.enabled);
+        Do("wait 0.1");
+        Assert.False(spawner.spawning);
+        Assert.False(spawner.powerUpObject);
+        Assert.False(spawner.remainingTimeUI.enabled);
+        Do("wait 11");
+        Assert.False(spawner.powerUpObject);
+        Assert.Empty(Engine.exceptions);
+    }
+
+    [Fact]
     public void ACharacterOnTheSwitchFiresTheFlameTrapWhichBurnsWhoeverIsInsideThenTheSwitchCoolsDown() {
         Play(6, "Ana");
         CharacterBase me = CharOf(null), ana = CharOf("Ana");
