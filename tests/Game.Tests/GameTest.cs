@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using Xunit;
 
@@ -12,6 +14,11 @@ public abstract class GameTest : IDisposable {
     protected GameTest() {
         Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataPath);
     }
+
+    // A command of the example, as the player types it.
+    protected static void Do(string command) { Assert.True(Commands.Run(command)); }
+    protected static T Find<T>(string target = null) where T : Component { return (T)Commands.Target(target ?? typeof(T).Name, out _, out _); }
+    protected static string Scene { get { return SceneManager.GetActiveScene().name; } }
 
     // Boots the game (again, for a restart) and runs its first frame.
     protected void Start() {

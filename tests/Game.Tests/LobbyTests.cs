@@ -11,9 +11,6 @@ using Xunit;
 
 // Hosting and joining from the main menu, with remote players played by the example's peer commands.
 public abstract class NetTest : GameTest {
-    protected static void Do(string command) { Assert.True(Commands.Run(command)); }
-    protected static T Find<T>(string target = null) where T : Component { return (T)Commands.Target(target ?? typeof(T).Name, out _, out _); }
-    protected static string Scene { get { return SceneManager.GetActiveScene().name; } }
     protected static RemotePeer Remote(string name) { return Loopback.Remote(Peer.Connection(name)); }
     protected static IEnumerable<T> Got<T>(string name) { return Remote(name).events.OfType<T>(); }
     protected static PlayerManager PlayerOf(string name) { return Manager.singleton.FindPlayerManagerByConnection(Peer.Connection(name)); }

@@ -8,9 +8,6 @@ using Xunit;
 
 // The player's side of the menus, through the example's own commands.
 public abstract class MenuTest : GameTest {
-    protected static void Do(string command) { Assert.True(Commands.Run(command)); }
-    protected static T Find<T>(string target = null) where T : Component { return (T)Commands.Target(target ?? typeof(T).Name, out _, out _); }
-    protected static string Scene { get { return SceneManager.GetActiveScene().name; } }
 
     // Boots and skips the intro with Escape.
     protected void ToMenu() {
