@@ -86,12 +86,7 @@ public class Dominion : GameModeBase
 	// Type 1 is the payload's end, type 2 the points'; the server sends the recorded winner once.
 	public override void GameWon(int type)
 	{
-		if (BoltNetwork.isServer && !gameEnded) {
-			_gameEnded = true;
-			GameVictoryEvent ev = GameVictoryEvent.Create(Bolt.GlobalTargets.Everyone);
-			ev.victoryTeam = type == 1 ? thePayload.theWinner : CapturePoint.theWinner;
-			ev.Send();
-		}
+		SendGameVictory(type == 1 ? thePayload.theWinner : CapturePoint.theWinner);
 	}
 
 	public override void OnEvent(GameVictoryEvent evnt)

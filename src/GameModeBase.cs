@@ -542,6 +542,16 @@ public class GameModeBase : Bolt.GlobalEventListener {
     public virtual void GameWon(int type) {
     }
 
+    // The server sends the recorded winner once; every peer then shows the end screen.
+    protected void SendGameVictory(int victoryTeam) {
+        if (BoltNetwork.isServer && !_gameEnded) {
+            _gameEnded = true;
+            GameVictoryEvent evnt = GameVictoryEvent.Create(Bolt.GlobalTargets.Everyone);
+            evnt.victoryTeam = victoryTeam;
+            evnt.Send();
+        }
+    }
+
     public virtual void CharacterKilled(IKiller killer, CharacterBase victim) {
         victim.killStreakManager.KilledBy(killer);
 

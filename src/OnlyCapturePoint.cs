@@ -93,16 +93,9 @@ public class OnlyCapturePoint : GameModeBase
         }
     }
 
-    // The server sends the recorded winner once; every peer then shows the end screen.
     public override void GameWon(int type)
     {
-        if (BoltNetwork.isServer && !gameEnded)
-        {
-            _gameEnded = true;
-            GameVictoryEvent evnt = GameVictoryEvent.Create(Bolt.GlobalTargets.Everyone);
-            evnt.victoryTeam = CapturePoint.theWinner;
-            evnt.Send();
-        }
+        SendGameVictory(CapturePoint.theWinner);
     }
 
     public override void OnEvent(GameVictoryEvent evnt)

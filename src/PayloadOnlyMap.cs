@@ -304,16 +304,9 @@ public class PayloadOnlyMap : GameModeBase
         }
     }
 
-	// The server sends the recorded winner once; every peer then shows the end screen.
 	public override void GameWon(int type)
 	{
-		if (BoltNetwork.isServer && !gameEnded)
-		{
-			_gameEnded = true;
-			GameVictoryEvent evnt = GameVictoryEvent.Create(Bolt.GlobalTargets.Everyone);
-			evnt.victoryTeam = theWinner;
-			evnt.Send();
-		}
+		SendGameVictory(theWinner);
 	}
 
 	public override void OnEvent(GameVictoryEvent evnt)
