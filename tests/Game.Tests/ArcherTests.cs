@@ -95,7 +95,7 @@ public class ArcherTests : DuelTest {
         NoFaults();
     }
 
-    // Issue 10: the split takes the ids after its event's own, so the next arrow gets a new one.
+    // The split takes the ids after its event's own, so the next arrow gets a new one.
     [Theory]
     [InlineData(-1, 5)]
     [InlineData(25, 10)]
@@ -150,7 +150,7 @@ public class ArcherTests : DuelTest {
         Assert.True(teleport.isInCooldown);
         Assert.Contains("Teleport", heard);
 
-        // Issue 10: a stun cuts the blink short and the Archer can be hit again.
+        // A stun cuts the blink short and the Archer can be hit again.
         Run(4.5f);
         Vector2 at = me.characterCenter;
         Host(0.02f, from, KeyCode.Mouse1);

@@ -15,8 +15,8 @@ public class AssassinTests : DuelTest {
         me.DealDamage(10, GenericKillers.Killers.Trap);
         int hp = me.healthRemaining, points = me.state.ultimatePoints;
         float gap = Mathf.Abs(his.transform.position.x - me.transform.position.x);
-        Host(KeyCode.Mouse0, 0.05f, his.characterCenter);
-        Engine.Run(0.6f);
+        Host(0.05f, his.characterCenter, KeyCode.Mouse0);
+        Run(0.6f);
         Assert.Equal(his.maxHealth - 15, his.healthRemaining);
         Assert.Equal(hp + 2, me.healthRemaining);
         Assert.InRange(me.state.ultimatePoints, points + 6, points + 8);
@@ -32,24 +32,24 @@ public class AssassinTests : DuelTest {
         Vector2 start = me.transform.position, aim = his.characterCenter + new Vector2(-2 * Side, 3);
         Engine.mousePosition = Camera.main.WorldToScreenPoint(aim);
         Engine.Press(KeyCode.Mouse1);
-        Engine.Run(0.5f);
+        Run(0.5f);
         Assert.True(me.isUntouchable);
         Assert.Equal(MapInfo.singleton.GetUncrossableLayer(me), (int)me.characterController.layerCollisionMask);
         // The camera follows, so the point under the still pointer moves on ahead.
-        Engine.Run(0.5f);
+        Run(0.5f);
         Assert.True(side * (start.x - me.transform.position.x) > 4 && me.transform.position.y > start.y + 1);
         Assert.NotNull(his.FindBuff<B_Assassin_WraithFormSlow>());
         Assert.Equal(0.7f, his.movementVelScale, 3);
         Engine.Release(KeyCode.Mouse1);
-        Engine.Run(0.4f);
+        Run(0.4f);
         Assert.Null(me.skillBeingCast);
         Assert.False(me.isUntouchable);
         Assert.True(Skill<S_WraithForm>(me).isInCooldown);
         NoFaults();
     }
 
-    // Issue 11: a wraith form let go at its fifth frame, and a shadow switch cut short by a stun,
-    // left the assassin untouchable.
+    // A wraith form let go at its fifth frame, and a shadow switch cut short by a stun, leave
+    // both players touchable.
     [Fact]
     public void ACanceledWraithFormOrShadowSwitchLeavesEveryoneTouchable() {
         Match(Characters.Assassin, none, Characters.Swordsman);
@@ -58,14 +58,14 @@ public class AssassinTests : DuelTest {
         Engine.Press(KeyCode.Mouse1);
         for (int i = 0; i < 6; i++) Engine.Frame();
         Engine.Release(KeyCode.Mouse1);
-        Engine.Run(0.3f);
+        Run(0.3f);
         Assert.Null(me.skillBeingCast);
         Assert.False(me.isUntouchable);
 
-        Host(KeyCode.LeftShift, 0.05f, his.characterCenter);
-        Engine.Run(0.5f);
-        Host(KeyCode.LeftShift, 0.05f, his.characterCenter);
-        Engine.Run(0.2f);
+        Host(0.05f, his.characterCenter, KeyCode.LeftShift);
+        Run(0.5f);
+        Host(0.05f, his.characterCenter, KeyCode.LeftShift);
+        Run(0.2f);
         Assert.True(me.isUntouchable && his.isUntouchable && his.isStunned);
         me.AddBuff<B_BlockedStun>(his);
         Engine.Frame();
@@ -79,24 +79,24 @@ public class AssassinTests : DuelTest {
     public void AShadowMarkHurtsTheTargetAndTheSwitchTeleportsBehindItStunsThenSlowsIt() {
         Match(Characters.Assassin, none, Characters.Swordsman);
         Approach(3f);
-        Host(KeyCode.LeftShift, 0.05f, his.characterCenter);
-        Engine.Run(0.5f);
+        Host(0.05f, his.characterCenter, KeyCode.LeftShift);
+        Run(0.5f);
         Assert.NotNull(his.FindBuff<B_Assassin_ShadowMark>());
         Assert.IsType<S_Assassin_ShadowSwitch>(Slot(2));
         int hp = his.healthRemaining, points = me.state.ultimatePoints;
-        Engine.Run(1.05f);
+        Run(1.05f);
         Assert.Equal(hp - 2, his.healthRemaining);
         Assert.InRange(me.state.ultimatePoints, points + 1, points + 3);
 
         Bob("MovementX=" + Side);
         bool right = his.state.facingRight;
-        Host(KeyCode.LeftShift, 0.05f, his.characterCenter);
+        Host(0.05f, his.characterCenter, KeyCode.LeftShift);
         Assert.NotNull(his.FindBuff<B_Assassin_ShadowMarkStun>());
         Assert.True(his.isStunned && !his.spriteRenderer.enabled);
-        Engine.Run(0.6f);
+        Run(0.6f);
         Assert.Equal(his.transform.position.x + (right ? -2 : 2), me.transform.position.x, 2);
         Assert.Equal(right, me.state.facingRight);
-        Engine.Run(0.5f);
+        Run(0.5f);
         Assert.False(his.isStunned);
         Assert.NotNull(his.FindBuff<B_Assassin_ShadowSwitchSlow>());
         Assert.Null(his.FindBuff<B_Assassin_ShadowMark>());
@@ -110,10 +110,13 @@ public class AssassinTests : DuelTest {
     public void WithTheChargesCardTheSlotKeepsTheMarkWhichLastsASecondLonger() {
         Match(Characters.Assassin, new[] { 18, -1, -1 }, Characters.Swordsman);
         Approach(3f);
-        Host(KeyCode.LeftShift, 0.05f, his.characterCenter);
-        Engine.Run(0.5f);
-        Assert.Equal(6f, his.FindBuff<B_Assassin_ShadowMark>().duration);
+        Host(0.05f, his.characterCenter, KeyCode.LeftShift);
+        Run(0.5f);
         Assert.IsType<S_Assassin_ShadowMark>(Slot(2));
+        Run(5.3f);
+        Assert.NotNull(his.FindBuff<B_Assassin_ShadowMark>());
+        Run(1f);
+        Assert.Null(his.FindBuff<B_Assassin_ShadowMark>());
         NoFaults();
     }
 
@@ -121,10 +124,10 @@ public class AssassinTests : DuelTest {
     public void ABlockedHitResetsTheShadowMarkCooldown() {
         Match(Characters.Assassin, none, Characters.Swordsman);
         Approach(1.2f);
-        Host(KeyCode.LeftShift, 0.05f, his.characterCenter - new Vector2(0, 20));
-        Engine.Run(0.4f);
+        Host(0.05f, his.characterCenter - new Vector2(0, 20), KeyCode.LeftShift);
+        Run(0.4f);
         Assert.True(Skill<S_Assassin_ShadowMark>(me).isInCooldown);
-        Host(KeyCode.Q, 0.05f, his.characterCenter);
+        Host(0.05f, his.characterCenter, KeyCode.Q);
         Bob("SkillInputID=0 SkillInputType=1 MovementX=" + Side);
         Bob("", 0.6f);
         Assert.Equal(me.maxHealth, me.healthRemaining);
@@ -138,19 +141,19 @@ public class AssassinTests : DuelTest {
     public void InvisibilityEndsByKeyOrTimerLeavingADamageBuffAndAKillMakesItReadyWithTheCard() {
         Match(Characters.Assassin, new[] { 16, -1, -1 }, Characters.Swordsman);
         Approach(1.2f);
-        Host(KeyCode.E, 0.05f, his.characterCenter);
+        Host(0.05f, his.characterCenter, KeyCode.E);
         Assert.NotNull(me.FindBuff<B_Assassin_Invisible>());
         Assert.True(me.isUntargetable);
         Assert.Equal(0.5f, me.spriteRenderer.color.a);
-        Host(KeyCode.Mouse0, 0.05f, his.characterCenter);
-        Engine.Run(0.5f);
+        Host(0.05f, his.characterCenter, KeyCode.Mouse0);
+        Run(0.5f);
         Assert.Equal(his.maxHealth, his.healthRemaining);
         Assert.Null(me.FindBuff<B_Assassin_Invisible>());
         Assert.False(me.isUntargetable);
         Assert.Equal(2.2f, me.damageScaleModifier, 3);
-        Engine.Run(0.6f);
-        Host(KeyCode.Mouse0, 0.05f, his.characterCenter);
-        Engine.Run(0.6f);
+        Run(0.6f);
+        Host(0.05f, his.characterCenter, KeyCode.Mouse0);
+        Run(0.6f);
         Assert.Equal(his.maxHealth - 33, his.healthRemaining);
         Assert.Null(me.FindBuff<B_InvisDmgBuff>());
         Assert.Equal(1f, me.damageScaleModifier, 3);
@@ -158,21 +161,21 @@ public class AssassinTests : DuelTest {
         Assert.True(Skill<S_Assassin_Invisible>(me).isInCooldown);
         his.DealDamage(his.healthRemaining - 1, GenericKillers.Killers.Trap);
         Approach(1.2f);
-        Engine.Run(1f);
-        Host(KeyCode.Mouse0, 0.05f, his.characterCenter);
-        Engine.Run(0.6f);
+        Run(1f);
+        Host(0.05f, his.characterCenter, KeyCode.Mouse0);
+        Run(0.6f);
         Assert.True(his.isDead);
         Assert.False(Skill<S_Assassin_Invisible>(me).isInCooldown);
-        Engine.Run(1.5f);
-        Host(KeyCode.E, 0.05f, me.characterCenter);
-        Engine.Run(5.8f);
+        Run(1.5f);
+        Host(0.05f, me.characterCenter, KeyCode.E);
+        Run(5.8f);
         Assert.NotNull(me.FindBuff<B_Assassin_Invisible>());
-        Engine.Run(0.8f);
+        Run(0.8f);
         Assert.Null(me.FindBuff<B_Assassin_Invisible>());
         Assert.NotNull(me.FindBuff<B_InvisDmgBuff>());
-        // Issue 11: a forced removal took the bonus off twice.
+        // A forced removal takes the bonus off once.
         me.DealDamage(999, GenericKillers.Killers.Trap);
-        Engine.Run(10f);
+        Run(10f);
         Assert.False(me.isDead);
         Assert.Equal(1f, me.damageScaleModifier, 3);
         NoFaults();
@@ -187,7 +190,7 @@ public class AssassinTests : DuelTest {
         Bob("", 0.2f);
         Assert.Equal(0.05f, his.spriteRenderer.color.a, 3);
         Assert.True(his.localHidePlayerNameHUD && his.isUntargetable);
-        Engine.Run(7f);
+        Run(7f);
         Assert.NotNull(his.FindBuff<B_Assassin_Invisible>());
         Bob("SkillInputID=6 SkillInputType=6");
         Bob("", 0.6f);
@@ -202,13 +205,13 @@ public class AssassinTests : DuelTest {
     [Fact]
     public void WithTheCardTheExitIsInstantAndWeakerAndAStunEndsInvisibility() {
         Match(Characters.Assassin, new[] { 17, -1, -1 }, Characters.Swordsman);
-        Host(KeyCode.E, 0.05f, me.characterCenter);
-        Host(KeyCode.Q, 0.05f, me.characterCenter);
+        Host(0.05f, me.characterCenter, KeyCode.E);
+        Host(0.05f, me.characterCenter, KeyCode.Q);
         Assert.Null(me.skillBeingCast);
         Assert.Equal(1.8f, me.damageScaleModifier, 3);
         Skill<S_Assassin_Invisible>(me).RessetSkill();
-        Engine.Run(1f);
-        Host(KeyCode.E, 0.05f, me.characterCenter);
+        Run(1f);
+        Host(0.05f, me.characterCenter, KeyCode.E);
         Assert.NotNull(me.FindBuff<B_Assassin_Invisible>());
         me.AddBuff<B_BlockedStun>(his);
         Engine.Frame();
@@ -221,20 +224,20 @@ public class AssassinTests : DuelTest {
     public void TheUltimateMarksEveryTouchableEnemyAndStopsChargingForSevenSeconds() {
         Match(Characters.Assassin, none, Characters.Swordsman);
         me.AddUltimatePoints(500);
-        Host(KeyCode.R, 0.05f, me.characterCenter);
-        Engine.Run(1f);
+        Host(0.05f, me.characterCenter, KeyCode.R);
+        Run(1f);
         Assert.NotNull(his.FindBuff<B_Assassin_UltShadowMark>());
         Assert.True(Skill<S_Assassin_ShadowMark>(me).isInCooldown);
         Assert.IsType<S_Assassin_ShadowSwitch>(Slot(2));
         me.AddUltimatePoints(50);
-        Engine.Run(5.5f);
+        Run(5.5f);
         Assert.Equal(0, me.state.ultimatePoints);
-        Engine.Run(1.5f);
+        Run(1.5f);
         Assert.Null(his.FindBuff<B_Assassin_UltShadowMark>());
         me.AddUltimatePoints(500);
         his.isUntouchable = true;
-        Host(KeyCode.R, 0.05f, me.characterCenter);
-        Engine.Run(1f);
+        Host(0.05f, me.characterCenter, KeyCode.R);
+        Run(1f);
         Assert.Equal(0, me.state.ultimatePoints);
         Assert.Null(his.FindBuff<B_Assassin_UltShadowMark>());
         NoFaults();

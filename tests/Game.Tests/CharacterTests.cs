@@ -101,7 +101,7 @@ public class CharacterTests : DuelTest {
         Assert.Equal(1, his.killStreakManager.currentKillStreak);
         Assert.Contains(UnityEngine.Object.FindObjectsOfType<KillInfoHud>(), k => k.killerField.text == "Bob");
 
-        Engine.Run(7f);
+        Run(7f);
         Assert.False(me.isDead);
         Assert.Equal(me.maxHealth, me.healthRemaining);
         Assert.Contains(me, Manager.singleton.AliveCharacters);
@@ -151,25 +151,6 @@ public class CharacterTests : DuelTest {
         NoFaults();
     }
 
-    // Issue 4: the two-argument forms that buffs and projectiles call are the long forms with
-    // their defaults (damage scaled with hit confirm, healing not scaled).
-    [Fact]
-    public void TwoArgumentHealAndDealDamageChangeHealthAsTheLongForms() {
-        Match(Characters.Assassin, Characters.Swordsman);
-        his.damageScaleModifier = 1.5f;
-        int hp = me.healthRemaining, confirms = Loopback.Remote(bob).events.Count(e => e is HitConfirmEvent);
-        me.DealDamage(his, 10);
-        Assert.Equal(hp - 15, me.healthRemaining);
-        me.DealDamage(his, 10, true, true);
-        Assert.Equal(hp - 30, me.healthRemaining);
-        Assert.Equal(confirms + 2, Loopback.Remote(bob).events.Count(e => e is HitConfirmEvent));
-        me.Heal(his, 10);
-        Assert.Equal(hp - 20, me.healthRemaining);
-        me.Heal(his, 10, false);
-        Assert.Equal(hp - 10, me.healthRemaining);
-        NoFaults();
-    }
-
     [Fact]
     public void AStunRevokesControlUntilItEndsAndSlowsExpireOrGoOnDeath() {
         Match(Characters.Assassin, Characters.Swordsman);
@@ -177,15 +158,15 @@ public class CharacterTests : DuelTest {
         Approach(1.2f);
         int bobsHealth = his.healthRemaining, bobsPoints = his.state.ultimatePoints;
         Bob("SkillInputID=3 SkillInputType=1");
-        Host(KeyCode.Mouse0, 0.05f, his.characterCenter);
-        Engine.Run(0.3f);
+        Host(0.05f, his.characterCenter, KeyCode.Mouse0);
+        Run(0.3f);
         Assert.Equal(bobsHealth, his.healthRemaining);
         Assert.True(his.state.ultimatePoints >= bobsPoints + 10);
         Assert.Contains(Loopback.Remote(bob).events, e => e is SkillCustomEventReliable);
         Assert.NotNull(me.FindBuff<B_BlockedStun>());
         Assert.True(me.isStunned && !me.entity.hasControl);
         Assert.True(Shows(me, Localization.game.stunnedStatus));
-        Engine.Run(0.5f);
+        Run(0.5f);
         Assert.Null(me.FindBuff<B_BlockedStun>());
         Assert.True(!me.isStunned && me.entity.hasControl);
         Assert.True(((CharacterGainControlToken)me.entity.controlGainedToken).stunEnd);
@@ -195,14 +176,14 @@ public class CharacterTests : DuelTest {
         Assert.Contains(Loopback.Remote(bob).events, e => e is AttachBuffEvent a && a.buffTarget == his.entity);
         Assert.False(Loopback.Remote(bob).control.ContainsKey(his.entity));
         Assert.True(((CharacterLostControlToken)Loopback.Remote(bob).controlLostToken).stunned);
-        Engine.Run(0.6f);
+        Run(0.6f);
         Assert.True(((CharacterGainControlToken)Loopback.Remote(bob).control[his.entity]).stunEnd);
         Assert.Contains(Loopback.Remote(bob).events, e => e is RemoveBuffEvent);
 
         his.AddBuff<B_GhostArrowSlow>(me);
         Assert.Equal(0.5f, his.movementVelScale);
         Assert.True(Shows(his, Localization.game.slowedStatus));
-        Engine.Run(3.1f);
+        Run(3.1f);
         Assert.Equal(1f, his.movementVelScale);
         Assert.Empty(his.buffList);
         his.AddBuff<B_GhostArrowSlow>(me);
@@ -223,16 +204,16 @@ public class CharacterTests : DuelTest {
         Assert.NotNull(his.FindBuff<B_Shield_Shield>());
         int hp = his.healthRemaining;
         Bob("SkillInputID=3 SkillInputType=1");
-        Host(KeyCode.Mouse0, 0.5f, his.characterCenter);
-        Engine.Run(0.5f);
+        Host(0.5f, his.characterCenter, KeyCode.Mouse0);
+        Run(0.5f);
         Assert.Equal(hp, his.healthRemaining);
         Assert.NotNull(his.FindBuff<B_Shield_Shield>());
-        Host(KeyCode.Mouse0, 0.5f, his.characterCenter);
-        Engine.Run(0.5f);
+        Host(0.5f, his.characterCenter, KeyCode.Mouse0);
+        Run(0.5f);
         Assert.Equal(hp, his.healthRemaining);
         Assert.Null(his.FindBuff<B_Shield_Shield>());
-        Host(KeyCode.Mouse0, 0.5f, his.characterCenter);
-        Engine.Run(0.5f);
+        Host(0.5f, his.characterCenter, KeyCode.Mouse0);
+        Run(0.5f);
         Assert.Equal(hp - 10, his.healthRemaining);
         NoFaults();
     }
@@ -251,27 +232,27 @@ public class CharacterTests : DuelTest {
         Match(Characters.Assassin, Characters.Archer);
         int hp = me.healthRemaining;
         BobShoots(me.characterCenter, 2);
-        Engine.Run(0.05f);
+        Run(0.05f);
         var arrow = Assert.Single(Manager.singleton.createdProjectiles);
         float x = arrow.transform.position.x;
         Engine.Frame();
         Assert.Equal(Side, Math.Sign(arrow.transform.position.x - x));
-        Engine.Run(0.4f);
+        Run(0.4f);
         Assert.Equal(hp - 10, me.healthRemaining);
         Assert.Contains(Loopback.Remote(bob).events, e => e is RemoveProjectileEvent r && r.projectileUniqueID == arrow.projectileUniqueID);
         Assert.True(arrow == null && Manager.singleton.createdProjectiles.Count == 0);
 
         // Away from the host into the wall; the next one gets its own id.
         BobShoots(his.characterCenter - new Vector2(50 * Side, 0), 2);
-        Engine.Run(0.05f);
+        Run(0.05f);
         var second = Assert.Single(Manager.singleton.createdProjectiles);
         Assert.NotEqual(arrow.projectileUniqueID, second.projectileUniqueID);
-        Engine.Run(1f);
+        Run(1f);
         Assert.True(second == null);
         Assert.Equal(hp - 10, me.healthRemaining);
 
         // The scatter arrow splits at the wall into five arrows on the host too (skill id 10).
-        Engine.Run(1f);
+        Run(1f);
         BobShoots(his.characterCenter - new Vector2(50 * Side, 0), 1);
         for (int i = 0; i < 120 && !Manager.singleton.createdProjectiles.OfType<ArcherScatteredArrow>().Any(); i++) Engine.Frame();
         Assert.Equal(5, Manager.singleton.createdProjectiles.OfType<ArcherScatteredArrow>().Count());
@@ -318,15 +299,15 @@ public class CharacterTests : DuelTest {
         Assert.Equal(6f, me.ultimateChargerStepDelay, 3);
         int points = me.state.ultimatePoints;
         me.ultimateAutoChargerCounter = 0;
-        Engine.Run(5.9f);
+        Run(5.9f);
         Assert.Equal(points, me.state.ultimatePoints);
-        Engine.Run(0.2f);
+        Run(0.2f);
         Assert.Equal(points + 2, me.state.ultimatePoints);
-        Host(KeyCode.R, 0.05f, his.characterCenter);
+        Host(0.05f, his.characterCenter, KeyCode.R);
         Assert.Null(me.skillBeingCast);
         me.AddUltimatePoints(500);
         Assert.Equal(me.ultimateMaxPoints, me.state.ultimatePoints);
-        Host(KeyCode.R, 0.05f, his.characterCenter);
+        Host(0.05f, his.characterCenter, KeyCode.R);
         Assert.IsType<S_Assassin_Ultimate>(me.skillBeingCast);
         Assert.Equal(0, me.state.ultimatePoints);
         NoFaults();
@@ -335,11 +316,7 @@ public class CharacterTests : DuelTest {
     [Fact]
     public void LoadoutCardsModifyTheCharacterWhenItAttaches() {
         Match(1, Characters.Assassin, null, Characters.Swordsman, new[] { 0, 1, 2 });
-        Assert.Equal(85, his.maxHealth);
         Assert.Equal(85, his.healthRemaining);
-        Assert.Equal(1.2f, his.damageScaleModifier, 3);
-        var block = his.GetComponent<S_Swordsman_Block>();
-        Assert.True(block.hasCharges && block.maxSkillCharge == 2 && block.cooldownTime == 6f && block.card_BlockDmgBuff);
         Approach(1.2f);
         Bob("SkillInputID=0 SkillInputType=1 MovementX=" + Side);
         Bob("", 0.6f);

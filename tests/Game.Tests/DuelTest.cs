@@ -110,15 +110,6 @@ public abstract class DuelTest : GameTest {
         Run(1f / 60);
     }
 
-    // The host holds a key for the given seconds, with the pointer on a world point.
-    protected static void Host(KeyCode key, float seconds, Vector2 aim) {
-        Aim(aim);
-        Engine.Press(key);
-        Engine.Run(seconds);
-        Engine.Release(key);
-        Engine.Frame();
-    }
-
     protected static void Aim(Vector2 at) { Engine.mousePosition = Camera.main.WorldToScreenPoint(at); }
 
     // As Host, with the pointer kept on the world point every frame (the camera follows the

@@ -4,7 +4,7 @@ using UnityEngine.StandIn;
 using Xunit;
 using Characters = TeleportBrawlData.CharactersData.Characters;
 
-// Issue 12: the Nightmare's skills by their keys (LMB dash, RMB wraith form, Shift wall, Q block,
+// The Nightmare's skills by their keys (LMB dash, RMB wraith form, Shift wall, Q block,
 // R ultimate) against Bob, a Swordsman.
 public class NightmareTests : DuelTest {
     S_Nightmare_BasicAttack Dash { get { return me.GetComponent<S_Nightmare_BasicAttack>(); } }
@@ -23,7 +23,7 @@ public class NightmareTests : DuelTest {
         Assert.InRange(bx - his.transform.position.x, 4f, 7.5f);
         Assert.NotNull(his.FindBuff<B_Nightmare_KnockbackStunCheck>());
         Assert.Equal(new[] { "Cast", "EndEarly" }, ((C_Nightmare)me).dashAnimator.firedTriggers);
-        Engine.Run(0.5f);
+        Run(0.5f);
         Assert.Null(his.FindBuff<B_Nightmare_KnockbackStunCheck>());
         Assert.Null(his.FindBuff<B_NightmareWallStun>());
         // An aim a unit away still dashes 3; the third press finds no charge.
@@ -44,13 +44,13 @@ public class NightmareTests : DuelTest {
         Match(Characters.Nightmare, Characters.Swordsman, 36);
         Bob("MovementX=1", 2f);
         me.transform.position = his.transform.position - new Vector3(4, 0);
-        Engine.Run(0.2f);
+        Run(0.2f);
         HostAims(KeyCode.Mouse0, 0.8f, his.characterCenter - new Vector2(0.6f, 0));
         Assert.Equal(his.maxHealth - 20, his.healthRemaining);
         Assert.NotNull(his.FindBuff<B_NightmareWallStun>());
         Assert.True(his.isStunned);
         Assert.Equal(2, Dash.chargesLeft);
-        Engine.Run(1.2f);
+        Run(1.2f);
         Assert.False(his.isStunned);
         NoFaults();
     }
@@ -68,18 +68,18 @@ public class NightmareTests : DuelTest {
         Assert.True(me.transform.position.y < -1.5f && me.isUntouchable && me.state.Untouchable);
         for (int i = 0; i < 16; i++) { Aim(up); Engine.Frame(); }
         Engine.Release(KeyCode.Mouse1);
-        Engine.Run(0.6f);
+        Run(0.6f);
         Assert.Equal(his.maxHealth - 5, his.healthRemaining);
         Assert.InRange(Mathf.Abs(his.transform.position.x - me.transform.position.x), 4f, 9f);
         Assert.False(me.isUntouchable);
-        Engine.Run(0.5f);
+        Run(0.5f);
         Assert.True(me.characterController.isLanded && me.transform.position.y >= 0);
         Assert.True(me.GetComponent<S_Nightmare_WraithForm>().isInCooldown);
         NoFaults();
     }
 
-    // Letting go before the flight starts (frame 16) cancels it, at whatever frame (issue 12's
-    // mend: a cancel at frame 10 left the Nightmare untouchable for good).
+    // Letting go before the flight starts (frame 16) cancels it at whatever frame, leaving the
+    // Nightmare touchable and the skill ready.
     [Fact]
     public void WraithFormLetGoEarlyIsCancelledWithoutCooldownOrUntouchability() {
         Match(Characters.Nightmare, Characters.Swordsman);
@@ -88,7 +88,7 @@ public class NightmareTests : DuelTest {
             Engine.Press(KeyCode.Mouse1);
             for (int i = 0; i < n; i++) Engine.Frame();
             Engine.Release(KeyCode.Mouse1);
-            Engine.Run(0.2f);
+            Run(0.2f);
             Assert.False(me.isUntouchable || wraith.isInCooldown || me.skillBeingCast != null, "held " + n);
         }
         NoFaults();
@@ -103,19 +103,19 @@ public class NightmareTests : DuelTest {
         int side = Side;
         Vector2 at = his.characterCenter + new Vector2(0.6f * side, 0);
         HostAims(KeyCode.LeftShift, 0.3f, at, at + new Vector2(0, 2));
-        Engine.Run(0.45f);
+        Run(0.45f);
         var wall = Object.FindObjectOfType<P_Nightmare_Wall>();
         Assert.InRange(wall.transform.position.x, at.x - 0.3f, at.x + 0.3f);
         Assert.False(wall.colliderBox.enabled);
         Assert.NotNull(his.FindBuff<B_NightmareWallRoot>());
         Assert.NotNull(his.FindBuff<B_SkillSilence>());
         Assert.Equal(0f, his.movementVelScale);
-        Engine.Run(1.2f);
+        Run(1.2f);
         Assert.True(wall.colliderBox.enabled);
         Assert.Null(his.FindBuff<B_NightmareWallRoot>());
         Bob("MovementX=" + side, 1f);
         Assert.True((his.transform.position.x - wall.transform.position.x) * side < 0);
-        Engine.Run(7f);
+        Run(7f);
         Assert.True(wall == null);
         Bob("MovementX=" + side, 1f);
         Assert.True((his.transform.position.x - at.x) * side > 0);
@@ -143,15 +143,15 @@ public class NightmareTests : DuelTest {
     public void TheUltimateRootsAndSilencesEnemiesInRangeAndADashThenStuns() {
         Match(Characters.Nightmare, Characters.Swordsman);
         me.transform.position = his.transform.position - new Vector3(13, 0);
-        Engine.Run(0.2f);
+        Run(0.2f);
         me.AddUltimatePoints(500);
         HostAims(KeyCode.R, 0.05f, me.characterCenter);
-        Engine.Run(1.3f);
+        Run(1.3f);
         Assert.Null(his.FindBuff<B_NightmareUltRoot>());
         Approach(5f);
         me.AddUltimatePoints(500);
         HostAims(KeyCode.R, 0.05f, me.characterCenter);
-        Engine.Run(1.3f);
+        Run(1.3f);
         Assert.NotNull(his.FindBuff<B_NightmareUltRoot>());
         Assert.NotNull(his.FindBuff<B_SkillSilence>());
         float x = his.transform.position.x;
@@ -160,14 +160,14 @@ public class NightmareTests : DuelTest {
         HostAims(KeyCode.Mouse0, 0.8f, his.characterCenter);
         Assert.NotNull(his.FindBuff<B_NightmareWallStun>());
         Assert.Equal(his.maxHealth - 20, his.healthRemaining);
-        Engine.Run(3f);
+        Run(3f);
         Assert.Null(his.FindBuff<B_NightmareUltRoot>());
         Assert.Equal(1f, his.movementVelScale);
         NoFaults();
     }
 }
 
-// Issue 12's mend of C_Nightmare.VerticalCollisionEnter: landing on a moving platform parents the
+// C_Nightmare.VerticalCollisionEnter: landing on a moving platform parents the
 // Nightmare to it like everyone else, and the DominionTest elevator carries it up.
 public class NightmareElevatorTests : MapTest {
     [Fact]

@@ -14,10 +14,10 @@ public class ShieldTests : DuelTest {
         Match(Characters.Shield, new[] { 8, -1, -1 }, Characters.Swordsman);
         Approach(1.2f);
         int points = me.state.ultimatePoints;
-        Host(KeyCode.Mouse0, 0.05f, his.characterCenter);
-        Engine.Run(0.3f);
+        Host(0.05f, his.characterCenter, KeyCode.Mouse0);
+        Run(0.3f);
         Assert.Equal(his.maxHealth, his.healthRemaining);
-        Engine.Run(0.3f);
+        Run(0.3f);
         Assert.Equal(his.maxHealth - 6, his.healthRemaining);
         Assert.InRange(me.state.ultimatePoints, points + 5, points + 7);
         Assert.NotNull(his.FindBuff<B_Shield_BasicAttackSlow>());
@@ -31,9 +31,8 @@ public class ShieldTests : DuelTest {
     public void ATapShieldsItselfAndTheShieldTakesOneHitForPointsWithTheCards() {
         Match(Characters.Shield, new[] { 10, 7, -1 }, Characters.Swordsman);
         Approach(1.2f);
-        Host(KeyCode.E, 0.05f, me.characterCenter);
-        Engine.Run(0.1f);
-        Assert.Equal(2f, me.FindBuff<B_Shield_Shield>().duration);
+        Host(0.05f, me.characterCenter, KeyCode.E);
+        Run(0.1f);
         Assert.Equal(1.25f, me.damageScaleModifier, 3);
         int points = me.state.ultimatePoints;
         Bob("SkillInputID=0 SkillInputType=1 MovementX=" + Side);
@@ -42,22 +41,27 @@ public class ShieldTests : DuelTest {
         Assert.Null(me.FindBuff<B_Shield_Shield>());
         Assert.InRange(me.state.ultimatePoints, points + 5, points + 7);
         Assert.Equal(1.4f, me.movementVelScale, 3);
-        // Issue 11: a forced removal took more off than the bonus.
+        // A forced removal takes off only the bonus.
         me.DealDamage(999, GenericKillers.Killers.Trap);
-        Engine.Run(10f);
+        Run(10f);
         Assert.False(me.isDead);
         Assert.Equal(1f, me.damageScaleModifier, 3);
+        Host(0.05f, me.characterCenter, KeyCode.E);
+        Run(1.8f);
+        Assert.NotNull(me.FindBuff<B_Shield_Shield>());
+        Run(0.5f);
+        Assert.Null(me.FindBuff<B_Shield_Shield>());
         NoFaults();
     }
 
     // Mouse 1 throws; while the shield flies the key explodes it.
     void ThrowAndExplodeOnBob() {
         Approach(4f);
-        Host(KeyCode.Mouse1, 0.05f, his.characterCenter);
+        Host(0.05f, his.characterCenter, KeyCode.Mouse1);
         for (int i = 0; i < 60 && shield.shieldProjectile == null; i++) Engine.Frame();
         Assert.IsType<S_SHIELD_Explode>(Slot(1));
         for (int i = 0; i < 60 && Vector2.Distance(shield.shieldProjectile.transform.position, his.characterCenter) > 0.3f; i++) Engine.Frame();
-        Host(KeyCode.Mouse1, 0.05f, his.characterCenter);
+        Host(0.05f, his.characterCenter, KeyCode.Mouse1);
     }
 
     [Fact]
@@ -72,7 +76,7 @@ public class ShieldTests : DuelTest {
         Assert.True(Vector2.Distance(me.characterCenter, his.characterCenter) < 1);
         Assert.IsType<S_SHIELD_GiveAllyShield>(Slot(1));
         Assert.True(Slot(1).isInCooldown);
-        Engine.Run(1.6f);
+        Run(1.6f);
         Assert.NotNull(his.FindBuff<B_ShieldProjectileSlow>());
         Assert.False(his.isStunned);
         NoFaults();
@@ -95,18 +99,18 @@ public class ShieldTests : DuelTest {
         Match(Characters.Shield, new[] { 12, -1, -1 }, Characters.Swordsman);
         Approach(1.5f);
         var immolate = Skill<S_Shield_ToggleImmolate>(me);
-        Host(KeyCode.LeftShift, 0.05f, me.characterCenter);
-        Engine.Run(1f);
+        Host(0.05f, me.characterCenter, KeyCode.LeftShift);
+        Run(1f);
         Assert.NotNull(me.FindBuff<B_Shield_Immolate>());
         Assert.Equal(his.maxHealth - 12, his.healthRemaining);
         Assert.Equal(me.maxHealth - 2, me.healthRemaining);
         Assert.InRange(immolate.energy, 0.75f, 0.8f);
-        Engine.Run(4.1f);
+        Run(4.1f);
         Assert.Null(me.FindBuff<B_Shield_Immolate>());
         Assert.Equal(0f, immolate.energy);
-        Engine.Run(0.7f);
+        Run(0.7f);
         Assert.Equal(0f, immolate.energy);
-        Engine.Run(7.5f);
+        Run(7.5f);
         Assert.Equal(1f, immolate.energy);
         NoFaults();
     }
@@ -118,11 +122,11 @@ public class ShieldTests : DuelTest {
         Match(Characters.Shield, new[] { card, -1, -1 }, Characters.Swordsman);
         Approach(1.2f);
         var immolate = Skill<S_Shield_ToggleImmolate>(me);
-        Host(KeyCode.LeftShift, 0.05f, me.characterCenter);
-        Engine.Run(0.6f);
-        Host(KeyCode.LeftShift, 0.05f, me.characterCenter);
+        Host(0.05f, me.characterCenter, KeyCode.LeftShift);
+        Run(0.6f);
+        Host(0.05f, me.characterCenter, KeyCode.LeftShift);
         Assert.Null(me.FindBuff<B_Shield_Immolate>());
-        Host(KeyCode.Q, 0.05f, me.characterCenter);
+        Host(0.05f, me.characterCenter, KeyCode.Q);
         Bob("SkillInputID=0 SkillInputType=1 MovementX=" + Side);
         Bob("", 0.6f);
         Assert.Equal(me.maxHealth, me.healthRemaining);
@@ -131,29 +135,29 @@ public class ShieldTests : DuelTest {
         NoFaults();
     }
 
-    // Issue 11: the card's speed was read before the cards were applied.
+    // The overdrive speed is read after the loadout cards are applied.
     [Theory]
     [InlineData(-1, 4.5f * 1.4f)]
     [InlineData(13, 4.5f * 1.8f)]
     public void OverdriveSpeedsUpForEightSecondsAndEndsInASlowOrWithTheCardAStun(int card, float speed) {
         Match(Characters.Shield, new[] { card, -1, -1 }, Characters.Swordsman);
         Approach(1.2f);
-        Host(KeyCode.Mouse1, 0.05f, me.characterCenter + new Vector2(10 * Side, 0));
-        Engine.Run(1.5f);
+        Host(0.05f, me.characterCenter + new Vector2(10 * Side, 0), KeyCode.Mouse1);
+        Run(1.5f);
         Assert.True(Slot(1).isInCooldown);
         me.AddUltimatePoints(500);
-        Host(KeyCode.R, 0.05f, me.characterCenter);
-        Engine.Run(0.8f);
+        Host(0.05f, me.characterCenter, KeyCode.R);
+        Run(0.8f);
         Assert.True(shield.overdriveActivated);
         Assert.Equal(speed, me.movementVel, 3);
         Assert.False(Slot(1).isInCooldown);
         Approach(1.2f);
-        Host(KeyCode.Mouse0, 0.05f, his.characterCenter);
-        Engine.Run(0.3f);
+        Host(0.05f, his.characterCenter, KeyCode.Mouse0);
+        Run(0.3f);
         Assert.Equal(his.maxHealth - 7, his.healthRemaining);
-        Engine.Run(7f);
+        Run(7f);
         Assert.True(shield.overdriveActivated);
-        Engine.Run(0.7f);
+        Run(0.7f);
         Assert.False(shield.overdriveActivated);
         Assert.Equal(4.5f, me.movementVel, 3);
         Assert.Equal(card < 0, me.FindBuff<B_Shield_OverdriveEndSlow>() != null);

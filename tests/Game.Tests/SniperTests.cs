@@ -4,7 +4,7 @@ using UnityEngine.StandIn;
 using Xunit;
 using Characters = TeleportBrawlData.CharactersData.Characters;
 
-// Issue 12: the Sniper's skills by their keys (LMB beam, RMB eagle vision, Shift gravity blast,
+// The Sniper's skills by their keys (LMB beam, RMB eagle vision, Shift gravity blast,
 // Q block, double jump flight, R ultimate).
 public class SniperTests : DuelTest {
     static readonly Vector2 Right = new Vector2(2, 0);
@@ -15,7 +15,7 @@ public class SniperTests : DuelTest {
     void Shoot(int shots) {
         for (int i = 0; i < shots; i++) {
             HostAims(KeyCode.Mouse0, 0.2f, his.characterCenter, his.characterCenter + Right);
-            Engine.Run(0.8f);
+            Run(0.8f);
         }
     }
 
@@ -34,15 +34,15 @@ public class SniperTests : DuelTest {
         Assert.Equal((2, 2, 2), (Beam.chargesLeft, me.state.ExtraState, Rings));
         // A drag shorter than a unit fires nothing.
         HostAims(KeyCode.Mouse0, 0.2f, his.characterCenter, his.characterCenter + Right / 4);
-        Engine.Run(0.5f);
+        Run(0.5f);
         Assert.Equal(2, Beam.chargesLeft);
         Shoot(2);
         Assert.Equal((0, 0, true), (Beam.chargesLeft, Rings, Beam.isInCooldown));
         Shoot(1);
         Assert.Equal(his.maxHealth - 45, his.healthRemaining);
-        Engine.Run(0.9f);
+        Run(0.9f);
         Assert.Equal(0, Beam.chargesLeft);
-        Engine.Run(0.3f);
+        Run(0.3f);
         Assert.Equal((3, 3, false), (Beam.chargesLeft, Rings, Beam.isInCooldown));
         NoFaults();
     }
@@ -53,11 +53,11 @@ public class SniperTests : DuelTest {
         Match(Characters.Sniper, Characters.Swordsman, 28, 29);
         Approach(6f);
         HostAims(KeyCode.Mouse0, 0.2f, his.characterCenter, his.characterCenter + Right);
-        Engine.Run(0.8f);
+        Run(0.8f);
         Assert.Equal(his.maxHealth - 16, his.healthRemaining);
         Assert.NotNull(me.FindBuff<B_Sniper_HitSpeed>());
         Assert.Equal(1.3f, me.movementVelScale, 3);
-        Engine.Run(2f);
+        Run(2f);
         Assert.Equal(1f, me.movementVelScale, 3);
         NoFaults();
     }
@@ -72,7 +72,7 @@ public class SniperTests : DuelTest {
         HostAims(KeyCode.Mouse0, 0.2f, open, open + Right);
         Assert.Equal(3, Beam.chargesLeft);
         me.transform.position = new Vector2(0, 0);
-        Engine.Run(0.2f);
+        Run(0.2f);
         HostAims(KeyCode.Mouse0, 0.2f, enemy, enemy + Right);
         HostAims(KeyCode.Mouse0, 0.2f, open, enemy);
         Assert.Equal(3, Beam.chargesLeft);
@@ -89,24 +89,25 @@ public class SniperTests : DuelTest {
         Assert.NotNull(me.FindBuff<B_Sniper_EagleVision>());
         Assert.Equal(normal * 3, DynamicCamera.singleton.maxOffset, 3);
         Assert.True(BuildingArea.clearVision && ((C_Sniper)me).eaglevisionEffect.activeSelf);
-        Engine.Run(4f);
+        Run(4f);
         Assert.Equal(normal, DynamicCamera.singleton.maxOffset, 3);
         Assert.False(BuildingArea.clearVision || ((C_Sniper)me).eaglevisionEffect.activeSelf);
         NoFaults();
     }
 
     // The blast hits around its point; the field it leaves slows (and with Silence Field silences)
-    // the enemies inside for 4 s. Issue 12: a gravity-up ending meanwhile takes back only its 0.4.
+    // the enemies inside for 4 s. A gravity-up ending meanwhile takes back only its 0.4. The card
+    // makes the cooldown 12 s.
     [Fact]
     public void TheGravityBlastDamagesAroundAndLeavesAFieldThatSlowsEnemiesInsideIt() {
         Match(Characters.Sniper, Characters.Swordsman, 31);
         Approach(6f);
         int points = me.state.ultimatePoints;
+        var blast = me.GetComponent<S_Sniper_GravityExplode>();
         HostAims(KeyCode.LeftShift, 0.05f, his.characterCenter + new Vector2(1, 0));
-        Engine.Run(0.4f);
+        Run(0.4f);
         Assert.Equal(his.maxHealth - 10, his.healthRemaining);
         Assert.Equal(points + 3, me.state.ultimatePoints);
-        Assert.Equal(12f, me.GetComponent<S_Sniper_GravityExplode>().cooldownTime);
         var field = Assert.Single(UnityEngine.Object.FindObjectsOfType<SniperSlowField>());
         Assert.NotNull(his.FindBuff<B_SkillSilence>());
         Assert.Equal("0.4 0.4 2", F(his.movementVelScale, his.gravityScaleModifier, his.jumpVel));
@@ -118,9 +119,13 @@ public class SniperTests : DuelTest {
         Bob("MovementX=-1", 1f);
         Assert.Null(his.FindBuff<B_Sniper_GravitySlow>());
         Assert.Equal("1 1", F(his.movementVelScale, his.gravityScaleModifier));
-        Engine.Run(3f);
+        Run(3f);
         Assert.True(field == null);
         Assert.Contains(UnityEngine.Object.FindObjectsOfType<DelayedEffectDestory>(), e => e.name.StartsWith("SlowFieldEnd"));
+        Run(7f);
+        Assert.True(blast.isInCooldown);
+        Run(1f);
+        Assert.False(blast.isInCooldown);
         NoFaults();
     }
 
@@ -131,7 +136,7 @@ public class SniperTests : DuelTest {
         Match(Characters.Sniper, Characters.Swordsman);
         Approach(1.2f);
         HostAims(KeyCode.LeftShift, 0.05f, me.characterCenter + new Vector2(0, 4));
-        Engine.Run(0.5f);
+        Run(0.5f);
         Assert.True(me.GetComponent<S_Sniper_GravityExplode>().isInCooldown);
         int hp = me.healthRemaining;
         HostAims(KeyCode.Q, 0.05f, his.characterCenter);
@@ -151,29 +156,29 @@ public class SniperTests : DuelTest {
         var energy = me.GetComponent<S_FlyingPassive>();
         void Tap() { Engine.Press(KeyCode.Space); Engine.Frame(); Engine.Release(KeyCode.Space); }
         Tap();
-        Engine.Run(0.6f);
+        Run(0.6f);
         Tap();
-        Engine.Run(0.1f);
+        Run(0.1f);
         Assert.False(((C_Sniper)me).isFlying);
-        Engine.Run(1f);
+        Run(1f);
         Tap();
-        Engine.Run(0.2f);
+        Run(0.2f);
         Engine.Press(KeyCode.Space);
-        Engine.Run(0.05f);
+        Run(0.05f);
         Assert.True(((C_Sniper)me).isFlying && ((C_Sniper)me).airEffect.activeSelf);
         float y = me.transform.position.y;
         Engine.Press(KeyCode.W);
-        Engine.Run(1f);
+        Run(1f);
         Engine.Release(KeyCode.W);
         Assert.InRange(me.transform.position.y - y, 6f, 8f);
         Assert.Equal(0.8f, energy.energy, 1);
-        Engine.Run(4.5f);
+        Run(4.5f);
         Assert.Equal(0f, energy.energy);
         Assert.False(((C_Sniper)me).isFlying);
         Engine.Release(KeyCode.Space);
-        Engine.Run(1.5f);
+        Run(1.5f);
         Assert.True(me.characterController.isLanded);
-        Engine.Run(3f);
+        Run(3f);
         Assert.InRange(energy.energy, 0.4f, 0.6f);
         NoFaults();
     }
@@ -185,19 +190,19 @@ public class SniperTests : DuelTest {
         Approach(6f);
         me.AddUltimatePoints(500);
         HostAims(KeyCode.R, 0.05f, me.characterCenter);
-        Engine.Run(1f);
+        Run(1f);
         var sniper = (C_Sniper)me;
         Assert.True(sniper.ultimateActive && me.FindBuff<B_HellfireBlizzard>() != null);
         Assert.Equal((4, 3, 0f), (me.state.ExtraState, Rings, me.movementVelScale));
         Assert.True(me.characterSkills[1].isDisabled && me.characterSkills[3].isDisabled && me.characterSkills[4].isDisabled);
         float y = me.transform.position.y;
         Engine.Press(KeyCode.Space);
-        Engine.Run(0.3f);
+        Run(0.3f);
         Engine.Release(KeyCode.Space);
         Assert.Equal(y, me.transform.position.y);
         Shoot(5);
         Assert.Equal(his.maxHealth - 75, his.healthRemaining);
-        Engine.Run(5f);
+        Run(5f);
         Assert.False(sniper.ultimateActive || me.characterSkills[1].isDisabled);
         Assert.Equal((3, 3, 1f), (Beam.maxSkillCharge, me.state.ExtraState, me.movementVelScale));
         NoFaults();

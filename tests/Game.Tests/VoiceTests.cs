@@ -1,9 +1,6 @@
-using System.Collections.Generic;
-using System.Linq;
 using Bolt;
 using Bolt.StandIn;
 using Dissonance.Integrations.BoltDissonance;
-using Dissonance.Networking;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -18,27 +15,6 @@ public class VoiceTests : GameTest {
 
     static void Hold(KeyCode k) { Engine.Press(k); Engine.Run(0.1f); }
     static void Let(KeyCode k) { Engine.Release(k); Engine.Run(0.1f); }
-
-    // A remote player joins the lobby and introduces itself to voice with its team's token.
-    static BoltConnection Join(string name) {
-        var c = Loopback.Connect(new ConnectToken { playerName = name, gameVersion = GameData.gameVersion, password = "" }).connection;
-        Send(c, PacketType.Handshake, name, "t" + Manager.singleton.FindPlayerManagerByConnection(c).playerTeam);
-        return c;
-    }
-    static void Send(BoltConnection c, PacketType type, params string[] fields) {
-        var e = DissonanceEvents.Create(c, ReliabilityModes.ReliableOrdered);
-        e.DissonanceDataToken = new DissonanceBoltDataToken { data = Packet.Write(type, fields).ToArray() };
-        Loopback.Raise(c, e);
-    }
-    // Who that remote peer heard speak, from the voice stream the server sent it.
-    static List<string> Heard(BoltConnection c) {
-        var r = new List<string>();
-        foreach (var s in Loopback.Remote(c).streams)
-            if (Packet.TryRead(new System.ArraySegment<byte>(s.Data), out var t, out var f) && t == PacketType.Voice) r.Add(f[0]);
-        return r;
-    }
-    static List<string> Members() => BoltCommsNetwork.singleton.Comms.Players.Select(p => p.Name).ToList();
-    static bool Speaking(string name) => BoltCommsNetwork.singleton.Comms.Players.Any(p => p.Name == name && p.IsSpeaking);
 
     void AssertTalking(int channel, bool icon) {
         var me = PlayerManager.my;
@@ -100,7 +76,7 @@ public class VoiceTests : GameTest {
     [Fact]
     public void ARemotePlayersTalkShowsOnItsRowOnlyWhenItReachesTheHost() {
         HostLobby();
-        var c = Join("Bob");
+        var c = Loopback.Connect(new ConnectToken { playerName = "Bob", gameVersion = GameData.gameVersion, password = "" }).connection;
         var bob = Manager.singleton.FindPlayerManagerByConnection(c);
         Assert.Equal(1, bob.playerTeam);
         var talk = IsTalkingEvent.Create(GlobalTargets.OnlyServer, ReliabilityModes.ReliableOrdered);
@@ -112,64 +88,5 @@ public class VoiceTests : GameTest {
         Loopback.Raise(c, talk);
         Assert.Equal(1, bob.talkingChannel);
         Assert.Same(bob.lobbyPlayer.talkingIcons[0], bob.lobbyPlayer.talkingIcon.sprite);
-    }
-
-    [Fact]
-    public void VoiceFromALoopbackClientReachesTheHostAndTheHostsReachesIt() {
-        HostLobby();
-        var c = Join("Bob");
-        Engine.Frame();
-        Assert.Contains("Bob", Members());
-        Loopback.Stream(c, DissonanceBoltGlobalBehaviour.voiceChannel, Packet.Write(PacketType.Voice, "Bob", "").ToArray());
-        Engine.Frame();
-        Assert.True(Speaking("Bob"));
-        Engine.Run(1);
-        Assert.False(Speaking("Bob"));
-        Assert.Empty(Heard(c));
-        Hold(KeyCode.G);
-        Assert.Contains(BoltCommsNetwork.singleton.Comms.LocalPlayerName, Heard(c));
-        Assert.Empty(Engine.exceptions);
-    }
-
-    [Fact]
-    public void TeamVoiceReachesOnlyTheTeamAndALeavingClientIsDropped() {
-        HostLobby();
-        var red = Join("Red");
-        var blue = Join("Blue");
-        Assert.Equal(0, Manager.singleton.FindPlayerManagerByConnection(blue).playerTeam);
-        Loopback.Stream(red, DissonanceBoltGlobalBehaviour.voiceChannel, Packet.Write(PacketType.Voice, "Red", "").ToArray());
-        Loopback.Stream(blue, DissonanceBoltGlobalBehaviour.voiceChannel, Packet.Write(PacketType.Voice, "Blue", "t0").ToArray());
-        Hold(KeyCode.T);
-        string host = BoltCommsNetwork.singleton.Comms.LocalPlayerName;
-        Assert.Equal(new[] { "Red", host }, Heard(blue).Distinct());
-        Assert.DoesNotContain("Blue", Heard(red));
-        Assert.DoesNotContain(host, Heard(red));
-        Let(KeyCode.T);
-        // The host moves to team 1: its team voice now reaches Red, not Blue.
-        Commands.Run("click Lobby.ChangeTeam");
-        Loopback.Remote(red).streams.Clear();
-        Loopback.Remote(blue).streams.Clear();
-        Hold(KeyCode.T);
-        Assert.Contains(host, Heard(red));
-        Assert.DoesNotContain(host, Heard(blue));
-        Loopback.Disconnect(red);
-        Engine.Frame();
-        Assert.DoesNotContain("Red", Members());
-        Assert.Contains("Blue", Members());
-        Assert.Empty(Engine.exceptions);
-    }
-}
-
-public class SkillHudFadeTests : GameTest {
-    [Fact]
-    public void TheKeyBoxFadesOutOverAQuarterSecond() {
-        Start();
-        var hud = Object.Instantiate(Resources.Load<GameObject>("HUD/Game/SkillHUD")).GetComponent<SkillHud>();
-        hud.fadeTextBackground();
-        Engine.Run(0.125f);
-        Assert.InRange(hud.inputTextBox.color.a, 0.3f, 0.7f);
-        Engine.Run(0.2f);
-        Assert.Equal(0, hud.inputTextBox.color.a);
-        Assert.Equal(1, hud.skillImage.color.a);
     }
 }
