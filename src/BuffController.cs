@@ -1,6 +1,6 @@
 /// <summary>
-/// Buff type IDs (indices into TeleportBrawlData.BuffData.buffType) for callers that pick a buff
-/// by value, for CharacterBase.AddBuff(owner, id).
+/// Buff type IDs (indices into BuffData.buffType) for callers that pick a buff by value, for
+/// CharacterBase.AddBuff(owner, id).
 /// </summary>
 public static class BuffController
 {

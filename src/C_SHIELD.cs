@@ -58,7 +58,6 @@ public class C_SHIELD : CharacterBase {
 		base.V_AfterAttached ();
 		// Captured once after attach so leaving overdrive can restore the base speed.
 		speedDefault = movementVel;
-
 		// Every peer reacts to ExtraState changes here, so speed, animation and trail follow the
 		// networked value.
 		state.AddCallback ("ExtraState", OverdriveStateChanged);
@@ -86,8 +85,14 @@ public class C_SHIELD : CharacterBase {
 		if (state.ExtraState == 1)
 		{
 			overdriveActivated = true;
-			// Read here, after the loadout cards: the boost card gives 1.8x speed, else 1.4x.
-			overDriveSpeed = speedDefault * (card_OverdriveBoost ? 1.8f : 1.4f);
+			if (card_OverdriveBoost)
+			{
+				// Boost card gives 1.8x speed, else 1.4x; a base of 5 becomes 9 or 7.
+				overDriveSpeed = speedDefault * 1.8f;
+			} else
+			{
+				overDriveSpeed = speedDefault * 1.4f;
+			}
             movementVel = overDriveSpeed;
 			characterAnimator.SetFloat("OverDrive", 1);
 

@@ -303,8 +303,7 @@ public class EliminationMode : GameModeBase
 
 	public override void OnEvent(OpenChangeCharacterMenuEvent evnt)
 	{
-		// On a client the second branch handles the server's reply and just opens the menu; a
-		// refused request opens nothing.
+		// On a client this branch handles the server's reply and just opens the menu.
 		if (BoltNetwork.isServer && ableToOpenChangeCharacterMenu()) {
 			//Ressetar o personagem do player
 			RessetPlayerCharacterSelection(Manager.singleton.FindPlayerManagerByConnection(evnt.RaisedBy));

@@ -8,20 +8,14 @@ public class GameEndSoundLoop : MonoBehaviour
     private const string victoryLoopPath = "SoundEffects/Universal/Music/VictoryLoop";
     private const string defeatLoopPath = "SoundEffects/Universal/Music/DefeatLoop";
 
-    [System.NonSerialized]
-    public bool victory;
-    [System.NonSerialized]
-    public AudioSource loopSource;
-
     public static GameEndSoundLoop Create(GameObject host, bool victory)
     {
         GameEndSoundLoop soundLoop = host.AddComponent<GameEndSoundLoop>();
-        soundLoop.victory = victory;
 
-        soundLoop.loopSource = SoundManager.CreateNewGlobalAudioSource(host, 1f, SoundManager.MixerGroups.Map);
-        soundLoop.loopSource.clip = Resources.Load<AudioClip>(victory ? victoryLoopPath : defeatLoopPath);
-        soundLoop.loopSource.loop = true;
-        soundLoop.loopSource.Play();
+        AudioSource loopSource = SoundManager.CreateNewGlobalAudioSource(host, 1f, SoundManager.MixerGroups.Map);
+        loopSource.clip = Resources.Load<AudioClip>(victory ? victoryLoopPath : defeatLoopPath);
+        loopSource.loop = true;
+        loopSource.Play();
         return soundLoop;
     }
 }

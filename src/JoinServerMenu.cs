@@ -313,7 +313,6 @@ public class JoinServerMenu : GlobalEventListener
         SortSessions();
     }
 
-    // NetworkCallBacks shows the message; here the attempt only stops pending.
     public override void SessionConnectFailed(UdpSession session, IProtocolToken token)
     {
         isConnectingToSession = false;

@@ -157,9 +157,8 @@ public class NetworkCallBacks : Bolt.GlobalEventListener {
             }
         }
         else {
-            PlayerManager toDestroy = Manager.singleton != null ? Manager.singleton.FindPlayerManagerByConnection(connection) : null;
-            // A late joiner that leaves before picking a team has no PlayerManager.
-            if(toDestroy != null) {
+            if(Manager.singleton != null && Manager.singleton.FindPlayerManagerByConnection(connection) != null) {
+                PlayerManager toDestroy = Manager.singleton.FindPlayerManagerByConnection(connection);
 
                 SystemMessage message = SystemMessage.Create(Bolt.GlobalTargets.OnlyServer);
                 message.message = toDestroy.playerName + " Disconnected";

@@ -35,15 +35,16 @@ public class SessionListItem : MonoBehaviour, IPointerDownHandler {
 
         sessionToken = (SessionInfoToken)BoltUtils.GetProtocolToken(this.session);
         sessionName.text = session.HostName;
+        byte[] allowedMaps = new byte[0];
         // Ids out of range from the session token give an empty label rather than an index error.
         if (sessionToken.gameModeID >= 0 && sessionToken.gameModeID < GameModesData.gameModesList.Count()) {
             gameMode.text = GameModesData.gameModesList[sessionToken.gameModeID].name;
+            allowedMaps = GameModesData.gameModesList[sessionToken.gameModeID].allowedMaps;
         } else {
             gameMode.text = string.Empty;
         }
         // mapID is the lobby's index into the mode's allowedMaps.
-        byte[] allowedMaps = sessionToken.gameModeID < GameModesData.gameModesList.Count() ? GameModesData.gameModesList[sessionToken.gameModeID].allowedMaps : new byte[0];
-        if (sessionToken.mapID < allowedMaps.Length) {
+        if (sessionToken.mapID >= 0 && sessionToken.mapID < allowedMaps.Length) {
             mapName.text = GameModesData.maps[allowedMaps[sessionToken.mapID]];
         } else {
             mapName.text = string.Empty;

@@ -42,7 +42,7 @@ public class FreeForAllTests : MatchTest {
         Do("wait 1");
         Assert.True(Mode.gameEnded);
         Assert.Contains("Hal Won! ", Texts(Canvas));
-        Assert.True(Canvas.GetComponent<GameEndSoundLoop>().victory);
+        Assert.Equal("VictoryLoop", EndMusic(Canvas));
         Do("wait 12");
         Assert.Equal("Lobby", Scene);
         Assert.Empty(Engine.exceptions);
@@ -62,7 +62,7 @@ public class FreeForAllTests : MatchTest {
         Until(() => Mode.gameEnded);
         Do("wait 1");
         Assert.Contains("Bob Won! ", Texts(Canvas));
-        Assert.False(Canvas.GetComponent<GameEndSoundLoop>().victory);
+        Assert.Equal("DefeatLoop", EndMusic(Canvas));
         Assert.Empty(Engine.exceptions);
     }
 }

@@ -48,6 +48,9 @@ public abstract class MatchTest : NetTest {
 
     protected static void Kill(CharacterBase victim, CharacterBase killer) { victim.DealDamage(killer, 1000, false); }
 
+    // The music looping on the end screen.
+    protected static string EndMusic(Component canvas) { return canvas.GetComponents<AudioSource>().Single(s => s.loop && s.isPlaying).clip.name; }
+
     protected static string[] Texts(Component root) { return root.GetComponentsInChildren<Text>().Where(t => t.enabled).Select(t => t.text).ToArray(); }
 }
 
@@ -86,8 +89,7 @@ public class MatchTests : MatchTest {
         EliminationHUDCanvas canvas = Object.FindObjectOfType<EliminationHUDCanvas>();
         Assert.True(Mode.gameEnded);
         Assert.Contains("Team 1 won!", Texts(canvas));
-        GameEndSoundLoop loop = canvas.GetComponent<GameEndSoundLoop>();
-        Assert.True(loop.victory && loop.loopSource.isPlaying);
+        Assert.Equal("VictoryLoop", EndMusic(canvas));
         // The end runs at half speed.
         Do("wait 4");
         Assert.Equal("City Outskirts", Scene);
