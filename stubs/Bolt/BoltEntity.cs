@@ -93,7 +93,7 @@ public class BoltConnection {
     internal readonly RemotePeer remote = new RemotePeer();
 
     public void Disconnect(IProtocolToken token = null) { BoltRuntime.Disconnect(this, token, false); }
-    public void SetStreamBandwidth(int bytesPerSecond) { remote.bandwidth = bytesPerSecond; }
+    public void SetStreamBandwidth(int bytesPerSecond) { }
     public void StreamBytes(UdpChannelName channel, byte[] data) {
         remote.streams.Add(new UdpStreamData { Channel = channel, Data = (byte[])data.Clone() });
     }

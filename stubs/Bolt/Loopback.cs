@@ -16,7 +16,6 @@ namespace Bolt.StandIn {
         public IProtocolToken connectToken, acceptToken, controlLostToken, disconnectToken, sceneToken;
         public string scene;
         public bool disconnected;
-        public int bandwidth;
     }
 
     // A remote client's connect request and the server's answer.
@@ -99,8 +98,6 @@ namespace Bolt.StandIn {
             sessions.Add(s);
             return s;
         }
-
-        public static void RaiseFromServer(Event evnt) { Raise(BoltNetwork.server, evnt); }
 
         // The host loads a scene: this client follows at once when connected, otherwise once accepted.
         public static void HostScene(string name, IProtocolToken token = null) {

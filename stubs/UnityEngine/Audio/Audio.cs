@@ -42,7 +42,6 @@ namespace UnityEngine.Audio {
 
         public bool SetFloat(string name, float value) { values[name] = value; return true; }
         public bool GetFloat(string name, out float value) => values.TryGetValue(name, out value);
-        public bool ClearFloat(string name) => values.Remove(name);
         public AudioMixerGroup[] FindMatchingGroups(string subPath) {
             if (!groups.TryGetValue(subPath, out var g)) groups[subPath] = g = new AudioMixerGroup(this, subPath);
             return new[] { g };

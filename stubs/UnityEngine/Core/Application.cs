@@ -13,7 +13,6 @@ namespace UnityEngine {
         }
         public static string dataPath => AppContext.BaseDirectory;
         public static bool isPlaying => true;
-        public static bool isEditor => false;
         public static SystemLanguage systemLanguage => SystemLanguage.English;
 
         public static void OpenURL(string url) => Console.WriteLine("Application.OpenURL: " + url);

@@ -14,8 +14,6 @@ namespace UnityEngine {
             }
         }
         public float aspect => Screen.width / (float)Screen.height;
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
 
         // Half height of the view at distance d in front of the camera.
         float HalfHeight(float d) => orthographic ? orthographicSize : d * (float)Math.Tan(fieldOfView * Math.PI / 360);

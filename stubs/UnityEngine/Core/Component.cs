@@ -16,7 +16,6 @@ namespace UnityEngine {
         public GameObject gameObject => go;
         public Transform transform => go.transform;
         public string tag { get => go.tag; set => go.tag = value; }
-        public bool CompareTag(string tag) => go.CompareTag(tag);
         public T GetComponent<T>() => go.GetComponent<T>();
         public Component GetComponent(Type type) => go.GetComponent(type);
         public T[] GetComponents<T>() => go.GetComponents<T>();

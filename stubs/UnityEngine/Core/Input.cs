@@ -9,7 +9,6 @@ namespace UnityEngine {
         public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => up.Contains(key);
-        public static bool anyKey => held.Count > 0;
         public static bool anyKeyDown => down.Count > 0;
         public static Vector3 mousePosition => Engine.mousePosition;
 

@@ -30,7 +30,6 @@ namespace UnityEngine {
             if (!obj) return;
             if (t > 0) Engine.delayedDestroys.Add((obj, Time.time + t)); else Engine.MarkDestroy(obj);
         }
-        public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
         public static void DontDestroyOnLoad(Object target) {
             GameObject g = target as GameObject ?? (target as Component)?.gameObject;
             if (g == null) return;

@@ -10,11 +10,8 @@ namespace UnityEngine {
         public static float time => (float)(inFixed ? ft : t);
         public static float deltaTime => inFixed ? fixedDt : dt;
         public static float unscaledTime => (float)ut;
-        public static float unscaledDeltaTime => udt;
-        public static float fixedTime => (float)ft;
         public static float fixedDeltaTime { get => fixedDt; set => fixedDt = value > 0.0001f ? value : 0.0001f; }
         public static float timeScale { get => scale; set => scale = value < 0 ? 0 : value; }
         public static int frameCount => frames;
-        public static float realtimeSinceStartup => (float)ut;
     }
 }

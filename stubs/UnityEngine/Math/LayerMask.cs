@@ -15,14 +15,5 @@ namespace UnityEngine {
             for (int i = 0; l != null && i < l.Length; i++) if (!string.IsNullOrEmpty(l[i]) && l[i] == name) return i;
             return -1;
         }
-        public static string LayerToName(int layer) {
-            var l = Settings.layers;
-            return l != null && layer >= 0 && layer < l.Length ? l[layer] ?? "" : "";
-        }
-        public static int GetMask(params string[] names) {
-            int m = 0;
-            foreach (var n in names) { int i = NameToLayer(n); if (i >= 0) m |= 1 << i; }
-            return m;
-        }
     }
 }

@@ -14,7 +14,6 @@ namespace UnityEngine {
         public void SetFloat(string name, float value) { floats[name] = value; }
         public float GetFloat(string name) => floats.TryGetValue(name, out var v) ? v : 0f;
         public void SetInteger(string name, int value) { ints[name] = value; }
-        public int GetInteger(string name) => ints.TryGetValue(name, out var v) ? v : 0;
         public void SetBool(string name, bool value) { bools[name] = value; }
         public bool GetBool(string name) => bools.TryGetValue(name, out var v) ? v : false;
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { }

@@ -14,7 +14,6 @@ namespace UnityEngine {
         public void SetFloat(string name, float value) { floats[name] = value; }
         public void SetColor(string name, Color value) { colors[name] = value; }
         public float GetFloat(string name) => floats.TryGetValue(name, out var v) ? v : 0f;
-        public Color GetColor(string name) => colors.TryGetValue(name, out var v) ? v : default;
         public void Clear() { floats.Clear(); colors.Clear(); }
         internal void CopyFrom(MaterialPropertyBlock o) {
             Clear();

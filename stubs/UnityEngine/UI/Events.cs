@@ -50,13 +50,11 @@ namespace UnityEngine.Events {
     }
 
     // Listeners run after the persistent calls, in the order they were added; a copy is walked so
-    // a listener may add or remove listeners.
+    // a listener may add listeners.
     [Serializable]
     public class UnityEvent : UnityEventBase {
         [NonSerialized] List<UnityAction> ls;
         public void AddListener(UnityAction a) => (ls ??= new List<UnityAction>()).Add(a);
-        public void RemoveListener(UnityAction a) => ls?.Remove(a);
-        public void RemoveAllListeners() => ls?.Clear();
         public void Invoke() {
             InvokePersistent(new object[0]);
             if (ls != null) foreach (var a in ls.ToArray()) a();
@@ -67,8 +65,6 @@ namespace UnityEngine.Events {
     public class UnityEvent<T0> : UnityEventBase {
         [NonSerialized] List<UnityAction<T0>> ls;
         public void AddListener(UnityAction<T0> a) => (ls ??= new List<UnityAction<T0>>()).Add(a);
-        public void RemoveListener(UnityAction<T0> a) => ls?.Remove(a);
-        public void RemoveAllListeners() => ls?.Clear();
         public void Invoke(T0 arg0) {
             InvokePersistent(new object[] { arg0 });
             if (ls != null) foreach (var a in ls.ToArray()) a(arg0);
