@@ -41,7 +41,9 @@ public static partial class Scenes {
     // destroys itself), destroyed by SceneLoader when a map loads.
     public static void MenuMusic() {
         GameObject music = Root("MenuMusic");
-        music.AddComponent<AudioSource>().loop = true;
+        AudioSource source = music.AddComponent<AudioSource>();
+        source.clip = Resources.Load<AudioClip>("SoundEffects/Universal/Music/MenuMusic");
+        source.loop = true;
         music.AddComponent<AudioDontDestroyOnLoad>();
         music.SetActive(true);
     }

@@ -54,7 +54,7 @@ public class MenuTests : MenuTest {
     }
 
     [Fact]
-    public void EachButtonOpensItsScreenAndTheMenuKeepsOneCanvasManagerAndOneMusic() {
+    public void EachButtonOpensItsScreenAndTheMenuKeepsOneCanvasManagerAndOneMusicPlaying() {
         ToMenu();
         Assert.Equal("Host Game", Find<MultiplayerMenu>().hostGame.text);
         foreach (var (button, scene) in new[] { ("Options", "Options"), ("Loadouts", "LoadoutMenu"), ("HostGame", "HostGameScene"), ("JoinGame", "GameBrowserScene") }) {
@@ -65,7 +65,7 @@ public class MenuTests : MenuTest {
         }
         Engine.Frame();
         Assert.Single(Object.FindObjectsOfType<CanvasCreator>());
-        Assert.Single(Object.FindObjectsOfType<AudioDontDestroyOnLoad>());
+        Assert.True(Object.FindObjectsOfType<AudioDontDestroyOnLoad>().Single().GetComponent<AudioSource>().isPlaying);
     }
 
     [Fact]

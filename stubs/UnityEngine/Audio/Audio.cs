@@ -9,8 +9,9 @@ namespace UnityEngine {
         public float length => 0f;
     }
 
-    // Play starts the clip: a looped source plays until Stop; a clip without samples ends after the
-    // frame it started in. PlayOneShot does not touch clip or isPlaying; the last one-shot is kept.
+    // Play starts the clip, as enabling does when playOnAwake is set: a looped source plays until Stop; a
+    // clip without samples ends after the frame it started in. PlayOneShot does not touch clip or
+    // isPlaying; the last one-shot is kept.
     public class AudioSource : Behaviour {
         public AudioClip clip;
         public float volume = 1f, pitch = 1f, spatialBlend;
@@ -20,6 +21,7 @@ namespace UnityEngine {
         [System.NonSerialized] bool playing;
         [System.NonSerialized] int startFrame;
 
+        void OnEnable() { if (playOnAwake) Play(); }
         public bool isPlaying => playing && clip != null && (loop || Time.frameCount <= startFrame);
         public void Play() { playing = true; startFrame = Time.frameCount; }
         public void Stop() { playing = false; }
