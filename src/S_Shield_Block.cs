@@ -78,9 +78,9 @@ public class S_Shield_Block : SkillBlock
 
         characterBase.state.StopAnimations();
 
-        // The hit direction goes to everyone except the owner, who reacts through
-        // Blocked_Controller instead.
-        var cmd = CreateSkillEffectPosition.Create(characterBase.entity, Bolt.EntityTargets.EveryoneExceptOwner);
+        // Everyone, the server included, is told the hit direction so they play the matching
+        // side animation.
+        var cmd = CreateSkillEffectPosition.Create(characterBase.entity, Bolt.EntityTargets.Everyone);
         cmd.skillID = skillID;
         cmd.targetPosition = AttackDirection(characterBase, Attacker);
         cmd.Send();

@@ -128,6 +128,7 @@ public class ShieldTests : DuelTest {
         Assert.Equal(me.maxHealth, me.healthRemaining);
         Assert.Equal(card < 0, immolate.energy == 1);
         Assert.Equal(card > 0, me.FindBuff<B_Shield_Shield>() != null);
+        Assert.Contains(Skill<S_Shield_Block>(me).blockAnimator.firedTriggers, t => t.StartsWith("Hit"));
         NoFaults();
     }
 
