@@ -94,8 +94,9 @@ public class NightmareTests : DuelTest {
         NoFaults();
     }
 
-    // A drag places an upright wall at its start; it turns solid 0.4 s later and blocks for 8 s.
-    // Shadow Blockade's card roots (and silences) the enemies beside it while it grows.
+    // A drag places an upright wall at its start (a sideways drag a flat one); it turns solid 0.4 s
+    // later and blocks for 8 s. Shadow Blockade's card roots (and silences) the enemies beside it
+    // while it grows.
     [Fact]
     public void TheWallTurnsSolidBlocksAndWithTheCardRootsEnemiesBesideIt() {
         Match(Characters.Nightmare, Characters.Swordsman, 40);
@@ -119,6 +120,14 @@ public class NightmareTests : DuelTest {
         Assert.True(wall == null);
         Bob("MovementX=" + side, 1f);
         Assert.True((his.transform.position.x - at.x) * side > 0);
+        Skill<S_Nightmare_CreateWall>(me).RessetSkill();
+        at = his.characterCenter + new Vector2(1.5f, 1.6f);
+        HostAims(KeyCode.LeftShift, 0.3f, at, at + new Vector2(2, 0));
+        Run(1.5f);
+        float y = his.transform.position.y;
+        Bob("Jump=1");
+        Bob("Jump=2", 0.3f);
+        Assert.InRange(his.transform.position.y - y, 0f, 0.8f);
         NoFaults();
     }
 

@@ -19,15 +19,16 @@ public class SniperTests : DuelTest {
         }
     }
 
-    // A drag from a point fires a beam from there along the drag. Each shot spends one of three
-    // charges and restarts the 3 s refill, which brings all of them back at once.
+    // A drag from a point fires a four-unit beam from there along the drag. Each shot spends one of
+    // three charges and restarts the 3 s refill, which brings all of them back at once.
     [Fact]
-    public void TheBeamHitsWhereTheDragStartsAndItsThreeChargesComeBackTogether() {
+    public void TheBeamHitsAlongItsDragAndItsThreeChargesComeBackTogether() {
         Match(Characters.Sniper, Characters.Swordsman);
         Approach(6f);
         int points = me.state.ultimatePoints;
         float x = his.transform.position.x;
-        Shoot(1);
+        HostAims(KeyCode.Mouse0, 0.2f, his.characterCenter - 1.5f * Right, his.characterCenter + Right);
+        Run(0.8f);
         Assert.Equal(his.maxHealth - 15, his.healthRemaining);
         Assert.InRange(his.transform.position.x - x, 0.6f, 0.75f);
         Assert.Equal(points + 4, me.state.ultimatePoints);

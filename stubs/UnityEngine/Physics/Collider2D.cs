@@ -1,4 +1,4 @@
-// Stand-in for Unity's 2D colliders: axis-aligned boxes and circles placed by the transform (rotation ignored).
+// Stand-in for Unity's 2D colliders: boxes and circles placed by the transform; a box takes the axis-aligned bounds of its rotated box.
 using System;
 
 namespace UnityEngine {
@@ -8,9 +8,7 @@ namespace UnityEngine {
         // World shape: a box of half extents Half rounded by Radius around Center.
         internal virtual Vector2 Half => Vector2.zero;
         internal virtual float Radius => 0;
-        internal Vector2 Center {
-            get { Vector3 p = transform.position, s = transform.lossyScale; return new Vector2(p.x + offset.x * s.x, p.y + offset.y * s.y); }
-        }
+        internal Vector2 Center => transform.TransformPoint(offset);
         public Bounds bounds {
             get {
                 Vector2 c = Center, h = Half; float r = Radius;
@@ -22,7 +20,10 @@ namespace UnityEngine {
     public class BoxCollider2D : Collider2D {
         public Vector2 size = Vector2.one;
         internal override Vector2 Half {
-            get { Vector3 s = transform.lossyScale; return new Vector2(Math.Abs(size.x * s.x) / 2, Math.Abs(size.y * s.y) / 2); }
+            get {
+                Vector3 s = transform.lossyScale, x = transform.rotation * new Vector3(size.x * s.x / 2, 0), y = transform.rotation * new Vector3(0, size.y * s.y / 2);
+                return new Vector2(Math.Abs(x.x) + Math.Abs(y.x), Math.Abs(x.y) + Math.Abs(y.y));
+            }
         }
     }
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Physics2D queries: swept box/circle/ray casts and overlaps against axis-aligned colliders, no simulation.
+// Stand-in for Unity's Physics2D queries: swept box/circle/ray casts and overlaps against the colliders' axis-aligned shapes, no simulation.
 using System;
 using System.Collections.Generic;
 using UnityEngine.StandIn;
