@@ -16,11 +16,6 @@ public class B_Assassin_UltShadowMark : B_Assassin_ShadowMark  {
 	//Custom buff variables. These will be set on the Buffs prefab. Do not use if unecessary.
 	public GameObject ultVisualDistort;
 
-	//Internal.
-	private float damagerTimer;
-	private int damageTick = 2;
-	private float damageTickDelay = 1f;
-
 	//Called when this BuffBase.CS is created. Works basically as Awake() would but for buff scripts.
 	public B_Assassin_UltShadowMark(){
 		positiveEffect = false;
@@ -30,17 +25,9 @@ public class B_Assassin_UltShadowMark : B_Assassin_ShadowMark  {
 	}
 
 	public override void V_Update () {
+		// The base mark's tick deals the damage: 2 each time its timer passes 1 second on the
+		// server, so the 7 second mark deals about 6 ticks.
 		base.V_Update ();
-		// Damage ticks only on the server, 2 damage each time the timer passes 1 second, so the 7
-		// second mark deals about 6 ticks.
-		if (BoltNetwork.isServer) {
-			damagerTimer += Time.deltaTime;
-			if (damagerTimer > damageTickDelay) {
-				damagerTimer = 0;
-				buffTarget.DealDamage (buffOwner, damageTick, false, false);
-
-			}
-		}
 
 		//Mirror to face correct way
 		if (buffTarget.transform.localScale.x == 1) {

@@ -231,6 +231,7 @@ public class AssassinTests : DuelTest {
         Assert.Equal(0, me.state.ultimatePoints);
         Engine.Run(1.5f);
         Assert.Null(his.FindBuff<B_Assassin_UltShadowMark>());
+        Assert.Equal(his.maxHealth - 12, his.healthRemaining);
         me.AddUltimatePoints(500);
         his.isUntouchable = true;
         Host(KeyCode.R, 0.05f, me.characterCenter);
