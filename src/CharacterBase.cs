@@ -1659,7 +1659,7 @@ public class CharacterBase : EntityEventListener<ICharacterBase>, IKiller
             CharacterGainControlToken charGainControlToken = new CharacterGainControlToken();
             charGainControlToken.stunEnd = true;
 
-            if (PlayerManager.my == playerManager)
+            if (PlayerManager.my == playerManager || playerManager.isAI)
                 entity.TakeControl(charGainControlToken);
             else
                 entity.AssignControl(playerManager.playerConnection, charGainControlToken);

@@ -60,6 +60,7 @@ public class KillStreakManager
         _currentKillStreak++;
         _currentMultikills++;
         lastKillTime = Time.time;
+        Multikill();
     }
 	
     /// <summary>

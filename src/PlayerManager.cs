@@ -603,7 +603,7 @@ public class PlayerManager : EntityBehaviour<IPlayerManager> {
 		ableToTalk = ableToTalk || (GameHUD.singleton != null && GameHUD.singleton.AbleToTalk());
 
 		ableToTalk = ableToTalk
-			&& ((Lobby.singleton.lobbyManager != null && 
+			&& ((Lobby.singleton != null && Lobby.singleton.lobbyManager != null && 
 			Lobby.singleton.lobbyManager.CurrentGameMode().hasTeams) || (GameModeBase.singleton != null && GameModeBase.singleton.hasTeams));
 
 		return ableToTalk;
@@ -615,7 +615,7 @@ public class PlayerManager : EntityBehaviour<IPlayerManager> {
 		ableToTalk = ableToTalk || (GameHUD.singleton != null && GameHUD.singleton.AbleToTalk());
 
 		ableToTalk = ableToTalk
-			&& ((Lobby.singleton.lobbyManager != null) || 
+			&& ((Lobby.singleton != null && Lobby.singleton.lobbyManager != null) || 
 				(GameModeBase.singleton != null));
 
 		return ableToTalk;

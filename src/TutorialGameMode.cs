@@ -41,6 +41,11 @@ public class TutorialGameMode : GameModeBase
 		hasRespawn = true;
 	}
 
+	protected override void Start(){
+		base.Start();
+		SetLocalization();
+	}
+
 	/// <summary>
 	/// Every frame the dummies are topped back up once they drop below half health, so they never
 	/// die; maxHealth/2 uses integer division if maxHealth is an int, e.g. 101 gives 50.

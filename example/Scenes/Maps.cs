@@ -56,16 +56,16 @@ public static partial class Scenes {
         mode.dummySpawnPos = Point(map, "Dummy", new Vector2(12, 0.5f));
         mode.tutorialEnableUltimateChargePosition = Point(map, "EnableUltimateCharge", new Vector2(6, 0));
         mode.exitPortal = Point(map, "ExitPortal", new Vector2(18, 1)).gameObject;
-        // The texts stand in the world beside what they teach.
+        // The texts stand in the world beside what they teach; the mode writes those that name keys.
         GameObject texts = Point(map, "TutorialTexts", Vector2.zero).gameObject;
-        mode.tutorialWalkText = MapText(texts, "Walk", "Walk with A and D");
-        mode.tutorialJumpText = MapText(texts, "Jump", "Jump with Space");
-        mode.tutorialDoubleJumpText = MapText(texts, "DoubleJump", "Press Space again in the air to double jump");
-        mode.tutorialPlatformText = MapText(texts, "Platform", "Hold S and press Space to drop through a platform");
-        mode.tutorialTeleportText = MapText(texts, "Teleport", "Teleport with the right mouse button");
-        mode.tutorialBlockText = MapText(texts, "Block", "Block attacks with Left Shift");
+        mode.tutorialWalkText = Add<Text>(texts, "Walk");
+        mode.tutorialJumpText = Add<Text>(texts, "Jump");
+        mode.tutorialDoubleJumpText = Add<Text>(texts, "DoubleJump");
+        mode.tutorialPlatformText = Add<Text>(texts, "Platform");
+        mode.tutorialTeleportText = Add<Text>(texts, "Teleport");
+        mode.tutorialBlockText = Add<Text>(texts, "Block");
         mode.basicAttackText = MapText(texts, "BasicAttack", "Attack with the left mouse button");
-        mode.tutorialUltimateText = MapText(texts, "Ultimate", "Your ultimate is ready: press R");
+        mode.tutorialUltimateText = Add<Text>(texts, "Ultimate");
         mode.exitText = MapText(texts, "Exit", "Step into the portal to leave the tutorial");
         map.SetActive(true);
         modeObject.SetActive(true);

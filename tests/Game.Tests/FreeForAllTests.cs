@@ -49,6 +49,18 @@ public class FreeForAllTests : MatchTest {
     }
 
     [Fact]
+    public void TwoKillsWithinFiveSecondsShowTheHostTheDoubleKillMessage() {
+        HostMatch(1, "Bob", "Cal");
+        Loaded("Bob", "Cal");
+        PickAll("Bob", "Cal");
+        Kill(CharOf("Bob"), CharOf(null));
+        Kill(CharOf("Cal"), CharOf(null));
+        GameMessageHUD message = GameHUD.singleton.gameMultikillMessage;
+        Assert.Equal((true, "Double Kill!"), (message.gameObject.activeSelf, message.messageText.text));
+        Assert.Empty(Engine.exceptions);
+    }
+
+    [Fact]
     public void ClockEndsTheMatchWithTheTopScorer() {
         HostMatch(1, "Bob", "Cal");
         Loaded("Bob", "Cal");

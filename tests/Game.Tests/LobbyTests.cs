@@ -205,9 +205,10 @@ public class LobbyTests : NetTest {
         Assert.Contains(eve.entity, Remote("Eve").control.Keys);
         Assert.True(Shows(GameChatManager.singleton, "Eve Joined Team Red"));
 
-        // One that leaves before picking a team has nothing to remove.
+        // One that loads and drops before picking a team has nothing to remove, voice peer included.
         Peer.Run("connect Fay");
-        Peer.Run("leave Fay 1");
-        Assert.DoesNotContain(Engine.exceptions, e => e.TargetSite.DeclaringType == typeof(NetworkCallBacks));
+        Peer.Run("loaded Fay");
+        Peer.Run("leave Fay");
+        Assert.Empty(Engine.exceptions);
     }
 }

@@ -175,6 +175,7 @@ public class MatchTests : MatchTest {
         Kill(CharOf("Bob"), CharOf("Cal"));
         Kill(CharOf("Dan"), CharOf("Cal"));
         Assert.Equal("Double Kill!", GameHUD.singleton.centralKillHolder.GetComponentsInChildren<KillInfoHudCentral>().Last().killDescription.text);
+        Assert.Equal(2, Got<MultikillMessageEvent>("Cal").Single().kills);
         Assert.Equal(("2", "200", "1"), (rows[1].kills.text, rows[1].assists.text, rows[0].deaths.text));
         Assert.Empty(Engine.exceptions);
     }

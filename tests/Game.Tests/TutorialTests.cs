@@ -7,6 +7,12 @@ public class TutorialTests : MatchTest {
     [Fact]
     public void TutorialGivesTheSwordsmanDummiesThatRefillAndAPortalBackToTheMenu() {
         ToMenu();
+        // Jump rebound to K in Options: the hints name the player's keys.
+        Do("click MultiplayerMenu.Options");
+        Do("click OptionsMenu.SelectControlsTab");
+        Do("click ControlsMenuButtonItem[Jump].ItemSelected");
+        Key("K");
+        Do("click OptionsMenu.BackButton");
         Do("click MultiplayerMenu.StartTutorial");
         Do("wait 2");
         Assert.Equal("Tutorial", Scene);
@@ -17,7 +23,19 @@ public class TutorialTests : MatchTest {
         Assert.Equal(0, hal.characterID);
         Assert.Equal(prefab.ultimateMaxPoints / 3, hal.ultimateMaxPoints);
         Assert.Equal((1f, 1f), (hal.FindSkill<S_Swordsman_Block>().cooldownTime, hal.FindSkill<S_Teleport>().cooldownTime));
-        Assert.Contains("Walk with A and D", Texts(mode.tutorialWalkText.transform.parent));
+        Assert.Equal(new[] { "Press A and D to walk.", "Press K to jump." }, Texts(mode.tutorialWalkText.transform.parent).Take(2));
+
+        // With no lobby (as at a fresh start; the static outlives earlier tests' lobbies), G talks to
+        // everyone and T finds no teams.
+        Lobby.singleton = null;
+        Do("key G");
+        Do("wait 0.1");
+        Assert.Equal(0, PlayerManager.my.talkingChannel);
+        Do("release G");
+        Do("key T");
+        Do("wait 0.1");
+        Assert.Equal(-1, PlayerManager.my.talkingChannel);
+        Do("release T");
 
         // Three Assassins for the AI: the block trainer cannot be hurt and attacks on its own.
         CharacterBase[] dummies = Manager.singleton.AliveCharacters.Where(c => c.playerManager.isAI).ToArray();
@@ -30,6 +48,14 @@ public class TutorialTests : MatchTest {
         hal.DealDamage(dummy, 5, false);
         Do("wait 0.1");
         Assert.Equal((dummy.maxHealth, hal.maxHealth), (dummy.healthRemaining, hal.healthRemaining));
+
+        // The stun a Swordsman's block gives: once it ends, the host controls the trainer again and it attacks.
+        trainer.AddBuff<B_BlockedStun>(hal);
+        Do("wait 0.1");
+        Assert.False(trainer.entity.hasControl);
+        Do("wait 0.5");
+        Assert.True(trainer.entity.hasControl);
+        Until(() => trainer.skillBeingCast is S_AssassinBasicAttack);
 
         // Walking right: the ultimate starts charging past its marker, and the portal quits to the menu.
         Assert.True(hal.dontChargeUlt);

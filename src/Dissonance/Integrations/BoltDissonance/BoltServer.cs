@@ -59,11 +59,14 @@ namespace Dissonance.Integrations.BoltDissonance
         }
 
         /// <summary>
-        /// Relies on AddClient having stored the peer for this connection.
+        /// Reads the peer AddClient stored; a connection that never got a PlayerManager has no
+        /// peer to remove.
         /// </summary>
         internal void PlayerDisconnected(BoltConnection conn)
         {
-            ClientDisconnected(Manager.singleton.FindPlayerManagerByConnection(conn).dissonancePeer);
+            PlayerManager pm = Manager.singleton.FindPlayerManagerByConnection(conn);
+            if (pm != null)
+                ClientDisconnected(pm.dissonancePeer);
         }
     }
 }
