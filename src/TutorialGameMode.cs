@@ -196,7 +196,7 @@ public class TutorialGameMode : GameModeBase
 		tutorialDoubleJumpText.text = Localization.game.tutorialDoubleJump;
 		tutorialPlatformText.text = string.Format(Localization.game.tutorialPlatform,GameInputManager.controls.down.keyName,GameInputManager.controls.jump.keyName);
 		tutorialTeleportText.text = string.Format(Localization.game.tutorialTeleport,GameInputManager.controls.skills[1].keyName);
-		tutorialBlockText.text = string.Format(Localization.game.tutorialBlock,GameInputManager.controls.skills[2].keyName);
+		tutorialBlockText.text = string.Format(Localization.game.tutorialBlock,GameInputManager.controls.skills[3].keyName);
 		tutorialUltimateText.text = string.Format(Localization.game.tutorialUltimate,GameInputManager.controls.skills[5].keyName);
 	}
 }

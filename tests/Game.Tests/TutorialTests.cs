@@ -24,6 +24,7 @@ public class TutorialTests : MatchTest {
         Assert.Equal(prefab.ultimateMaxPoints / 3, hal.ultimateMaxPoints);
         Assert.Equal((1f, 1f), (hal.FindSkill<S_Swordsman_Block>().cooldownTime, hal.FindSkill<S_Teleport>().cooldownTime));
         Assert.Equal(new[] { "Press A and D to walk.", "Press K to jump." }, Texts(mode.tutorialWalkText.transform.parent).Take(2));
+        Assert.Equal("Press Q to block an attack.", mode.tutorialBlockText.text);
 
         // With no lobby (as at a fresh start; the static outlives earlier tests' lobbies), G talks to
         // everyone and T finds no teams.
