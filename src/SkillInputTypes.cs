@@ -10,7 +10,9 @@ public enum CharacterSkillInputType
 
 public enum SkillCancelType
 {
-    // Past CharacterBase.SkillInputType's range (0-6) so neither is taken for a start, hold or release.
+    // Past CharacterBase.SkillInputType's range (0-6) so it is not taken for a start, hold or release.
     canceledSkillCast = 7,
-    finishedSkillCast = 8
+    // A hold-and-drag skill starts its cast only once the drag has finished, so the command that
+    // starts it (initialization) is the finished one: it carries the drag's start, not its end.
+    finishedSkillCast = (int)CharacterBase.SkillInputType.initialization
 }

@@ -131,6 +131,24 @@ public class NightmareTests : DuelTest {
         NoFaults();
     }
 
+    // A drag upward stands the wall upright, taller than wide; an enemy the dash knocks into it
+    // stops there and takes the wall hit's 10 besides the dash's.
+    [Fact]
+    public void TheWallDraggedUpStandsUprightAndStopsAnEnemyKnockedIntoIt() {
+        Match(Characters.Nightmare, Characters.Swordsman);
+        Approach(4f);
+        int side = Side;
+        Vector2 at = his.characterCenter + new Vector2(-side, 1);
+        HostAims(KeyCode.LeftShift, 0.3f, at, at + new Vector2(0, 2));
+        Run(2f);
+        var wall = Object.FindObjectOfType<P_Nightmare_Wall>();
+        Assert.True(wall.colliderBox.bounds.size.y > wall.colliderBox.bounds.size.x);
+        HostAims(KeyCode.Mouse0, 0.8f, his.characterCenter + new Vector2(0.6f * side, 0));
+        Assert.Equal(his.maxHealth - 20, his.healthRemaining);
+        Assert.True((his.transform.position.x - wall.transform.position.x) * side > 0);
+        NoFaults();
+    }
+
     // A blocked hit costs nothing and gives back a dash charge; with the card the block also heals 6.
     [Fact]
     public void ABlockedHitGivesBackADashChargeAndWithTheCardHeals() {

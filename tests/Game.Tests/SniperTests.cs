@@ -48,6 +48,19 @@ public class SniperTests : DuelTest {
         NoFaults();
     }
 
+    // The beam goes along the drag to its end: dragged left from Bob it knocks him left.
+    [Fact]
+    public void TheBeamDraggedLeftKnocksItsTargetLeft() {
+        Match(Characters.Sniper, Characters.Swordsman);
+        Approach(6f);
+        float x = his.transform.position.x;
+        HostAims(KeyCode.Mouse0, 0.2f, his.characterCenter, his.characterCenter - Right);
+        Run(0.8f);
+        Assert.Equal(his.maxHealth - 15, his.healthRemaining);
+        Assert.InRange(x - his.transform.position.x, 0.6f, 0.75f);
+        NoFaults();
+    }
+
     // Concentrated Beam +15 %, Astral Transfer -10 % and a speed-up on a hit: 15 x 1.05 = 16.
     [Fact]
     public void TheBeamCardsScaleItsDamageAndTheSpeedCardHastensTheSniperOnAHit() {
