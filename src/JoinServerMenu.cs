@@ -108,12 +108,22 @@ public class JoinServerMenu : GlobalEventListener
 
             connectToken.playerName = PlayerData.playerName;
             connectToken.gameVersion = GameData.gameVersion;
-            // Direct connects send this fixed value in place of a password.
-            connectToken.password = "Direct";
+            // Direct connects carry no password, so a password-protected host refuses them.
+            connectToken.password = string.Empty;
 
             // UdpIPv4Address.Parse receives the field text as typed; the port has already fallen
-            // back to 15937 if unreadable.
-            BoltNetwork.Connect(new UdpEndPoint(UdpIPv4Address.Parse(ip), port), connectToken);
+            // back to 15937 if unreadable. An unreadable address fails the connect at once.
+            UdpIPv4Address address;
+            try
+            {
+                address = UdpIPv4Address.Parse(ip);
+            }
+            catch (Exception)
+            {
+                CanvasCreator.singleton.ConnectionFailed();
+                return;
+            }
+            BoltNetwork.Connect(new UdpEndPoint(address, port), connectToken);
 
             CanvasCreator.singleton.CreateConnectingCanvas();
         }

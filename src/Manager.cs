@@ -157,7 +157,7 @@ public class Manager : MonoBehaviour {
     }
 
     public static void ServerSendSystemMessage(string message) {
-        SystemMessage systemMessage = SystemMessage.Create(Bolt.GlobalTargets.OnlyServer);
+        SystemMessage systemMessage = SystemMessage.Create(Bolt.GlobalTargets.Everyone);
         systemMessage.message = message;
         systemMessage.Send();
     }

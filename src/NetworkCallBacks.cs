@@ -64,7 +64,7 @@ public class NetworkCallBacks : Bolt.GlobalEventListener {
         ConnectToken receivedToken = (ConnectToken)token;
 
         if (receivedToken.gameVersion == GameData.gameVersion) {
-            if ((receivedToken.password == PlayerData.sessionPassword) || receivedToken.password == "Direct") {
+            if (receivedToken.password == PlayerData.sessionPassword) {
                 AcceptConnection(endpoint);
             }
             else {
@@ -160,7 +160,7 @@ public class NetworkCallBacks : Bolt.GlobalEventListener {
             if(Manager.singleton != null && Manager.singleton.FindPlayerManagerByConnection(connection) != null) {
                 PlayerManager toDestroy = Manager.singleton.FindPlayerManagerByConnection(connection);
 
-                SystemMessage message = SystemMessage.Create(Bolt.GlobalTargets.OnlyServer);
+                SystemMessage message = SystemMessage.Create(Bolt.GlobalTargets.Everyone);
                 message.message = toDestroy.playerName + " Disconnected";
                 message.Send();
 

@@ -43,14 +43,14 @@ public class JoinTests : NetTest {
     }
 
     [Fact]
-    public void AManualConnectUsesTheTypedAddressAndDirectAndTheHostLeavingIsShown() {
+    public void AManualConnectUsesTheTypedAddressAndNoPasswordAndTheHostLeavingIsShown() {
         ToBrowser();
         Peer.Run("answer accept 1 0");
         Do("type JoinServerMenu.ipInputField 10.0.0.5");
         Do("type JoinServerMenu.portInputField x");
         Do("click JoinServerMenu.ConnectGame");
         Assert.Equal("10.0.0.5:15937", BoltNetwork.server.RemoteEndPoint.ToString());
-        Assert.Equal("Direct", Sent.password);
+        Assert.Equal("", Sent.password);
         // Accepted into a game in progress: its mode is copied.
         Assert.Equal(1, Manager.singleton.gameModeID);
 

@@ -99,17 +99,18 @@ public class LobbyTests : NetTest {
         Assert.Equal(new[] { "Hal", "Bob" }, Rows);
         Assert.Equal(2, Manager.singleton.PlayerManagerList.Count);
         Assert.True(Shows(LobbyChatManager.singleton, "Ana Disconnected"));
+        Assert.Equal(new[] { "Bob Connected", "Ana Disconnected" }, Got<SystemMessage>("Bob").Select(m => m.message));
         Assert.Empty(Engine.exceptions);
     }
 
     [Fact]
-    public void ConnectRequestRefusesAWrongPasswordWithSixAndAWrongVersionWithSevenButTakesDirect() {
+    public void ConnectRequestRefusesAWrongPasswordOrDirectWithSixAndAWrongVersionWithSeven() {
         Host("pw");
         Assert.Equal("Bob refused: DisconnectToken disconnectReasonID=6", Peer.Run("connect Bob nope"));
         Assert.Equal("Cid refused: DisconnectToken disconnectReasonID=7", Peer.Run("connect Cid nope v0.000.36"));
-        Assert.Equal("Dan accepted", Peer.Run("connect Dan Direct"));
-        Assert.Single(BoltNetwork.connections);
-        Assert.Equal(new[] { "Hal", "Dan" }, Rows);
+        Assert.Equal("Dan refused: DisconnectToken disconnectReasonID=6", Peer.Run("connect Dan Direct"));
+        Assert.Empty(BoltNetwork.connections);
+        Assert.Equal(new[] { "Hal" }, Rows);
     }
 
     [Fact]
