@@ -136,8 +136,8 @@ public class Airship : Bolt.EntityBehaviour<IAirshipBase>
     public IEnumerator unSummonShip()
     {
         if (shipPresent) { shipPresent = false; }       
-        // Exact float comparison; the loop runs until the move lands exactly on the target height.
-        while (theShip.transform.position.y != shipOutScene.position.y)
+        // Moves until it is within 0.01 of the exit height, as a step can land a rounding error off it.
+        while (theShip.transform.position.y < shipOutScene.position.y - 0.01f)
         {           
             movementController.DeltaMovement(AuxiliarMethods.DeltaDistanceVectorMoveTowards(theShip.transform.position, shipOutScene.position, 0.03f));
             state.Position = theShip.transform.position;

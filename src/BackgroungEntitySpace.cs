@@ -12,7 +12,7 @@ public class BackgroungEntitySpace : MonoBehaviour
     [ReadOnly]
     [SerializeField]
     private Vector3 _min;
-    public Vector3 length = Vector2.one * 10;
+    public Vector3 length = Vector3.one * 10;
     public Vector3 max
     {
         get { return _max; }

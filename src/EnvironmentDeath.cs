@@ -22,11 +22,10 @@ public class EnvironmentDeath : MonoBehaviour {
 
     public void checkCollisions()
     {
-        // OverlapBox returns one collider, so only one player per frame is checked even if several
-        // overlap.
-        Collider2D cast = Physics2D.OverlapBox(colliderBox.bounds.center, colliderBox.bounds.size, 0f, playerLayer);
+        // Every player overlapping the box is checked.
+        Collider2D[] casts = Physics2D.OverlapBoxAll(colliderBox.bounds.center, colliderBox.bounds.size, 0f, playerLayer);
 
-        if (cast != null) {
+        foreach (Collider2D cast in casts) {
             if (cast.tag == "Player") {
                 CharacterBase touchedPlayer = cast.gameObject.GetComponent<CharacterBase>();
 

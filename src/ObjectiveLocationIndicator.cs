@@ -173,7 +173,7 @@ public class ObjectiveLocationIndicator : MonoBehaviour
                 float firstIndicatorMover = firstIndicatorLenght / 2;
 
                 SetLenght(indicatorObjects[0].transform, firstIndicatorLenght);
-                indicatorObjects[0].transform.eulerAngles = new Vector3(0, 0, angle.y < 0 ? -90 : 90);
+                SetIndicatorAngles(angle.y < 0 ? -90 : 90);
                 indicatorObjects[0].transform.localPosition = new Vector3((angle.x > 0 ? extentX - firstIndicatorMover : -extentX + firstIndicatorMover), angle.y/1.1f);
             }
         }
@@ -202,7 +202,7 @@ public class ObjectiveLocationIndicator : MonoBehaviour
                 float firstIndicatorMover = firstIndicatorLenght / 2;
 
                 SetLenght(indicatorObjects[0].transform, firstIndicatorLenght);
-                indicatorObjects[0].transform.eulerAngles = new Vector3(0, 0, angle.x < 0 ? 180 : 0);
+                SetIndicatorAngles(angle.x < 0 ? 180 : 0);
                 indicatorObjects[0].transform.localPosition = new Vector3(angle.x /1.1f, (angle.y > 0 ? extentY - firstIndicatorMover : -extentY + firstIndicatorMover));
             }
         }

@@ -149,9 +149,13 @@ public class PowerUpSpawner : EntityBehaviour<IPowerUpSpawner>
     {
         if (BoltNetwork.isServer)
         {
-            // Resetting here restarts the timer from the moment of spawning.
+            // Resetting here restarts the timer from the moment of spawning; an empty entry spawns
+            // nothing this time.
             respawnCounter = 0;
-            state.currentPowerUp = i;
+            if (powerUpList[i] != null)
+            {
+                state.currentPowerUp = i;
+            }
         }
     }
 
@@ -199,11 +203,11 @@ public class PowerUpSpawner : EntityBehaviour<IPowerUpSpawner>
 
     void OnValidate()
     {
-        // Editor check that clears entries whose prefab lacks PowerUpObject. A null entry in the
-        // list would throw here.
+        // Editor check that clears entries whose prefab lacks PowerUpObject; empty entries are
+        // skipped.
         for (int i = 0; i < powerUpList.Length; i++)
         {
-            if (powerUpList[i].GetComponent<PowerUpObject>() == null)
+            if (powerUpList[i] != null && powerUpList[i].GetComponent<PowerUpObject>() == null)
             {
                 powerUpList[i] = null;
             }

@@ -8,9 +8,9 @@ public class SkillArrowIndicator: MonoBehaviour
     public SpriteRenderer spriteRend;
 
     /// <summary>
-    /// True while the object is active, so it reads as "shown" despite the name.
+    /// True while the object is inactive, that is while the arrow is hidden.
     /// </summary>
-    public bool isHide{ get{ return gameObject.activeSelf; } }
+    public bool isHide{ get{ return !gameObject.activeSelf; } }
 
     public static SkillArrowIndicator CreateIndicator()
     {

@@ -311,7 +311,8 @@ public class SkillHud : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
         {
             StopCoroutine(effectCoroutine);
             effectCoroutine = null;
-            flareEffect.SetImageAlpha(0);
+            if (flareEffect != null)
+                flareEffect.SetImageAlpha(0);
             skillMaskOverlay.SetImageAlpha(0);
             if (rotationFXEffect != null)
                 rotationFXEffect.transform.parent.gameObject.SetActive(false);
@@ -323,7 +324,8 @@ public class SkillHud : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
         float t = 1;
         while (t > 0)
         {
-            flareEffect.SetImageAlpha(t);
+            if (flareEffect != null)
+                flareEffect.SetImageAlpha(t);
             skillMaskOverlay.SetImageAlpha(t);
             // Fades from 1 to 0 in about 0.1 s.
             t -= Time.deltaTime * 10;

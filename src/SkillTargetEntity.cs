@@ -180,7 +180,7 @@ public abstract class SkillTargetEntity :  SkillBase
         {
             mousePositionAtSkillPress = GetMouseWorldPosition();
             CharacterBase bestTarget = CheckForTarget();
-            EffectSkillTarget.singleton.ChangeTarget(bestTarget);
+            EffectSkillTarget.singleton.ChangeTarget(bestTarget != null && !bestTarget.isUntargetable ? bestTarget : null);
         }
     }
 

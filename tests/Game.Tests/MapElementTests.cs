@@ -73,6 +73,13 @@ public class MapElementTests : MapTest {
         Assert.Empty(Engine.exceptions);
         Do("wait 3.5");
         Assert.True(spawner.spawning);
+
+        // An empty entry in the list spawns nothing.
+        spawner.powerUpList[0] = null;
+        spawner.SpawnPowerUp(0);
+        Do("wait 0.1");
+        Assert.Empty(Engine.exceptions);
+        Assert.Equal(-1, spawner.state.currentPowerUp);
     }
 
     [Fact]

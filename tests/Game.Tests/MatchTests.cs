@@ -131,7 +131,9 @@ public class MatchTests : MatchTest {
         hud.skillsHuds[1].OnPointerExit(null);
         Assert.DoesNotContain(hal.mainSkills[1].skillName, Texts(hud));
 
-        // Teleport spends one of its two charges: one full pip of two, and the icon's cooldown runs.
+        // Teleport spends one of its two charges: one full pip of two, and the icon's cooldown runs
+        // (its HUD here without the optional flare image).
+        hud.skillsHuds[1].flareEffect = null;
         Transform pips = hud.skillsHuds[1].transform.Find("ChargeIcons");
         Engine.mousePosition = Camera.main.WorldToScreenPoint(hal.characterCenter + Vector2.right * 3);
         Key("Mouse1");

@@ -190,6 +190,14 @@ public class ModeTests : MapTest {
         Assert.False(ship.parkedBottom || ship.FaderObject.activeSelf);
         Assert.Equal(ship.shipOutScene.position, ship.transform.position);
         Assert.Equal(30f, ship.timeTilShipLeaves);
+        // A smaller ship placed higher ends its climb a rounding error off the exit height and still leaves.
+        ship.transform.parent.localScale = new Vector3(0.8f, 0.8f, 1);
+        ship.transform.parent.position += new Vector3(0, 2.4f);
+        ship.timeUntilNextShip = 0.5f;
+        Do("wait 8");
+        ship.timeTilShipLeaves = 0.5f;
+        Do("wait 8");
+        Assert.False(ship.parkedBottom);
         Assert.Empty(Engine.exceptions);
     }
 
