@@ -766,7 +766,7 @@ public class S_WraithForm : SkillTargetPosition
 			if ((characterBase.playerManager.isAllyTo(PlayerManager.my)) && (trailEffectorWraithForm == null))
 			{
                 trailEffectorWraithForm = gameObject.AddComponent<TrailEffect>();
-                trailEffectorWraithForm.trailColor = new Color(93f, 0f, 255f, .3f);
+                trailEffectorWraithForm.trailColor = new Color32(93, 0, 255, 77);
                 trailEffectorWraithForm.fadeSpeed = 3f;
                 trailEffectorWraithForm.interval = .02f;
             }
@@ -776,7 +776,7 @@ public class S_WraithForm : SkillTargetPosition
 			if (trailEffectorWraithForm == null)
 			{
 				trailEffectorWraithForm = gameObject.AddComponent<TrailEffect>();
-				trailEffectorWraithForm.trailColor = new Color(93f, 0f, 255f, .5f);
+				trailEffectorWraithForm.trailColor = new Color32(93, 0, 255, 128);
 				trailEffectorWraithForm.fadeSpeed = 3f;
 				trailEffectorWraithForm.interval = .02f;
 			}

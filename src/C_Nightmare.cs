@@ -91,7 +91,7 @@ public class C_Nightmare : CharacterBase
 		if (basicAttack.trailEffectorDash == null)
 		{
 			basicAttack.trailEffectorDash = basicAttack.nightmareDashObject.AddComponent<TrailEffect>();
-			basicAttack.trailEffectorDash.trailColor = new Color(93f, 0f, 255f, .5f);
+			basicAttack.trailEffectorDash.trailColor = new Color32(93, 0, 255, 128);
 			basicAttack.trailEffectorDash.fadeSpeed = 1.6f;
 			basicAttack.trailEffectorDash.interval = .02f;
 		}

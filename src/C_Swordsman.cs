@@ -117,7 +117,7 @@ public class C_Swordsman : CharacterBase
         if (ultimateSkill.trailEffectorDash == null)
         {
             ultimateSkill.trailEffectorDash = ultimateSkill.chargeUltObject.AddComponent<TrailEffect>();
-            ultimateSkill.trailEffectorDash.trailColor = new Color(0, 255, 76, 0.5f);
+            ultimateSkill.trailEffectorDash.trailColor = new Color32(0, 255, 76, 128);
             ultimateSkill.trailEffectorDash.fadeSpeed = 2;
             ultimateSkill.trailEffectorDash.interval = 0.02f;
 

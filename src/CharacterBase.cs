@@ -991,7 +991,10 @@ public class CharacterBase : EntityEventListener<ICharacterBase>, IKiller
         state.skillBeingCast = -1;
         state.ExtraState = 0;
 
-        LandDeath();
+        if (characterController.isLanded)
+            LandDeath();
+        else
+            AirDeath();
 
         GameModeBase.singleton.CharacterKilled(killer, this);
     }

@@ -101,7 +101,7 @@ public class P_Nightmare_Wall : ProjectileController
     {
         // The vanish effect is spawned at the wall's pose before the base destroy runs.
         GameObject destroyObject = Instantiate(wallGoneObject, transform.position, transform.rotation) as GameObject;
-        wallGoneObject.transform.rotation = gameObject.transform.rotation;
+        destroyObject.transform.rotation = gameObject.transform.rotation;
         base.DestroyProjectile();
     }
 

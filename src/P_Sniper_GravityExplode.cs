@@ -85,9 +85,8 @@ public class P_Sniper_GravityExplode : ProjectileController
                 {
                     hits[i].DealDamage(projectileOwner, this.projectileDamage, true, true);
                     projectileOwner.AddUltimatePoints(3);
-                    // Health is read after the damage is dealt, so this compares what is left
-                    // against the damage amount.
-                    if (hits[i].state.HealthRemaining <= projectileDamage)
+                    // Read after the damage is dealt: a kill has already marked the target dead.
+                    if (hits[i].state.Dead)
                     {
                         projectileOwner.effectsAudioSource.PlayOneShot(hitConfirmSounds[1]);
                     }

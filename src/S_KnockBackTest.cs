@@ -36,6 +36,16 @@ public class S_KnockBackTest : SkillTargetPosition
         }
     }
 
+    // The hit collider has no parent, so it goes with the skill.
+    protected override void OnDestroy()
+    {
+        base.OnDestroy();
+        if (explosionHitCollider != null)
+        {
+            Destroy(explosionHitCollider.gameObject);
+        }
+    }
+
     #region input/flow
 
     public override void SkillFinishCast(CharacterCommands cmd)

@@ -52,12 +52,13 @@ public class S_Nightmare_Block : GenericBlockSkill
     }
 
     /// <summary>
-    /// The controller refunds without checking the card. This mirrors the server's charge locally.
+    /// Mirrors the server's refund on a client's own copy; on the host the server's refund is the
+    /// same copy.
     /// </summary>
     public override void Blocked_Controller()
     {
         base.Blocked_Controller();
-        if (attackSkill.chargesLeft < attackSkill.maxSkillCharge)
+        if (!card_NightmareBlockHeal && !BoltNetwork.isServer && attackSkill.chargesLeft < attackSkill.maxSkillCharge)
         {
             attackSkill.RessetOneCharge();
         }

@@ -189,8 +189,7 @@ public class S_Nightmare_WraithForm : SkillTargetPosition
         if (trailEffectorWraithForm == null)
         {
             trailEffectorWraithForm = gameObject.AddComponent<TrailEffect>();
-            // The Color constructor takes values from 0 to 1, so 93 and 255 are out of that range.
-            trailEffectorWraithForm.trailColor = new Color(93, 0, 255, 0.5f);
+            trailEffectorWraithForm.trailColor = new Color32(93, 0, 255, 128);
             trailEffectorWraithForm.fadeSpeed = 3;
             trailEffectorWraithForm.interval = 0.02f;
         }

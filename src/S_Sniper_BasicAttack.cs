@@ -84,7 +84,10 @@ public bool card_ForesightBeam;
     {
         base.SkillStartCast(cmd);
 
-        characterBase.state.ExtraState = chargesLeft;
+        if (characterBase.state.ExtraState != 4)
+        {
+            characterBase.state.ExtraState = chargesLeft;
+        }
 
         // Charges 2, 1 and 0 each trigger a different cast animation.
         if (chargesLeft == 2)

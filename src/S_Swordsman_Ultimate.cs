@@ -36,7 +36,7 @@ public class S_Swordsman_Ultimate : UltimateTargetPosition
         isMeleeAttack = true;
         skillDamage = 12;
         // Baseline damage. Overwhelming Winds raises skillDamage with each hit, and
-        // SkillFinishCast restores this value.
+        // SkillFinishCast and SkillCanceled restore this value.
         originalSkillDmg = skillDamage;
         isMovementAbility = true;//This ability ignores gravity so it should slow down character if it's falling
         // With the defaults this is 50 * 5 + 45 - 1 = 294 frames: 45 channel frames, then five
@@ -253,6 +253,7 @@ public class S_Swordsman_Ultimate : UltimateTargetPosition
         }
         characterBase.isInvulnerable = false;
         characterBase.dontChargeUlt = false;
+        skillDamage = originalSkillDmg;
         if (BoltNetwork.isServer)
         {
             hitCollider.Clear();

@@ -27,7 +27,7 @@ public class ArcherTests : DuelTest {
         Assert.Single(Flying<ArcherBasicArrow>());
         Run(0.4f);
         Assert.Equal(hp - 10, his.healthRemaining);
-        Assert.InRange(me.state.ultimatePoints, points + 5, points + 6);
+        Assert.Equal(points + 5, me.state.ultimatePoints);
         Assert.Equal(0, me.state.ExtraState);
         Assert.Equal(new[] { "BowDraw", "Shot" }, heard);
 

@@ -113,6 +113,23 @@ public class CharacterTests : DuelTest {
         NoFaults();
     }
 
+    // Killed in the air, the body falls through the floor for a second, then collides again.
+    [Fact]
+    public void ADeathInTheAirDropsTheBodyThroughTheFloorForASecond() {
+        Match(Characters.Assassin, Characters.Swordsman);
+        float ground = his.transform.position.y;
+        int mask = his.characterController.layerCollisionMask;
+        Bob("Jump=1", 0.2f);
+        his.DealDamage(999, GenericKillers.Killers.Trap);
+        Run(0.1f);
+        Assert.Equal("DieAir", his.characterAnimator.firedTriggers.Last());
+        Assert.Equal(0, (int)his.characterController.layerCollisionMask);
+        for (int i = 0; i < 600 && his.deathAnimation; i++) Run(1f / 60);
+        Assert.True(his.transform.position.y < ground - 1);
+        Assert.Equal(mask, (int)his.characterController.layerCollisionMask);
+        NoFaults();
+    }
+
     [Fact]
     public void DamageIsScaledSkippedWhenProtectedAndPassedToCallbacksByPriority() {
         Match(Characters.Assassin, Characters.Swordsman);

@@ -149,18 +149,22 @@ public class NightmareTests : DuelTest {
         NoFaults();
     }
 
-    // A blocked hit costs nothing and gives back a dash charge; with the card the block also heals 6.
-    [Fact]
-    public void ABlockedHitGivesBackADashChargeAndWithTheCardHeals() {
-        Match(Characters.Nightmare, Characters.Swordsman, 35);
+    // A blocked hit costs nothing and gives back one dash charge; with the card the block heals 6
+    // instead.
+    [Theory]
+    [InlineData(-1, 20, 1)]
+    [InlineData(35, 14, 0)]
+    public void ABlockedHitGivesBackADashChargeOrWithTheCardHeals(int card, int lost, int charges) {
+        Match(Characters.Nightmare, Characters.Swordsman, card);
         Approach(1.2f);
+        Dash.ApplyCooldown();
         Dash.ApplyCooldown();
         me.DealDamage(20, GenericKillers.Killers.Trap);
         HostAims(KeyCode.Q, 0.05f, his.characterCenter);
         Bob("SkillInputID=0 SkillInputType=1 MovementX=" + Side);
         Bob("", 0.6f);
-        Assert.Equal(me.maxHealth - 14, me.healthRemaining);
-        Assert.Equal(2, Dash.chargesLeft);
+        Assert.Equal(me.maxHealth - lost, me.healthRemaining);
+        Assert.Equal(charges, Dash.chargesLeft);
         NoFaults();
     }
 

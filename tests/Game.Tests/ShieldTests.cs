@@ -136,6 +136,15 @@ public class ShieldTests : DuelTest {
         NoFaults();
     }
 
+    // The thrusters card: a fifth faster for a tenth of the health (120).
+    [Fact]
+    public void TheThrustersCardTradesATenthOfTheHealthForSpeed() {
+        Match(Characters.Shield, new[] { 11, -1, -1 }, Characters.Swordsman);
+        Assert.Equal((108, 108), (me.maxHealth, me.healthRemaining));
+        Assert.Equal(4.5f * 1.2f, me.movementVel, 3);
+        NoFaults();
+    }
+
     // The overdrive speed is read after the loadout cards are applied.
     [Theory]
     [InlineData(-1, 4.5f * 1.4f)]

@@ -215,7 +215,7 @@ public class SniperTests : DuelTest {
         Engine.Release(KeyCode.Space);
         Assert.Equal(y, me.transform.position.y);
         Shoot(5);
-        Assert.Equal(his.maxHealth - 75, his.healthRemaining);
+        Assert.Equal((his.maxHealth - 75, 4), (his.healthRemaining, me.state.ExtraState));
         Run(5f);
         Assert.False(sniper.ultimateActive || me.characterSkills[1].isDisabled);
         Assert.Equal((3, 3, 1f), (Beam.maxSkillCharge, me.state.ExtraState, me.movementVelScale));

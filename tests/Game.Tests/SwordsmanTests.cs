@@ -157,6 +157,28 @@ public class SwordsmanTests : DuelTest {
         NoFaults();
     }
 
+    // A stun cuts the card's ultimate after two strikes; the next cast starts again from 12.
+    [Fact]
+    public void ACanceledUltimateDropsTheCardsDamageGrowth() {
+        Match(Characters.Swordsman, new[] { 6 }, Characters.Assassin);
+        his.maxHealth = his.state.HealthRemaining = 200;
+        for (int cast = 0; cast < 2; cast++) {
+            me.AddUltimatePoints(me.ultimateMaxPoints);
+            Run(0.1f);
+            int hp = his.healthRemaining;
+            Host(0.05f, his.characterCenter, KeyCode.R);
+            aim = () => his.characterCenter;
+            Run(1.3f);
+            Assert.Equal(hp - 12, his.healthRemaining);
+            Run(0.8f);
+            Assert.Equal(hp - 26, his.healthRemaining);
+            me.AddBuff<B_BlockedStun>(his);
+            Run(1f);
+            Assert.Null(me.skillBeingCast);
+        }
+        NoFaults();
+    }
+
     [Fact]
     public void TheDoubleJumpAndTheSpawnShowTheirEffects() {
         Match(Characters.Swordsman, null, Characters.Assassin);

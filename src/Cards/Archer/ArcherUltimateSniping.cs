@@ -40,7 +40,7 @@ namespace Cards.Archer{
 
             S_Archer_Ultimate skill = (targetCharacter as C_Archer).GetComponent<S_Archer_Ultimate>();
             skill.actualFireFrame = 16;
-            skill.totalArrows = 5;
+            skill.totalArrows = 10;
             skill.arrowsFramesDelay = 28;
 
             skill.card_UltimateSnipe = true;

@@ -34,7 +34,7 @@ namespace Cards.Shield{
         /// </summary>
         public override void ApplyModifier( CharacterBase targetCharacter){
             //move up, health down
-            targetCharacter.maxHealth = (Mathf.FloorToInt(targetCharacter.maxHealth * 0.80f));
+            targetCharacter.maxHealth = (Mathf.FloorToInt(targetCharacter.maxHealth * 0.90f));
             targetCharacter.movementVel += (targetCharacter.movementVel *= 0.20f);
             (targetCharacter as C_SHIELD).speedDefault = targetCharacter.movementVel;
         }
