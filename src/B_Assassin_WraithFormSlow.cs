@@ -52,6 +52,7 @@ public class B_Assassin_WraithFormSlow : BuffBase  {
 		//Example: lowers enemy movement by amount of slow
 		if (buffTarget.movementVelScale >= slowAmt) {
 			buffTarget.movementVelScale -= slowAmt;
+			actualAmtSlowed = slowAmt;
 
 		} else {
 			// When the target's scale is below slowAmt, only the remaining amount is taken and
@@ -63,14 +64,8 @@ public class B_Assassin_WraithFormSlow : BuffBase  {
 	}
 
 	public override void RemoveEffect() {
-		// Zero means the full slowAmt was subtracted; a target already at 0 also falls here and
-		// gets the full slowAmt back.
-		if (actualAmtSlowed == 0) {
-			buffTarget.movementVelScale += slowAmt;
-
-		} else {
-			buffTarget.movementVelScale += actualAmtSlowed;
-		}
+		// Gives back what ApplyEffect took: the full slowAmt, or less (0 on a target already at 0).
+		buffTarget.movementVelScale += actualAmtSlowed;
 	}
 
 	//Override this function to write what happens when the script is detaches/ends.

@@ -45,6 +45,7 @@ public class B_GhostArrowSlow : BuffBase
         if (this.buffTarget.movementVelScale >= this.slowAmt)
         {
             this.buffTarget.movementVelScale -= this.slowAmt;
+            this.actualAmtSlowed = this.slowAmt;
         }
         else
         {
@@ -56,16 +57,8 @@ public class B_GhostArrowSlow : BuffBase
     public override void RemoveEffect()
     {
         base.RemoveEffect();
-        // A recorded zero means the full slow was applied. If the scale was already 0, the full
-        // amount is added back.
-        if (this.actualAmtSlowed == 0.0f)
-        {
-            this.buffTarget.movementVelScale += this.slowAmt;
-        }
-        else
-        {
-            this.buffTarget.movementVelScale += this.actualAmtSlowed;
-        }
+        // Gives back what ApplyEffect took: the full slow, or less (0 on a target already at 0).
+        this.buffTarget.movementVelScale += this.actualAmtSlowed;
     }
 
     public override void EffectDetachedForced()

@@ -45,6 +45,7 @@ public class B_ShieldProjectileSlow : BuffBase
         if (this.buffTarget.movementVelScale >= this.slowAmt)
         {
             this.buffTarget.movementVelScale -= this.slowAmt;
+            this.actualAmtSlowed = this.slowAmt;
         }
         else
         {
@@ -56,15 +57,8 @@ public class B_ShieldProjectileSlow : BuffBase
     public override void RemoveEffect()
     {
         base.RemoveEffect();
-        // A zero record means the full 0.6 was taken, so the full 0.6 is added back.
-        if (this.actualAmtSlowed == 0.0f)
-        {
-            this.buffTarget.movementVelScale += this.slowAmt;
-        }
-        else
-        {
-            this.buffTarget.movementVelScale += this.actualAmtSlowed;
-        }
+        // Gives back what ApplyEffect took: the full slow, or less (0 on a target already at 0).
+        this.buffTarget.movementVelScale += this.actualAmtSlowed;
     }
 
     public override void EffectDetachedForced()

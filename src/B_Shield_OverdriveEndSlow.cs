@@ -43,6 +43,7 @@ public class B_Shield_OverdriveEndSlow : BuffBase {
             if (buffTarget.movementVelScale >= slowAmt)
             {
                 buffTarget.movementVelScale -= slowAmt;
+                actualAmtSlowed = slowAmt;
             }
             else
             {
@@ -53,16 +54,8 @@ public class B_Shield_OverdriveEndSlow : BuffBase {
 
     public override void RemoveEffect()
     {
-        // Zero means the full slowAmt was taken, so exactly that amount is added back; otherwise
-        // only what was really removed is returned.
-        if (actualAmtSlowed == 0)
-        {
-            buffTarget.movementVelScale += slowAmt;
-        }
-        else
-        {
-            buffTarget.movementVelScale += actualAmtSlowed;
-        }
+        // Gives back what ApplyEffect took: the full slowAmt, or less (0 on a scale already at 0).
+        buffTarget.movementVelScale += actualAmtSlowed;
     }
 
 	public override void EffectDetached () {

@@ -58,6 +58,7 @@ public class B_Sniper_GravitySlow : BuffBase
             if (buffTarget.gravityScaleModifier >= gravChangedAmt)
             {
                 buffTarget.gravityScaleModifier -= gravChangedAmt;
+                actualGravChanged = gravChangedAmt;
             }
             else
             {
@@ -75,6 +76,7 @@ public class B_Sniper_GravitySlow : BuffBase
             if (buffTarget.movementVelScale >= slowAmt)
             {
                 buffTarget.movementVelScale -= slowAmt;
+                actualAmtSlowed = slowAmt;
             }
             else
             {
@@ -91,29 +93,14 @@ public class B_Sniper_GravitySlow : BuffBase
 
         if (BoltNetwork.isServer || buffTarget.isMine)
         {
-            // Zero means the full amount was taken. The partial amount is given back only when a
-            // clamp happened.
-            if (actualGravChanged == 0)
-            {
-                buffTarget.gravityScaleModifier += gravChangedAmt;
-            }
-            else
-            {
-                buffTarget.gravityScaleModifier += actualGravChanged;
-            }
+            // Gives back what ApplyEffect took: the full amounts, or less (0 on a value already at 0).
+            buffTarget.gravityScaleModifier += actualGravChanged;
 
             buffTarget.SetControllerGravityScale();
 
             buffTarget.jumpVel = originalJump;
 
-            if (actualAmtSlowed == 0)
-            {
-                buffTarget.movementVelScale += slowAmt;
-            }
-            else
-            {
-                buffTarget.movementVelScale += actualAmtSlowed;
-            }
+            buffTarget.movementVelScale += actualAmtSlowed;
         }
 
     }

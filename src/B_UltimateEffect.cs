@@ -45,4 +45,10 @@ public class B_UltimateEffect : BuffBase
     {
         base.DetachBuff();
     }
+
+    public override void EffectDetached()
+    {
+        base.EffectDetached();
+        Destroy(ultimateEffectInstance);
+    }
 }

@@ -49,7 +49,7 @@ public class BuffStunBase : BuffBase
 
         buffTarget.buffStunCount--;
 
-        // Stun visuals, sound and state clear only when the last stun ends.
+        // Stun sound and state clear only when the last stun ends.
         if (buffTarget.buffStunCount == 0)
         {
             // A dead target skips RemoveStun so it is not made to act again.
@@ -60,11 +60,10 @@ public class BuffStunBase : BuffBase
 
             buffTarget.isStunned = false;
             buffTarget.loopAudioSource.Stop();
-
-            // Destroys only this buff's effect; effects from earlier nested stuns are not touched
-            // here.
-            Destroy(stunEffect);
         }
+
+        // Each stun destroys its own effect, also when another stun goes on.
+        Destroy(stunEffect);
     }
 
     /// <summary>

@@ -171,14 +171,18 @@ public class CharacterTests : DuelTest {
         Assert.True(!me.isStunned && me.entity.hasControl);
         Assert.True(((CharacterGainControlToken)me.entity.controlGainedToken).stunEnd);
 
-        // Bob's own client loses control while stunned and gets it back with the stunEnd token.
+        // Bob's own client loses control while stunned and gets it back with the stunEnd token;
+        // a second stun on top leaves no stun visual once both end.
         his.AddBuff<B_BlockedStun>(me);
         Assert.Contains(Loopback.Remote(bob).events, e => e is AttachBuffEvent a && a.buffTarget == his.entity);
         Assert.False(Loopback.Remote(bob).control.ContainsKey(his.entity));
         Assert.True(((CharacterLostControlToken)Loopback.Remote(bob).controlLostToken).stunned);
+        Run(0.2f);
+        his.AddBuff<B_BlockedStun>(me);
         Run(0.6f);
         Assert.True(((CharacterGainControlToken)Loopback.Remote(bob).control[his.entity]).stunEnd);
         Assert.Contains(Loopback.Remote(bob).events, e => e is RemoveBuffEvent);
+        Assert.DoesNotContain(his.GetComponentsInChildren<Transform>(), t => t.name.StartsWith("StunAnimationPrefab"));
 
         his.AddBuff<B_GhostArrowSlow>(me);
         Assert.Equal(0.5f, his.movementVelScale);
@@ -186,11 +190,14 @@ public class CharacterTests : DuelTest {
         Run(3.1f);
         Assert.Equal(1f, his.movementVelScale);
         Assert.Empty(his.buffList);
+        // Buffs go on death, the ultimate's effect with them.
         his.AddBuff<B_GhostArrowSlow>(me);
+        his.AddBuff<B_UltimateEffect>(his);
         his.DealDamage(999, GenericKillers.Killers.Trap);
         Engine.Frame();
         Assert.Empty(his.buffList);
         Assert.Null(his.GetComponent<BuffBase>());
+        Assert.DoesNotContain(his.GetComponentsInChildren<Transform>(), t => t.name.StartsWith("Effect"));
         Assert.Equal(1f, his.movementVelScale);
         NoFaults();
     }

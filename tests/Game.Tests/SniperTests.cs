@@ -197,6 +197,28 @@ public class SniperTests : DuelTest {
         NoFaults();
     }
 
+    // A slow that lands on a rooted enemy takes nothing from his speed, so it gives nothing back
+    // when it ends, whichever ends first.
+    [Fact]
+    public void SlowsLandingOnARootedEnemyLeaveHisSpeedAsBeforeOnceTheyEnd() {
+        Match(Characters.Sniper, Characters.Swordsman);
+        Approach(6f);
+        his.AddBuff<B_NightmareWallRoot>(me);
+        HostAims(KeyCode.LeftShift, 0.05f, his.characterCenter + new Vector2(1, 0));
+        Run(0.4f);
+        his.AddBuff<B_GhostArrowSlow>(me);
+        his.AddBuff<B_Assassin_WraithFormSlow>(me);
+        his.AddBuff<B_Assassin_ShadowSwitchSlow>(me);
+        his.AddBuff<B_Shield_BasicAttackSlow>(me);
+        his.AddBuff<B_Shield_OverdriveEndSlow>(me);
+        Assert.Equal(0f, his.movementVelScale);
+        Assert.NotNull(his.FindBuff<B_Sniper_GravitySlow>());
+        Run(5f);
+        Assert.Empty(his.buffList);
+        Assert.Equal("1 1", F(his.movementVelScale, his.gravityScaleModifier));
+        NoFaults();
+    }
+
     // Hellfire Blizzard: 8 s in place with unlimited beams; the other keyed skills are off.
     [Fact]
     public void TheUltimateHoldsTheSniperInPlaceWithUnlimitedBeamsForEightSeconds() {
