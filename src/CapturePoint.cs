@@ -134,7 +134,7 @@ public class CapturePoint : EntityBehaviour<ICapturePointBase>
 
                     setCaptureOverlay(blueCaptureTimer, 1);
 
-                    if(blueCaptureTimer <= 0 && currentOwner == 2)
+                    if(blueCaptureTimer <= 0 && currentOwner != 0)
                     {
                         resetCaptureOverlay();
                     }

@@ -133,7 +133,7 @@ public class CapturePoint1 : EntityBehaviour<ICapturePointBase>
 
                     setCaptureOverlay(blueCaptureTimer, 1);
 
-                    if (blueCaptureTimer <= 0 && currentOwner == 2)
+                    if (blueCaptureTimer <= 0 && currentOwner != 0)
                     {
                         resetCaptureOverlay();
                     }

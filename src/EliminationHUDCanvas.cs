@@ -43,9 +43,9 @@ public class EliminationHUDCanvas : MonoBehaviour
 	public void GameEndFFA(List<int> winner)
 	{
 		gameEndScreen.SetActive(true);
-		// Every player in the list overwrites the text, so only the last player in the list
-		// decides what is shown.
+		// Only the local player decides what is shown.
 		foreach (var player in Manager.singleton.PlayerManagerList) {
+            if (player != PlayerManager.my) { continue; }
             if (winner.Contains(player.playerID)) {
                 gameEndText.text = "You Won!";
             }

@@ -19,6 +19,7 @@ public class FreeForAllMode : GameModeBase
 
 	private int highestScore;
 	private int secondScore;
+	private PlayerManager leadingPlayer;
 
 	private float _roundTimer_ServerTimeEnd;
 
@@ -152,13 +153,14 @@ public class FreeForAllMode : GameModeBase
 		highestScore = scoreList[scoreList.Count-1];
 		secondScore = scoreList[scoreList.Count-2];
 		
-		// The leader display and win check run only when the top score changes; on a tie the first
-		// matching player in the list is shown.
-		if(highestScore != idAux1) {
+		// The leader display and win check run when the top score changes or the shown leader no
+		// longer holds it; on a tie the first matching player in the list is shown.
+		if(highestScore != idAux1 || (leadingPlayer != null && leadingPlayer.state.score != highestScore)) {
 			FFACanvas.GetComponent<AudioSource>().Play();
 			foreach (var player in Manager.singleton.PlayerManagerList){
 				if (player.state.score == highestScore) {
 					FFACanvas.SetLeadingPlayer(player.playerID);
+					leadingPlayer = player;
 					break;
 				}
 			}

@@ -129,13 +129,13 @@ public class GameModeBase : Bolt.GlobalEventListener {
         }
     }
     public void SendGameModeMessage(gameMessageIDs id) {
-        GameModeMessage msg = GameModeMessage.Create(Bolt.GlobalTargets.OnlyServer);
+        GameModeMessage msg = GameModeMessage.Create(Bolt.GlobalTargets.Everyone);
         msg.messageID = (int)id;
         msg.Send();
     }
     // SERVER ONLY
     protected void SendCustomGameModeMessage(int CustomMessageID) {
-        GameModeMessage msg = GameModeMessage.Create(Bolt.GlobalTargets.OnlyServer);
+        GameModeMessage msg = GameModeMessage.Create(Bolt.GlobalTargets.Everyone);
         // set gameMessageID to specific id without causing any interference with original messages
         msg.messageID = (int)gameMessageIDs.EndGameMessages + CustomMessageID;
         msg.Send();
@@ -555,7 +555,7 @@ public class GameModeBase : Bolt.GlobalEventListener {
     public virtual void CharacterKilled(IKiller killer, CharacterBase victim) {
         victim.killStreakManager.KilledBy(killer);
 
-        KillEvent msg = KillEvent.Create(Bolt.GlobalTargets.OnlyServer);
+        KillEvent msg = KillEvent.Create(Bolt.GlobalTargets.Everyone);
         msg.killer = killer.GetKillerID();
         msg.victim = victim.playerManager.playerID;
         msg.serverFrame = BoltNetwork.serverFrame;

@@ -59,7 +59,7 @@ public class MapInfo : MonoBehaviour
 
 
     [Header("Sudden Death Config")]
-    [Range(0, 200)]
+    [Range(-200, 0)]
     [SerializeField]
     float _SuddenDeathPhase1LeftOffset = -1;
     [Range(0, 200)]

@@ -400,6 +400,8 @@ public class PayloadOnlyMap : GameModeBase
 			overTimer = 10;
 			thePayload.state.OverTimer = overTimer;
 
+			overtimeUI.maxValue = overTimeStockTimer;
+			overtimeUI.value = overTimer;
 			overtimeUI.gameObject.SetActive(false);
 		}
     }

@@ -114,8 +114,11 @@ public class SpectatorController : MonoBehaviour
     public void ActivateSpectator(CharacterBase _killer)
     {
         killer = _killer;
-        // A new activation while one is pending starts another coroutine and overwrites the stored
-        // handle.
+        // A new activation while one is pending replaces it.
+        if (activatingSpectatorCoroutine != null)
+        {
+            StopCoroutine(activatingSpectatorCoroutine);
+        }
         activatingSpectatorCoroutine = StartCoroutine(SpectatorActivatedCoroutine());
         selectedCharacterID = 0;
         GameCharacterHUD.singleton.Hide(true);

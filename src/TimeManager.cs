@@ -163,8 +163,8 @@ public static class TimeManager {
             {
                 controllerframe -= framesDuration / 2;
                 // With a base scale of 1, 0.2 ramps to 1 as the frame goes from 0 to 42.5 past the
-                // midpoint. Base scale is applied both outside and inside the interpolation.
-                return baseTimeScale * Mathf.Lerp(baseTimeScale * tScaleStart, baseTimeScale, controllerframe / (framesDuration / 2f));
+                // midpoint.
+                return Mathf.Lerp(baseTimeScale * tScaleStart, baseTimeScale, controllerframe / (framesDuration / 2f));
             }
         }
 

@@ -29,6 +29,7 @@ public class EliminationTests : MatchTest {
         Assert.Equal("0:00", Texts(canvas)[0]);
         Assert.Equal(Color.red, canvas.GetComponentsInChildren<UnityEngine.UI.Text>()[0].color);
         Assert.Contains("SUDDEN DEATH", Texts(canvas));
+        Assert.Equal((int)GameModeBase.gameMessageIDs.EndGameMessages, Got<GameModeMessage>("Bob").Last().messageID);
         Assert.True(closure.enabled && closure.leftWall.gameObject.activeSelf);
         Assert.NotNull(canvas.GetComponent<AudioSource>().clip);
         // Halfway through the first phase the left wall has come a quarter of the way in; those past it lose health.

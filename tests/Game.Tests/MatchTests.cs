@@ -82,6 +82,7 @@ public class MatchTests : MatchTest {
             Assert.Equal(new[] { "Hal", "Bob" }, Texts(GameHUD.singleton.killInfoHolder).Take(2));
             Assert.Contains("Hal", Texts(GameHUD.singleton.centralKillHolder));
             Assert.Equal((round, round, 100 * round), (PlayerOf("Bob").state.deaths, PlayerManager.my.state.kills, PlayerManager.my.state.score));
+            Assert.Equal(round, Got<KillEvent>("Bob").Count());
             Do("wait 6");
             Assert.Equal(new[] { round, 0 }, Mode.teamRoundsWon);
         }
@@ -90,6 +91,11 @@ public class MatchTests : MatchTest {
         Assert.True(Mode.gameEnded);
         Assert.Contains("Team 1 won!", Texts(canvas));
         Assert.Equal("VictoryLoop", EndMusic(canvas));
+        // Bob's game is told each step of the match: loaded, chosen, start, new round ... end.
+        Assert.Equal("0 1 2 3 1 2 3 1 2 3 1 2 3 1 2 4", string.Join(" ", Got<GameModeMessage>("Bob").Select(m => m.messageID)));
+        // A free-for-all end won by Bob shows the host its own result.
+        canvas.GameEndFFA(new System.Collections.Generic.List<int> { PlayerOf("Bob").playerID });
+        Assert.Contains("You Lost!", Texts(canvas));
         // The end runs at half speed.
         Do("wait 4");
         Assert.Equal("City Outskirts", Scene);
