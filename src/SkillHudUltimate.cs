@@ -135,7 +135,8 @@ public class SkillHudUltimate : SkillHud
         float t = 1;
         while (t > 0)
         {
-            flareEffect.SetImageAlpha(t);
+            if (flareEffect != null)
+                flareEffect.SetImageAlpha(t);
             skillMaskOverlay.SetImageAlpha(t);
             // Slower fade than the base icon, about 0.25 s.
             t -= Time.deltaTime * 4;
