@@ -139,7 +139,6 @@ public static class Peer {
         Loopback.QueueInput(c, entity, input);
     }
 
-    // What the remote has received: its state, then the events since the last show.
     // That client's scene loader: done loading the host's scene and, on a map, with a player
     // of its own (not a late joiner), it reports finishedLoading.
     static void Loaded(BoltConnection c) {
@@ -151,6 +150,7 @@ public static class Peer {
         }
     }
 
+    // What the remote has received: its state, then the events since the last show.
     static string Show(string name) {
         var c = Connection(name);
         RemotePeer r = Loopback.Remote(c);

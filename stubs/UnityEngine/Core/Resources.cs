@@ -53,7 +53,7 @@ namespace UnityEngine {
         }
     }
 
-    // Builds an inactive template object tree from a prefab JSON file (format in the shared brief).
+    // Builds an inactive template object tree from a prefab JSON file (format in README).
     internal static class PrefabLoader {
         static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
 
