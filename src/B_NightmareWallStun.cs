@@ -38,12 +38,12 @@ public class B_NightmareWallStun : BuffStunBase
     {
         base.EffectDetached();
         if (hitWallEffect != null)
-            UnityEngine.Object.Destroy(hitWallEffect);
+            Destroy(hitWallEffect);
     }
 
     public override void EffectDetachedForced()
     {
         base.EffectDetachedForced();
-        UnityEngine.Object.Destroy(hitWallEffect);
+        Destroy(hitWallEffect);
     }
 }

@@ -85,8 +85,8 @@ public class B_Shield_Immolate : BuffBase {
 	public List<CharacterBase> checkPlayershit ()
 	{
 			// Radius 2.5 with zero distance makes the cast a plain overlap test around the aura
-			// centre; 512 is the layer mask the hits are taken from.
-			RaycastHit2D[] hits = Physics2D.CircleCastAll (colliderBox.bounds.center, 2.5f, Vector2.up, 0, 512);
+			// centre, on the player layer only.
+			RaycastHit2D[] hits = Physics2D.CircleCastAll (colliderBox.bounds.center, 2.5f, Vector2.up, 0, MapInfo.playerLayerMask);
 			List<CharacterBase> hitChars = new List<CharacterBase> ();
 
 			foreach (RaycastHit2D hit in hits) {
