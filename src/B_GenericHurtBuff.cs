@@ -7,7 +7,6 @@ public class B_GenericHurtBuff : BuffHurtBase
     public B_GenericHurtBuff()
     {
         duration = 0.25f;
-        // The flag is spelled as the base class declares it.
         selfApliableLocal = false;
         positiveEffect = false;
 

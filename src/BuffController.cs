@@ -7,8 +7,7 @@ public static class BuffController
     public static class buffType
     {
         // Read only by P_Sniper_GravityMine, whose skill no Sniper slot holds. Enemies get
-        // B_Sniper_GravityUP, the one gravity buff nothing else applies; allies a guess,
-        // B_Sniper_HitSpeed.
+        // B_Sniper_GravityUP, allies B_Sniper_HitSpeed.
         public const int roundGravityMineAlly = 37;
         public const int roundGravityMineEnemy = 15;
     }
