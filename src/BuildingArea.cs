@@ -38,17 +38,17 @@ public class BuildingArea : GameArea
             }
             else
             {
-                bool flag = false;                
+                bool allyInside = false;                
                 for (int i = 0; i < Manager.singleton.AliveCharacters.Count; i++)
                 {
                     if (Manager.singleton.AliveCharacters[i].playerManager.isAllyToMe() && isCharacterInside(Manager.singleton.AliveCharacters[i]))
                     {
-                        flag = true;
+                        allyInside = true;
                         FadeOut();
                         break;
                     }
                 }
-                if (!flag)
+                if (!allyInside)
                 {
                     FadeIn();
                 }

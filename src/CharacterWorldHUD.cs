@@ -117,13 +117,13 @@ public class CharacterWorldHUD : MonoBehaviour
         playerStatusEffect.color = color;
     }
 
-    void fadeStatusText(float fadeTime)
+    void fadeStatusText(float fadeSpeed)
     {
         if (playerStatusEffect.color.a > 0.01f)
         {
             // Fades at 1 alpha per second; at the end it is hidden and reset to white for the next
             // message.
-            playerStatusEffect.color -= new Color(0, 0, 0, fadeTime * Time.deltaTime);
+            playerStatusEffect.color -= new Color(0, 0, 0, fadeSpeed * Time.deltaTime);
         }
         else
         {

@@ -329,10 +329,10 @@ public class DynamicCamera : MonoBehaviour
     }
 
     //Calculate the delta speed the camera will have 
-    Vector2 CalcCamSpeed(Vector2 f, Vector2 to)
+    Vector2 CalcCamSpeed(Vector2 from, Vector2 to)
     {
         //Calculate the direction the camera will travel
-        Vector2 delta = to - f;
+        Vector2 delta = to - from;
         float distance = delta.magnitude;
 
         if (distance > camTDistanceToMaxSpeed)

@@ -227,26 +227,26 @@ public class GameCharacterHUD : MonoBehaviour
         _skillsHuds[maxSkillsSlots] = ultimateSkillHud;
         ultimateSkillHud.skillInputButton = GameInputManager.controls.skills[maxSkillsSlots];
 
-        int bc = 0;
-        // bc moves with i, so a null skill leaves its slot hidden rather than shifting later
+        int slot = 0;
+        // slot moves with i, so a null skill leaves its slot hidden rather than shifting later
         // skills down. More than maxSkillsSlots main skills would run past the generated slots.
         for (int i = 0; i < targetCharacter.mainSkills.Length; i++)
         {
             SkillBase skillBase = targetCharacter.mainSkills[i];
             if (skillBase != null)
             {
-                _skillsHuds[bc].SetSkillHud(skillBase);
+                _skillsHuds[slot].SetSkillHud(skillBase);
             }
             else
             {
-                _skillsHuds[bc].Hide();
+                _skillsHuds[slot].Hide();
             }
-            bc++;
+            slot++;
         }
         // Hides any slots left over when the character has fewer main skills than slots.
-        for (; bc < maxSkillsSlots; bc++)
+        for (; slot < maxSkillsSlots; slot++)
         {
-            _skillsHuds[bc].Hide();
+            _skillsHuds[slot].Hide();
         }
 
         //Ultimate

@@ -360,25 +360,25 @@ public class GameHUD : MonoBehaviour
         // playbackList.
         newCentralKillInfo.GetComponent<RectTransform>().localPosition = Vector3.zero;
 
-        KillInfoHudCentral hud2 = newCentralKillInfo.GetComponent<KillInfoHudCentral>();
+        KillInfoHudCentral centralHud = newCentralKillInfo.GetComponent<KillInfoHudCentral>();
 
         // Portraits are only swapped when a sprite exists, otherwise the prefab's image stays.
         if (victim.killFeedPortraitImage != null)
         {
-            hud2.victimCharPortrait.sprite = victim.killFeedPortraitImage;
+            centralHud.victimCharPortrait.sprite = victim.killFeedPortraitImage;
         }
-        hud2.victimField.text = victim.playerManager.playerName;
+        centralHud.victimField.text = victim.playerManager.playerName;
 
         if (killer.killFeedPortraitImage != null)
         {
-            hud2.killerCharPortrait.sprite = killer.killFeedPortraitImage;
+            centralHud.killerCharPortrait.sprite = killer.killFeedPortraitImage;
         }
-        hud2.killerField.text = killer.killFeedName;
-        hud2.killerOuterIcon.color = Color.white;
-        hud2.victimOuterIcon.color = Color.white;
+        centralHud.killerField.text = killer.killFeedName;
+        centralHud.killerOuterIcon.color = Color.white;
+        centralHud.victimOuterIcon.color = Color.white;
 
-        hud2.killDescription.text = killer.GetKillMessage(victim, currentMultiKillStreak, currentKillStreak);
-        hud2.Init();
+        centralHud.killDescription.text = killer.GetKillMessage(victim, currentMultiKillStreak, currentKillStreak);
+        centralHud.Init();
     }
 
     #endregion
