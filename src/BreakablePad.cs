@@ -92,11 +92,12 @@ public class BreakablePad : MonoBehaviour {
 
     public void changePadLayer()
     {
-        // Toggles between layers 14 and 8; any other starting layer becomes 14 on the first call.
-        if (this.gameObject.layer == 14)
-            this.gameObject.layer = 8;
+        // Toggles between the one-way platform and floor layers; any other starting layer becomes
+        // the one-way platform layer on the first call.
+        if (this.gameObject.layer == MapInfo.oneWayPlatformLayerID)
+            this.gameObject.layer = MapInfo.floorLayerID;
         else
-            this.gameObject.layer = 14;
+            this.gameObject.layer = MapInfo.oneWayPlatformLayerID;
 
     }
 

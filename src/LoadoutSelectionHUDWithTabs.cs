@@ -23,20 +23,20 @@ public class LoadoutSelectionHUDWithTabs : LoadoutSelectionHUD {
 
     protected override void Awake() {
         base.Awake();
-        _tabsButtons[0].onClick.AddListener(SelectCharacterSelectionTab);
-        _tabsButtons[1].onClick.AddListener(SelectLoadoutSelectionTab);
+        _tabsButtons[(int)tabs.characterSelection].onClick.AddListener(SelectCharacterSelectionTab);
+        _tabsButtons[(int)tabs.loadoutSelection].onClick.AddListener(SelectLoadoutSelectionTab);
 
         // Uses SelectTab directly, so SkillPanelDeco keeps its scene state until a tab button is
         // clicked.
-        SelectTab(0);
+        SelectTab((int)tabs.characterSelection);
     }
 
     private void SelectCharacterSelectionTab() {
-        SelectTab(0);
+        SelectTab((int)tabs.characterSelection);
         SkillPanelDeco.SetActive(true);
     }
     private void SelectLoadoutSelectionTab() {
-        SelectTab(1);
+        SelectTab((int)tabs.loadoutSelection);
         SkillPanelDeco.SetActive(false);
     }
 

@@ -93,10 +93,10 @@ public class OptionsMenu : MonoBehaviour {
 
         gameVersionText.text = GameData.gameVersion;
 
-        _tabsButtons[0].onClick.AddListener(SelectPreferencesTab);
-        _tabsButtons[1].onClick.AddListener(SelectControlsTab);
+        _tabsButtons[(int)tabs.options].onClick.AddListener(SelectPreferencesTab);
+        _tabsButtons[(int)tabs.controls].onClick.AddListener(SelectControlsTab);
 
-        SelectTab(0);
+        SelectTab((int)tabs.options);
 
         InitializePreferences();
 
@@ -129,10 +129,10 @@ public class OptionsMenu : MonoBehaviour {
     }
 
     private void SelectPreferencesTab() {
-        SelectTab(0);
+        SelectTab((int)tabs.options);
     }
     private void SelectControlsTab() {
-        SelectTab(1);
+        SelectTab((int)tabs.controls);
     }
 
     private void SelectTab(int tabID) {

@@ -119,9 +119,8 @@ public class PowerUpSpawner : EntityBehaviour<IPowerUpSpawner>
 
     public virtual void pickUpEffect()
     {
-        // The circle is centred 0.5 above the spawner. Layer mask 512 means only layer 9 is
-        // tested.
-        Collider2D[] objectsHit = Physics2D.OverlapCircleAll(new Vector3(transform.position.x, transform.position.y + 0.5f, transform.position.z), pickupRadius, 512);
+        // The circle is centred 0.5 above the spawner and tests only the player layer.
+        Collider2D[] objectsHit = Physics2D.OverlapCircleAll(new Vector3(transform.position.x, transform.position.y + 0.5f, transform.position.z), pickupRadius, MapInfo.playerLayerMask);
         for (int i = 0; i < objectsHit.Length; i++)
         {
             // Every hit on that layer is expected to carry a CharacterBase.
