@@ -11,7 +11,7 @@ public class DelayedEffectDestory : MonoBehaviour
 	    StartCoroutine(waitAndDestroy(time));
     }
 
-    System.Collections.IEnumerator waitAndDestroy(float time) 
+    IEnumerator waitAndDestroy(float time) 
     {
         yield return new WaitForSeconds(time);
         GameObject.Destroy(gameObject);

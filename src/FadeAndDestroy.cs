@@ -6,10 +6,6 @@ public class FadeAndDestroy : MonoBehaviour
     public SpriteRenderer spriteRend;
     public float fadeSpeed = 1f;
 
-    public FadeAndDestroy()
-    {
-    }
-
     void Awake()
     {
         spriteRend = gameObject.GetComponent<SpriteRenderer>();

@@ -17,7 +17,7 @@ public class OptionsMenu : MonoBehaviour {
     public GameObject[] _tabs;
     public Button[] _tabsButtons;
 
-    public UnityEngine.UI.Image menuBackground;
+    public Image menuBackground;
     [Header("Preferences")]
     public Dropdown resolutionDropdown;
     public Toggle fullscreenToggle;

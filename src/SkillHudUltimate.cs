@@ -19,17 +19,17 @@ public class SkillHudUltimate : SkillHud
     [Range(0,3)]
     float lightingEffectUpdateDelay = 0.05f;
     [SerializeField]
-    UnityEngine.UI.Image lightingEffect;
+    Image lightingEffect;
     [SerializeField]
-    UnityEngine.UI.Image ultimateCog;
+    Image ultimateCog;
     [SerializeField]
     Sprite[] lightingEffectSprites;
 
     [SerializeField]
     [Space(10)]
-    UnityEngine.UI.Image ultimateReadyFlare1;
+    Image ultimateReadyFlare1;
     [SerializeField]
-    UnityEngine.UI.Image ultimateReadyFlare2;
+    Image ultimateReadyFlare2;
 
     [System.NonSerialized]
     bool _ultimateReady = false;
