@@ -6,14 +6,14 @@ public class C_Assassin : CharacterBase
 	[System.NonSerialized]
 	public bool card_KillForInvis = false;
 
-	[HeaderAttribute("Custom")]
-	[SpaceAttribute(20)]
+	[Header("Custom")]
+	[Space(20)]
 	public GameObject ShadowMarkTopPrefab;
 	public GameObject ShadowMarkBtmPrefab;
 	public GameObject VisualDistortionPrefab;
 	public GameObject UltVisualDistortionPrefab;
 	public S_Assassin_ExitInvis leaveInvis;
-	[ReadOnlyAttribute]
+	[ReadOnly]
 	public B_Assassin_Invisible invisibleBuff;
 	public bool usedUltimate = false;
 	public float ultTimer = 0f;
