@@ -38,8 +38,7 @@ public class ArcherPrison : ProjectileController
         removeCheck = GetComponentInChildren<CircleCollider2D>();
         // 40 + 240 + 35 = 315 ticks.
         totalSkillFrames = startFrames + loopFrames + endFrames;
-        // Bit mask for physics layer 9.
-        playerLayer = (1 << 9);
+        playerLayer = MapInfo.playerLayerMask;
         base.Start();
     }
 

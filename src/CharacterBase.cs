@@ -758,7 +758,7 @@ public class CharacterBase : EntityEventListener<ICharacterBase>, IKiller
         {
             if(cmd.Input.MovementY < 0)
             {
-                if(characterController.isLanded && characterController.landedCollider.gameObject.layer == 14)
+                if(characterController.isLanded && characterController.landedCollider.gameObject.layer == MapInfo.oneWayPlatformLayerID)
                 {
                     transform.position = new Vector3(transform.position.x, transform.position.y - (characterController.toleranceWidht * 2));
                 }

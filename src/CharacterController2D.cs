@@ -315,11 +315,12 @@ public class CharacterController2D : MonoBehaviour
                 // move up through them or drop through without snapping onto them.
                 var ignoredOneWayPlatforms = GetIgnoredOneWayPlatforms();
 
-                // Layer 29 must be out of the collision mask and 14 must be the platforms' own
-                // layer; the swap has to wrap the single cast with no yield between.
-                SetToLayer(ignoredOneWayPlatforms, 29); //Ignore one way works this way, objects are moved to a layer out of the collision mask and then put back to normal these 2 lines synchronously, so there are no physical bugs 
+                // The ignore layer must be out of the collision mask and the one-way platform
+                // layer must be the platforms' own; the swap has to wrap the single cast with no
+                // yield between.
+                SetToLayer(ignoredOneWayPlatforms, MapInfo.ignoreLayerID); //Ignore one way works this way, objects are moved to a layer out of the collision mask and then put back to normal these 2 lines synchronously, so there are no physical bugs 
                 rayHit = Physics2D.BoxCast(new Vector2(colliderBox.bounds.center.x, colliderBox.bounds.center.y - toleranceWidht), boxesSize[1], 0, Vector2.up, movY, layerCollisionMask | oneWayPlatformCollisionMask);
-                SetToLayer(ignoredOneWayPlatforms, 14);
+                SetToLayer(ignoredOneWayPlatforms, MapInfo.oneWayPlatformLayerID);
             }
         }
         else
@@ -378,9 +379,9 @@ public class CharacterController2D : MonoBehaviour
 	{
         var ignoredOneWayPlatforms = GetIgnoredOneWayPlatforms();
 
-        SetToLayer(ignoredOneWayPlatforms, 29); //Ignore one way works this way, objects are moved to a layer out of the collision mask and then put back to normal these 2 lines synchronously, so there are no physical bugs 
+        SetToLayer(ignoredOneWayPlatforms, MapInfo.ignoreLayerID); //Ignore one way works this way, objects are moved to a layer out of the collision mask and then put back to normal these 2 lines synchronously, so there are no physical bugs 
         RaycastHit2D rayHit = Physics2D.BoxCast(new Vector2(colliderBox.bounds.center.x, colliderBox.bounds.center.y - toleranceWidht), boxesSize[1], 0, Vector2.down, checkLandedThreshold, layerCollisionMask | oneWayPlatformCollisionMask);
-        SetToLayer(ignoredOneWayPlatforms, 14);
+        SetToLayer(ignoredOneWayPlatforms, MapInfo.oneWayPlatformLayerID);
 
         if (rayHit.collider == null)
         {

@@ -32,8 +32,8 @@ public class P_Sniper_GravityExplode : ProjectileController
         lagCompensatedHit.SetCharacterListToCheck_Enemies(projectileOwner);
 
         totalSkillFrames = startFrames + explodeFrames;
-        // 512 is layer 9 as a bit mask, the same mask the mine uses for its overlap queries.
-        playerLayer = 512;
+        // The same mask the mine uses for its overlap queries.
+        playerLayer = MapInfo.playerLayerMask;
 
         if (((projectileOwner as C_Sniper).GetComponent<S_Sniper_GravityExplode>()).card_MineDurationIncrease)
         {

@@ -80,7 +80,7 @@ public class P_Sniper_GravityMine : ProjectileController
         {
             // Arming checks only the collider radius, but the blast uses the larger
             // explosionRadius of 1.8.
-            Collider2D[] hits = Physics2D.OverlapCircleAll((Vector2)circleCollider.bounds.center, circleCollider.bounds.extents.x, 512);
+            Collider2D[] hits = Physics2D.OverlapCircleAll((Vector2)circleCollider.bounds.center, circleCollider.bounds.extents.x, MapInfo.playerLayerMask);
 
             for (int n = 0; n < hits.Length; n++)
             {
@@ -101,7 +101,7 @@ public class P_Sniper_GravityMine : ProjectileController
 
     private void Detonate()
     {
-        Collider2D[] hits = Physics2D.OverlapCircleAll((Vector2)circleCollider.bounds.center, explosionRadius, 512);
+        Collider2D[] hits = Physics2D.OverlapCircleAll((Vector2)circleCollider.bounds.center, explosionRadius, MapInfo.playerLayerMask);
 
         for (int n = 0; n < hits.Length; n++)
         {

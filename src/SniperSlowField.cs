@@ -26,7 +26,7 @@ public class SniperSlowField : ProjectileController
 
     public override void Start()
     {
-        playerLayer = (1 << 9);
+        playerLayer = MapInfo.playerLayerMask;
         //card increase the duration for 2 seconds
         if (((C_Sniper)projectileOwner).GetComponent<S_Sniper_GravityExplode>().card_MineDurationIncrease)
         {
