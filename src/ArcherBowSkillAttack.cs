@@ -66,9 +66,8 @@ public class ArcherBowSkillAttack : SkillTargetPosition
 			return;
 		}
 
-		// Input type 3 means the button was released; the skill jumps straight past the hold
-		// frame.
-		if (this.skillLocalFrame <= holdingFrame && cmd.Input.SkillInputID == skillID && cmd.Input.SkillInputType == 3)
+		// A release input makes the skill jump straight past the hold frame.
+		if (this.skillLocalFrame <= holdingFrame && cmd.Input.SkillInputID == skillID && cmd.Input.SkillInputType == (int)CharacterSkillInputType.DurationRelease)
 		{
 			this.ForceSkillFrame(holdingFrame + 1);
 		}

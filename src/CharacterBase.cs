@@ -1477,7 +1477,7 @@ public class CharacterBase : EntityEventListener<ICharacterBase>, IKiller
         else
         {
             if(isMine)
-                ReceivedProjectileTargetPosition(origin, target, idSkill, -2);
+                ReceivedProjectileTargetPosition(origin, target, idSkill, ProjectileController.localProjectile);
         }
     }
 
@@ -1565,7 +1565,7 @@ public class CharacterBase : EntityEventListener<ICharacterBase>, IKiller
             else
             {
                 if(BuffData.buffType[buffTypeID].selfAppliable)
-                    Received_AddBuff(buffOwner, buffTypeID, -100);
+                    Received_AddBuff(buffOwner, buffTypeID, BuffBase.localBuffID);
                 else
                     Debug.LogError("Client Not able to Apply buff to Himself");
             }
@@ -1578,7 +1578,7 @@ public class CharacterBase : EntityEventListener<ICharacterBase>, IKiller
     {
         if (BuffData.buffType[buffTypeID].selfAppliable && buffOwner.isMine)
             if (!BoltNetwork.isServer)
-                if(buffUniqueID != -100)
+                if(buffUniqueID != BuffBase.localBuffID)
                     return;
 
         BuffBase newBuff = gameObject.AddComponent(BuffData.buffType[buffTypeID].buffType) as BuffBase;
@@ -1890,7 +1890,7 @@ public class CharacterBase : EntityEventListener<ICharacterBase>, IKiller
 
         if (_mainSkills != null)
         {
-            if (_mainSkills.Length > 5)
+            if (_mainSkills.Length > GameCharacterHUD.maxSkillsSlots)
                 Debug.LogError("More skills than skill Slots");
             for (int i = 0; i < _mainSkills.Length; i++)
             {

@@ -7,7 +7,7 @@ public class ProjectileController : MonoBehaviour
 {
 	public AudioClip[] hitConfirmSounds;
 	/// <summary>
-	/// Presumably an ID for projectiles that exist only locally; nothing shown uses it.
+	/// Unique ID of a projectile the controlling client predicts locally; no server ID matches it.
 	/// </summary>
 	public const int localProjectile = -2;
 	public float projectileSpeed = 7f;

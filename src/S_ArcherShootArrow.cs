@@ -89,8 +89,8 @@ public class S_ArcherShootArrow : ArcherBowSkillAttack
             }
        }
 
-        // Input type 3 carries the release token with the chosen arrow id.
-        if (cmd.Input.SkillInputID == skillID && cmd.Input.SkillInputType == 3)
+        // The release input carries the token with the chosen arrow id.
+        if (cmd.Input.SkillInputID == skillID && cmd.Input.SkillInputType == (int)CharacterSkillInputType.DurationRelease)
         {
             arrowToken = (ArcherArrowToken)cmd.Input.Token;
         }

@@ -59,8 +59,8 @@ public class S_Archer_Special_ScatterArrow : SpecialArrowSkill
             ProjectileControllerArrows arrow = spawn.GetComponent<ProjectileControllerArrows>();
 
             // Arrows on the server and on remote peers get consecutive ids starting at
-            // projectileID. The controlling client's local predicted copies use -2.
-            arrow.SetDirectionalProjectile(latencyAtStartCast, characterBase, (!characterBase.isMine) || BoltNetwork.isServer ? projectileID + i : -2, AuxiliarMethods.AngleDegreesToNormalizedVector(angle));
+            // projectileID. The controlling client's local predicted copies use the local id.
+            arrow.SetDirectionalProjectile(latencyAtStartCast, characterBase, (!characterBase.isMine) || BoltNetwork.isServer ? projectileID + i : ProjectileController.localProjectile, AuxiliarMethods.AngleDegreesToNormalizedVector(angle));
 
             angle += angleBetweenArrows;
         }

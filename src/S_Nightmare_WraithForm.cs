@@ -66,7 +66,7 @@ public class S_Nightmare_WraithForm : SkillTargetPosition
 
         // Letting go during the intro cancels the skill. Letting go during the loop jumps to the
         // exit.
-        if (cmd.Input.SkillInputID != skillID || cmd.Input.SkillInputType != 2)
+        if (cmd.Input.SkillInputID != skillID || cmd.Input.SkillInputType != (int)SkillBase.SkillStartType.hold)
         {
             if (skillLocalFrame < introFrames)
             {
@@ -179,7 +179,7 @@ public class S_Nightmare_WraithForm : SkillTargetPosition
         if (GetSkillInputButton().GetButton())
         {
             input.SkillInputID = skillID;
-            input.SkillInputType = 2;
+            input.SkillInputType = (int)SkillBase.SkillStartType.hold;
         }
     }
 

@@ -5,7 +5,7 @@
 public enum CharacterSkillInputType
 {
     Button = 2,          // CharacterBase.SkillInputType.hold: the button is still down
-    DurationRelease = 3  // CharacterBase.SkillInputType.release: read as the literal 3 by the bow skills
+    DurationRelease = 3  // CharacterBase.SkillInputType.release: the button was let go
 }
 
 public enum SkillCancelType

@@ -71,16 +71,16 @@ public abstract class SkillMeleeAttack : SkillSelfCast
         // isServer.
         if (BoltNetwork.isServer)
         {
-            hitCollider[0] = landedAttackColliderObject.AddComponent<LagCompensatedMeleeHit>().Configure(characterBase);
-            hitCollider[2] = airAttackColliderObject.AddComponent<LagCompensatedMeleeHit>().Configure(characterBase);
+            hitCollider[(int)AttackType.landedAttack] = landedAttackColliderObject.AddComponent<LagCompensatedMeleeHit>().Configure(characterBase);
+            hitCollider[(int)AttackType.airAttack] = airAttackColliderObject.AddComponent<LagCompensatedMeleeHit>().Configure(characterBase);
 
             if (allowUpAttack)
             {
-                hitCollider[1] = upAttackColliderObject.AddComponent<LagCompensatedMeleeHit>().Configure(characterBase);
+                hitCollider[(int)AttackType.upAttack] = upAttackColliderObject.AddComponent<LagCompensatedMeleeHit>().Configure(characterBase);
             }
             if (allowAirDownAttack)
             {
-                hitCollider[3] = airDownAttackColliderObject.AddComponent<LagCompensatedMeleeHit>().Configure(characterBase);
+                hitCollider[(int)AttackType.airDownAttack] = airDownAttackColliderObject.AddComponent<LagCompensatedMeleeHit>().Configure(characterBase);
             }
         }
     }
