@@ -75,8 +75,8 @@ public class ArcherPrison : ProjectileController
     public void removeMovementCheck()
     {
         // A zero distance cast just gathers whatever overlaps a 1.2 radius circle.
-        RaycastHit2D[] hit = Physics2D.CircleCastAll(removeCheck.bounds.center, 1.2f, Vector2.up, 0, playerLayer);
-        foreach (RaycastHit2D hitRay in hit)
+        RaycastHit2D[] hits = Physics2D.CircleCastAll(removeCheck.bounds.center, 1.2f, Vector2.up, 0, playerLayer);
+        foreach (RaycastHit2D hitRay in hits)
         {
             CharacterBase victim = hitRay.collider.gameObject.GetComponent<CharacterBase>();
 

@@ -558,7 +558,7 @@ public class CharacterBase : EntityEventListener<ICharacterBase>, IKiller
     {
         if (!playerManager.isAllyToMe())
         {
-            bool b = false;
+            bool insideBuilding = false;
             for (int i = 0; i < MapInfo.singleton.buildingGameAreas.Length; i++)
             {
                 BuildingArea ba = MapInfo.singleton.buildingGameAreas[i];
@@ -566,12 +566,12 @@ public class CharacterBase : EntityEventListener<ICharacterBase>, IKiller
                 {
                     if (ba.isCharacterStrictlyInside(this))
                     {
-                        b = true;
+                        insideBuilding = true;
                         break;
                     }
                 }
             }
-            ishideInsideBuilding = b;
+            ishideInsideBuilding = insideBuilding;
         }
     }
     #endregion update
@@ -1833,26 +1833,26 @@ public class CharacterBase : EntityEventListener<ICharacterBase>, IKiller
     #endregion virtualFunctions
 
     #region privateMethods
-    void SetUntouchableState(bool b)
+    void SetUntouchableState(bool untouchable)
     {
         if (BoltNetwork.isServer || entity.hasControl)
-            state.Untouchable = b;
+            state.Untouchable = untouchable;
     }
 
-    void SetLocalHidePlayerName(bool b)
+    void SetLocalHidePlayerName(bool hide)
     {
-        if (b != _localHidePlayerNameHud)
+        if (hide != _localHidePlayerNameHud)
         {
-            _localHidePlayerNameHud = b;
+            _localHidePlayerNameHud = hide;
             SetPlayerWorldHudState();
         }
     }
 
-    void SetHideInsideBuilding(bool b)
+    void SetHideInsideBuilding(bool hide)
     {
-        if (b != _isHideInsideBuilding)
+        if (hide != _isHideInsideBuilding)
         {
-            _isHideInsideBuilding = b;
+            _isHideInsideBuilding = hide;
             SetPlayerWorldHudState();
         }
     }

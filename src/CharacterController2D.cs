@@ -415,8 +415,8 @@ public class CharacterController2D : MonoBehaviour
         }
         else
         {
-            var kSpeed = KnockbackSpeedToDistance(_knockBackSpeed);
-            SetKnockBackSpeed(KnockbackDistanceToSpeed(kSpeed + kDistance));
+            var remainingDistance = KnockbackSpeedToDistance(_knockBackSpeed);
+            SetKnockBackSpeed(KnockbackDistanceToSpeed(remainingDistance + kDistance));
         }
         
     }

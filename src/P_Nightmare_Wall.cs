@@ -12,7 +12,7 @@ public class P_Nightmare_Wall : ProjectileController
     public BoxCollider2D colliderBox;
 
     [System.NonSerialized]
-    private S_Nightmare_CreateWall wall;
+    private S_Nightmare_CreateWall wallSkill;
 
     public float maxBeamLenght = 4;
     public float beamStartDuration = 0.4f;
@@ -43,17 +43,17 @@ public class P_Nightmare_Wall : ProjectileController
         base.SetProjectile(latency, projOwner, uniqueID);
 
         C_Nightmare nightmareCharacter = projectileOwner as C_Nightmare;
-        wall = nightmareCharacter.FindSkill<S_Nightmare_CreateWall>();
+        wallSkill = nightmareCharacter.FindSkill<S_Nightmare_CreateWall>();
 
         // With this card the wall appears after 0.1 s and stays 1.5 s less, so the default stay of
         // 8 s becomes 6.5 s.
-        if (wall.card_LowerWallStartTime)
+        if (wallSkill.card_LowerWallStartTime)
         {
             this.beamStartDuration = 0.1f;
             beamStayDuration -= 1.5f;
         }
         
-        if (wall.card_WallAppliesRoot)
+        if (wallSkill.card_WallAppliesRoot)
         {
             generateRoot = true;
         }

@@ -64,8 +64,8 @@ public class P_Shield_Shieldprojectile : BasicDirectionalProjectile
 
     public override void DestroyProjectile()
     {
-        GameObject obj = Instantiate(dissapearEffect, this.transform.position, this.transform.rotation);
-        obj.transform.rotation = gameObject.transform.rotation;
+        GameObject effect = Instantiate(dissapearEffect, this.transform.position, this.transform.rotation);
+        effect.transform.rotation = gameObject.transform.rotation;
 
         if (sounds.Length > 0)
         {

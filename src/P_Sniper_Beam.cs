@@ -58,25 +58,25 @@ public class P_Sniper_Beam : ProjectileController
 
         // Damage multiplier. Example: with the move-down card and the speed-up card, 1 + 0.15 −
         // 0.1 = 1.05, so 15 damage becomes 16.
-        float offset = 1;
+        float damageMultiplier = 1;
 
         if (projectileOwner.FindSkill<S_Sniper_BasicAttack>().card_MoveDownAtkUp)
         {
-           offset += 0.15f;
+           damageMultiplier += 0.15f;
         }
         if (projectileOwner.FindSkill<S_Sniper_BasicAttack>().card_SpeedUpOnHit)
         {
-            offset -= 0.1f;
+            damageMultiplier -= 0.1f;
         }
         if (projectileOwner.FindSkill<S_Sniper_BasicAttack>().card_ForesightBeam)
         {
             // Foresight first takes 35 % off (15 → 10), then adds a distance bonus of up to 1.5 to
             // the multiplier.
             projectileDamage -= Mathf.RoundToInt(projectileDamage * 0.35f);
-            offset += ForesightBeamDistanceCalculate();
+            damageMultiplier += ForesightBeamDistanceCalculate();
         }
 
-        this.projectileDamage = Mathf.RoundToInt(projectileDamage * offset);
+        this.projectileDamage = Mathf.RoundToInt(projectileDamage * damageMultiplier);
 
         int beamSound = 0;
         if(!(projectileOwner as C_Sniper).ultimateActive)

@@ -28,11 +28,11 @@ public class S_KnockBackTest : SkillTargetPosition
         // The hit collider exists only on the server, so every use of it is server-only.
         if (BoltNetwork.isServer)
         {
-            GameObject obj = new GameObject("HitCollider");
-            CircleCollider2D circCol = obj.AddComponent<CircleCollider2D>();
+            GameObject hitColliderObject = new GameObject("HitCollider");
+            CircleCollider2D circCol = hitColliderObject.AddComponent<CircleCollider2D>();
             circCol.radius = explosionRadius;
 
-            explosionHitCollider = obj.AddComponent<LagCompensatedHitColliders>();
+            explosionHitCollider = hitColliderObject.AddComponent<LagCompensatedHitColliders>();
         }
     }
 

@@ -309,9 +309,9 @@ public class S_Nightmare_BasicAttack : SkillTargetPosition
     /// <summary>
     /// The animator "Dash" float is used as a flag: 1 while the skill runs, 0 when it stops.
     /// </summary>
-    public void SetDashState(bool v)
+    public void SetDashState(bool dashing)
     {
-        if (v)
+        if (dashing)
         {
             nightmareCharacter.characterAnimator.SetFloat("Dash", 1);
         }

@@ -15,7 +15,7 @@ public class S_Nightmare_CreateWall : SkillHoldAndDrag
     public bool card_LowerWallStartTime;
     public bool card_WallAppliesRoot;
 
-    private SkillArrowIndicator dragArrow2;
+    private SkillArrowIndicator oppositeDragArrow;
 
     public override void Configure()
     {
@@ -58,14 +58,14 @@ public class S_Nightmare_CreateWall : SkillHoldAndDrag
             if (dragArrow == null)
             {
                 dragArrow = SkillArrowIndicator.CreateIndicator(maxDragLength, dragArrowWidth);
-                // The two arrows are made together, so dragArrow2 exists exactly when dragArrow
-                // does.
-                dragArrow2 = SkillArrowIndicator.CreateIndicator(maxDragLength, dragArrowWidth);
+                // The two arrows are made together, so oppositeDragArrow exists exactly when
+                // dragArrow does.
+                oppositeDragArrow = SkillArrowIndicator.CreateIndicator(maxDragLength, dragArrowWidth);
             }
             else
             {
                 dragArrow.Hide(false);
-                dragArrow2.Hide(false);
+                oppositeDragArrow.Hide(false);
             }
             
             dragArrow.transform.position = startPosition;
@@ -74,16 +74,16 @@ public class S_Nightmare_CreateWall : SkillHoldAndDrag
             // count as horizontal.
             dragArrow.transform.eulerAngles = new Vector3(0, 0,  Mathf.Abs(dragVector.x) < Mathf.Abs(dragVector.y) ? 0 : 90);
 
-            dragArrow2.transform.position = dragArrow.transform.position;
-            dragArrow2.transform.eulerAngles = new Vector3(0, 0, dragArrow.transform.eulerAngles.z);
+            oppositeDragArrow.transform.position = dragArrow.transform.position;
+            oppositeDragArrow.transform.eulerAngles = new Vector3(0, 0, dragArrow.transform.eulerAngles.z);
             // The second arrow is flipped on both axes, so together they point both ways along the
             // wall.
-            dragArrow2.transform.localScale = new Vector3(-dragArrow.transform.localScale.x, -dragArrow.transform.localScale.y, 1);
+            oppositeDragArrow.transform.localScale = new Vector3(-dragArrow.transform.localScale.x, -dragArrow.transform.localScale.y, 1);
         }
         else if (dragArrow != null)
         {
             dragArrow.Hide(true);
-            dragArrow2.Hide(true);
+            oppositeDragArrow.Hide(true);
         }
     }
 
@@ -91,9 +91,9 @@ public class S_Nightmare_CreateWall : SkillHoldAndDrag
     {
         base.OnDestroy();
 
-        if (dragArrow2 != null)
+        if (oppositeDragArrow != null)
         {
-            Destroy(dragArrow2.gameObject);
+            Destroy(oppositeDragArrow.gameObject);
         }
     }
 
@@ -101,9 +101,9 @@ public class S_Nightmare_CreateWall : SkillHoldAndDrag
     {
         base.DragStop();
 
-        if (dragArrow2 != null)
+        if (oppositeDragArrow != null)
         {
-            dragArrow2.Hide(true);
+            oppositeDragArrow.Hide(true);
         }
     }
 
@@ -132,9 +132,9 @@ public class S_Nightmare_CreateWall : SkillHoldAndDrag
         ShootProjectile(startPosition, deltaPos);
     }
 
-    private void ShootProjectile(Vector2 start, Vector2 rotation)
+    private void ShootProjectile(Vector2 start, Vector2 direction)
     {
-        characterBase.CreateProjectileTargetDirection(start, rotation, skillID);
+        characterBase.CreateProjectileTargetDirection(start, direction, skillID);
     }
 
     public override void Received_CreateProjectileTargetPosition(Vector2 origin, Vector2 target, int uniqueID)

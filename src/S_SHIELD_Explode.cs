@@ -6,7 +6,7 @@ using System;
 /// </summary>
 public class S_SHIELD_Explode : SkillSelfCast {
 	[NonSerialized] public C_SHIELD shieldCharacter;
-	bool explodeKill = false;
+	bool overdriveExplosion = false;
     
     public GameObject[] teleportAnimations;
 
@@ -59,10 +59,10 @@ public class S_SHIELD_Explode : SkillSelfCast {
         // Explosions during overdrive deal 10 damage for 4 points instead of 6 for 2.
         if (!shieldCharacter.overdriveActivated)
         {
-            explodeKill = false;
+            overdriveExplosion = false;
         } else
         {
-            explodeKill = true;
+            overdriveExplosion = true;
         }
         var hitsColliders = shieldCharacter.shieldProjectile.gameObject.AddComponent<LagCompensatedHitColliders> ();
 		hitsColliders.SetCharacterListToCheck_EveryoneExceptAttacker(characterBase);
@@ -87,11 +87,11 @@ public class S_SHIELD_Explode : SkillSelfCast {
                 {
                     if (!hits[i].isAllyTo(shieldCharacter))
                     {
-                        if (!hits[i].state.Dead && !explodeKill)
+                        if (!hits[i].state.Dead && !overdriveExplosion)
                         {
                             hits[i].DealDamage (shieldCharacter, 6, true, true);
                             characterBase.AddUltimatePoints(2);
-                        } else if (!hits[i].state.Dead && explodeKill) 
+                        } else if (!hits[i].state.Dead && overdriveExplosion) 
                         {
                             hits[i].DealDamage (shieldCharacter, 10, true, true);
                             characterBase.AddUltimatePoints(4);

@@ -138,26 +138,26 @@ public class S_SHIELD_GiveAllyShield : SkillTargetPosition
     {
         base.Received_CreateProjectileTargetPosition(origin, target, uniqueID);
 
-        GameObject obj = null;
+        GameObject projectileObject = null;
 
         // The prefab is rotated to face the target; the angle is in degrees around the Z axis.
         float angle = AuxiliarMethods.AngleBetweenPointsDegrees(origin, target);
 
         if (shieldCharacter.overdriveActivated == false)
         {
-            obj = Instantiate(shieldProjectilePrefab, origin, Quaternion.Euler(new Vector3(0f, 0f, angle)));
+            projectileObject = Instantiate(shieldProjectilePrefab, origin, Quaternion.Euler(new Vector3(0f, 0f, angle)));
         }
         else
         {
-            obj = Instantiate(shieldODProjectilePrefab, origin, Quaternion.Euler(new Vector3(0f, 0f, angle)));
+            projectileObject = Instantiate(shieldODProjectilePrefab, origin, Quaternion.Euler(new Vector3(0f, 0f, angle)));
         }
 
         
 
-        var p = obj.GetComponent<P_Shield_Shieldprojectile>();
+        var projectile = projectileObject.GetComponent<P_Shield_Shieldprojectile>();
         // Passing latencyAtStartCast lets the projectile make up for the delay between the cast
         // starting and this call arriving.
-        p.SetDirectionalProjectile(latencyAtStartCast, characterBase, uniqueID, target - origin);
+        projectile.SetDirectionalProjectile(latencyAtStartCast, characterBase, uniqueID, target - origin);
     }
     #endregion
 }

@@ -80,10 +80,10 @@ public class S_Shield_Block : SkillBlock
 
         // Everyone, the server included, is told the hit direction so they play the matching
         // side animation.
-        var cmd = CreateSkillEffectPosition.Create(characterBase.entity, Bolt.EntityTargets.Everyone);
-        cmd.skillID = skillID;
-        cmd.targetPosition = AttackDirection(characterBase, Attacker);
-        cmd.Send();
+        var skillEffectEvent = CreateSkillEffectPosition.Create(characterBase.entity, Bolt.EntityTargets.Everyone);
+        skillEffectEvent.skillID = skillID;
+        skillEffectEvent.targetPosition = AttackDirection(characterBase, Attacker);
+        skillEffectEvent.Send();
     }
 
     public override void Blocked_Controller()

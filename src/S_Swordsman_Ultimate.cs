@@ -281,9 +281,9 @@ public class S_Swordsman_Ultimate : UltimateTargetPosition
     /// Sets the charge animator's "Ultimate" bool and the character animator's "Ult" float (1 or 0)
     /// together.
     /// </summary>
-    public void SetUltimateState(bool v)
+    public void SetUltimateState(bool active)
     {
-        if (v)
+        if (active)
         {
             swordCharacter.chargeAnim.SetBool("Ultimate", true);
             swordCharacter.characterAnimator.SetFloat("Ult", 1f);

@@ -508,13 +508,13 @@ public abstract class SkillBase : MonoBehaviour
     {
         return DynamicCamera.singleton.GetMouseWorldPosition();
     }
-    public void SetCursorCastBarAmount(float v)
+    public void SetCursorCastBarAmount(float amount)
     {
-        CursorManager.singleton.SetCastBarAmount(v);
+        CursorManager.singleton.SetCastBarAmount(amount);
     }
-    public void SetCharacterHUDCastBarAmount(float v)
+    public void SetCharacterHUDCastBarAmount(float amount)
     {
-        characterBase.characterWorldHUD.SetCastBarAmount(v);
+        characterBase.characterWorldHUD.SetCastBarAmount(amount);
     }
 
     public virtual void Received_CreateProjectileTargetPosition(Vector2 origin, Vector2 target, int uniqueID) { }

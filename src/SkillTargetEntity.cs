@@ -91,9 +91,9 @@ public abstract class SkillTargetEntity :  SkillBase
     }
     
     //This is called every time you press the skill and is used to check every character to see if they are valid targets, to know if you target a specific character you should change this,
-    public virtual bool CheckValidTarget(CharacterBase t)
+    public virtual bool CheckValidTarget(CharacterBase target)
     {
-        if (!t.isUntargetable)
+        if (!target.isUntargetable)
         {
             return true;
         }

@@ -79,12 +79,11 @@ namespace Cards.Swordsman
         protected override string artKey => "OffenseCardIcon";
         public override void ApplyModifier(CharacterBase targetCharacter)
         {
-            // The variable is named block but holds the S_Vortex dash skill.
-            S_Vortex block = (targetCharacter as C_Swordsman).GetComponent<S_Vortex>();
-            block.card_DashKnockMinistun = true;
+            S_Vortex dashSkill = (targetCharacter as C_Swordsman).GetComponent<S_Vortex>();
+            dashSkill.card_DashKnockMinistun = true;
             // Damage is rounded to the nearest integer. Example: 40 × 0.85 = 34. Repeat picks
             // compound: 34 × 0.85 = 28.9, which rounds to 29.
-            block.skillDamage = Mathf.RoundToInt(block.skillDamage * .85f);
+            dashSkill.skillDamage = Mathf.RoundToInt(dashSkill.skillDamage * .85f);
         }
     }
     public class SwordTwoDashCharges : BaseCard
@@ -101,12 +100,12 @@ namespace Cards.Swordsman
         {
             // Charges, damage and cooldown change together, so the dash keeps to two charges at
             // 75% damage with +0.5s per charge.
-            S_Vortex block = (targetCharacter as C_Swordsman).GetComponent<S_Vortex>();
-            block.hasCharges = true;
-            block.maxSkillCharge = 2;
+            S_Vortex dashSkill = (targetCharacter as C_Swordsman).GetComponent<S_Vortex>();
+            dashSkill.hasCharges = true;
+            dashSkill.maxSkillCharge = 2;
             // Example: 40 becomes 30. Rounding can lose up to half a point per pick.
-            block.skillDamage = Mathf.RoundToInt(block.skillDamage * .75f);
-            block.cooldownTime += .5f;
+            dashSkill.skillDamage = Mathf.RoundToInt(dashSkill.skillDamage * .75f);
+            dashSkill.cooldownTime += .5f;
         }
     }
     public class SwordAttackSpeedForMoveSpeed : BaseCard
