@@ -154,7 +154,7 @@ public class S_Assassin_Invisible : SkillSelfCast
 
 public class S_Assassin_ShadowMark : SkillTargetPosition
 {
-	[UnityEngine.HideInInspector]
+	[HideInInspector]
 	public S_Assassin_ShadowSwitch shadowSwitchSkill;
 	[System.NonSerialized]
 	public bool card_ShadowMarkCharges;
@@ -290,7 +290,7 @@ public class S_Assassin_ShadowSwitch : SkillSelfCast
 {
 	C_Assassin assassinCharacter;
 
-	[UnityEngine.HideInInspector]
+	[HideInInspector]
 	public S_Assassin_ShadowMark shadowMarkSkill; //the ShadownMark skill in the same gameObject
 	[System.NonSerialized]
 	public B_Assassin_ShadowMarkStun stunBuffReference;
@@ -501,7 +501,7 @@ public class S_Assassin_ShadowSwitch : SkillSelfCast
 }
 public class S_Assassin_Ultimate : UltimateSelfCast
 {
-	[UnityEngine.HideInInspector]
+	[HideInInspector]
 	public S_Assassin_ShadowMark shadowMarkSkill;
 	[System.NonSerialized]
 	public bool card_MarkUltimate;

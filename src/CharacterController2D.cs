@@ -124,8 +124,8 @@ public class CharacterController2D : MonoBehaviour
             // The sign of this offset picks which side of the overlapped collider to leave by.
             var center = colliderBox.bounds.center - overlappedCollider.bounds.center;
 
-            var distX = default(float);
-            var distY = default(float);
+            float distX = 0f;
+            float distY = 0f;
 
             if (center.x > 0)
             {

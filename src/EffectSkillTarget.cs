@@ -14,23 +14,23 @@ public class EffectSkillTarget : MonoBehaviour
 	
 	private void Awake () 
 	{
-		EffectSkillTarget.singleton = this;
+		singleton = this;
 	}
 
 	private void Update ()
 	{
 		// The marker is removed as soon as its user starts casting a skill.
 		if (user.skillBeingCast != null) {
-			UnityEngine.Object.Destroy (base.gameObject);
+			Destroy (gameObject);
 		}
 		// The target is required here: Update reads it on every frame.
-		base.transform.position = this.target.characterCollider.bounds.center;
+		transform.position = this.target.characterCollider.bounds.center;
 		if (this.invalidTarget) {
 			if (this.spriteRend.color.a > 0.01f) {
 				this.spriteRend.color -= new Color (0f, 0f, 0f, this.fadeTime * Time.deltaTime);
 				return;
 			}
-			UnityEngine.Object.Destroy (base.gameObject);
+			Destroy (gameObject);
 		}
 	}
 	

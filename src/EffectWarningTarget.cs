@@ -12,13 +12,13 @@ public class EffectWarningTarget : MonoBehaviour
 
 	private void Update ()
 	{
-		base.transform.position = this.target.characterCollider.bounds.center;
+		transform.position = this.target.characterCollider.bounds.center;
 		// Alpha drops by 1.5 per second, so a full sprite fades in about 0.67 seconds and then the
 		// object is destroyed.
 		if (this.spriteRend.color.a > 0.01f) {
 			this.spriteRend.color -= new Color (0f, 0f, 0f, this.fadeTime * Time.deltaTime);
 			return;
 		}
-		UnityEngine.Object.Destroy (base.gameObject);
+		Destroy (gameObject);
 	}
 }

@@ -34,6 +34,6 @@ public class EffectWarningTrap : MonoBehaviour
 			this.spriteRend.color = Color.white;
 			return;
 		}
-		base.gameObject.SetActive (false);
+		gameObject.SetActive (false);
 	}
 }

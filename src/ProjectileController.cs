@@ -44,11 +44,11 @@ public class ProjectileController : MonoBehaviour
 	/// </summary>
 	public virtual void Awake ()
 	{
-		this.circleCollider = base.gameObject.GetComponent<CircleCollider2D> ();
+		this.circleCollider = gameObject.GetComponent<CircleCollider2D> ();
 		if (this.circleCollider != null) {
 			this.isBox = false;
 		} else {
-			this.boxCollider = base.gameObject.GetComponent<BoxCollider2D> ();
+			this.boxCollider = gameObject.GetComponent<BoxCollider2D> ();
 			this.isBox = true;
 			if (this.boxCollider == null) {
 				Debug.LogError ("Error");
@@ -79,7 +79,7 @@ public class ProjectileController : MonoBehaviour
 		// Start runs after SetProjectile, so the hit collider exists only when player collision is
 		// on.
 		if (collideWithPlayers) {
-			this.lagCompensatedHit = base.gameObject.AddComponent<LagCompensatedHitColliders> ();
+			this.lagCompensatedHit = gameObject.AddComponent<LagCompensatedHitColliders> ();
 			SetLagCompensatedCollider ();
 		}
 	}
@@ -99,11 +99,11 @@ public class ProjectileController : MonoBehaviour
 	
 		Vector3 vect = movement;
 		if (hit.collider == null) {
-			base.transform.position += vect;
+			transform.position += vect;
 		} else {
 			// The move is cut at the scenario hit point; player hits are checked before the
 			// scenario collision handler can destroy the projectile.
-			base.transform.position += vect * hit.fraction;
+			transform.position += vect * hit.fraction;
 		}
 		if (collideWithPlayers) {
 			CharacterBase[] charHits = this.lagCompensatedHit.CheckForLagCompensatedHits (this.latencyAtStart);

@@ -251,7 +251,7 @@ public class S_Nightmare_BasicAttack : SkillTargetPosition
     /// </summary>
     private void CharacterHit(CharacterBase charHit)
     {
-        charHit.DealDamage(this.characterBase, (int)this.skillDamage, true, true);
+        charHit.DealDamage(this.characterBase, this.skillDamage, true, true);
         knockbackCheck.attachStunCheckToHit(charHit);
         this.MeleeKnockbackTarget(this.meleeKnockbackDistance, charHit);
         characterBase.AddUltimatePoints(3);

@@ -122,11 +122,11 @@ public class S_Nightmare_CreateWall : SkillHoldAndDrag
         // drag's sign.
         if (Mathf.Abs(deltaPos.y) > Mathf.Abs(deltaPos.x))
         {
-            deltaPos = UnityEngine.Vector2.up;
+            deltaPos = Vector2.up;
         }
         else
         {
-            deltaPos = UnityEngine.Vector2.right;
+            deltaPos = Vector2.right;
         }
 
         ShootProjectile(startPosition, deltaPos);

@@ -214,7 +214,7 @@ public class S_Nightmare_WraithForm : SkillTargetPosition
             // every exit frame. The list is cleared on finish.
             if (!character.isAllyTo(characterBase) && !wraithHitsList.Contains(character) && character.lagCompensationStates.CircleOverlapCharacterCollider(nightmare.characterCenter, 3f, latencyAtStartCast))
             {
-                character.DealDamage(nightmare, (int)skillDamage, true, true);
+                character.DealDamage(nightmare, skillDamage, true, true);
                 nightmare.AddUltimatePoints(3);
                 knockbackCheck.attachStunCheckToHit(character);
                 this.MeleeKnockbackTarget(this.meleeKnockbackDistance, character);

@@ -64,7 +64,7 @@ public class S_Sniper_Block : SkillBlock
 
         createSkillEffectPosition.skillID = skillID;
         // Only the sign of x is used on receipt, to pick the hit-left or hit-right animation.
-        createSkillEffectPosition.targetPosition = (Vector3) AttackDirection(characterBase, Attacker);
+        createSkillEffectPosition.targetPosition = AttackDirection(characterBase, Attacker);
 
         createSkillEffectPosition.Send();
     }

@@ -124,7 +124,7 @@ public class S_Vortex : SkillSelfCast
 		base.EveryoneSkillStart ();
 		// The trail is added once and reused until EveryoneSkillStop destroys it.
 		if (this.trailEffectorDash == null) {
-			this.trailEffectorDash = base.gameObject.AddComponent<TrailEffect>();
+			this.trailEffectorDash = gameObject.AddComponent<TrailEffect>();
 			this.trailEffectorDash.trailColor = new Color32 (0, 53, 248, 128);
 			this.trailEffectorDash.fadeSpeed = 2.8f;
 			this.trailEffectorDash.interval = 0.02f;

@@ -403,7 +403,7 @@ public abstract class SkillBase : MonoBehaviour
             UpdateSkillFrame(cmd, ref _skillLocalFrame);
             // Rounding to two decimals keeps repeated additions of timeScale from drifting, so
             // e.g. 0.1 steps still reach whole frames.
-            _skillLocalFrame = (float)System.Math.Round((double)_skillLocalFrame, 2);
+            _skillLocalFrame = (float)Math.Round(_skillLocalFrame, 2);
         }
         PostExecuteSkillFrame(cmd);
     }
