@@ -558,7 +558,7 @@ public class CharacterBase : EntityEventListener<ICharacterBase>, IKiller
     {
         if (!playerManager.isAllyToMe())
         {
-            bool b = false;
+            bool insideBuilding = false;
             for (int i = 0; i < MapInfo.singleton.buildingGameAreas.Length; i++)
             {
                 BuildingArea ba = MapInfo.singleton.buildingGameAreas[i];
@@ -566,12 +566,12 @@ public class CharacterBase : EntityEventListener<ICharacterBase>, IKiller
                 {
                     if (ba.isCharacterStrictlyInside(this))
                     {
-                        b = true;
+                        insideBuilding = true;
                         break;
                     }
                 }
             }
-            ishideInsideBuilding = b;
+            ishideInsideBuilding = insideBuilding;
         }
     }
     #endregion update
@@ -758,7 +758,7 @@ public class CharacterBase : EntityEventListener<ICharacterBase>, IKiller
         {
             if(cmd.Input.MovementY < 0)
             {
-                if(characterController.isLanded && characterController.landedCollider.gameObject.layer == 14)
+                if(characterController.isLanded && characterController.landedCollider.gameObject.layer == MapInfo.oneWayPlatformLayerID)
                 {
                     transform.position = new Vector3(transform.position.x, transform.position.y - (characterController.toleranceWidht * 2));
                 }
@@ -1477,7 +1477,7 @@ public class CharacterBase : EntityEventListener<ICharacterBase>, IKiller
         else
         {
             if(isMine)
-                ReceivedProjectileTargetPosition(origin, target, idSkill, -2);
+                ReceivedProjectileTargetPosition(origin, target, idSkill, ProjectileController.localProjectile);
         }
     }
 
@@ -1565,7 +1565,7 @@ public class CharacterBase : EntityEventListener<ICharacterBase>, IKiller
             else
             {
                 if(BuffData.buffType[buffTypeID].selfAppliable)
-                    Received_AddBuff(buffOwner, buffTypeID, -100);
+                    Received_AddBuff(buffOwner, buffTypeID, BuffBase.localBuffID);
                 else
                     Debug.LogError("Client Not able to Apply buff to Himself");
             }
@@ -1578,7 +1578,7 @@ public class CharacterBase : EntityEventListener<ICharacterBase>, IKiller
     {
         if (BuffData.buffType[buffTypeID].selfAppliable && buffOwner.isMine)
             if (!BoltNetwork.isServer)
-                if(buffUniqueID != -100)
+                if(buffUniqueID != BuffBase.localBuffID)
                     return;
 
         BuffBase newBuff = gameObject.AddComponent(BuffData.buffType[buffTypeID].buffType) as BuffBase;
@@ -1833,26 +1833,26 @@ public class CharacterBase : EntityEventListener<ICharacterBase>, IKiller
     #endregion virtualFunctions
 
     #region privateMethods
-    void SetUntouchableState(bool b)
+    void SetUntouchableState(bool untouchable)
     {
         if (BoltNetwork.isServer || entity.hasControl)
-            state.Untouchable = b;
+            state.Untouchable = untouchable;
     }
 
-    void SetLocalHidePlayerName(bool b)
+    void SetLocalHidePlayerName(bool hide)
     {
-        if (b != _localHidePlayerNameHud)
+        if (hide != _localHidePlayerNameHud)
         {
-            _localHidePlayerNameHud = b;
+            _localHidePlayerNameHud = hide;
             SetPlayerWorldHudState();
         }
     }
 
-    void SetHideInsideBuilding(bool b)
+    void SetHideInsideBuilding(bool hide)
     {
-        if (b != _isHideInsideBuilding)
+        if (hide != _isHideInsideBuilding)
         {
-            _isHideInsideBuilding = b;
+            _isHideInsideBuilding = hide;
             SetPlayerWorldHudState();
         }
     }
@@ -1890,7 +1890,7 @@ public class CharacterBase : EntityEventListener<ICharacterBase>, IKiller
 
         if (_mainSkills != null)
         {
-            if (_mainSkills.Length > 5)
+            if (_mainSkills.Length > GameCharacterHUD.maxSkillsSlots)
                 Debug.LogError("More skills than skill Slots");
             for (int i = 0; i < _mainSkills.Length; i++)
             {

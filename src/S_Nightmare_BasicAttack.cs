@@ -251,7 +251,7 @@ public class S_Nightmare_BasicAttack : SkillTargetPosition
     /// </summary>
     private void CharacterHit(CharacterBase charHit)
     {
-        charHit.DealDamage(this.characterBase, (int)this.skillDamage, true, true);
+        charHit.DealDamage(this.characterBase, this.skillDamage, true, true);
         knockbackCheck.attachStunCheckToHit(charHit);
         this.MeleeKnockbackTarget(this.meleeKnockbackDistance, charHit);
         characterBase.AddUltimatePoints(3);
@@ -309,9 +309,9 @@ public class S_Nightmare_BasicAttack : SkillTargetPosition
     /// <summary>
     /// The animator "Dash" float is used as a flag: 1 while the skill runs, 0 when it stops.
     /// </summary>
-    public void SetDashState(bool v)
+    public void SetDashState(bool dashing)
     {
-        if (v)
+        if (dashing)
         {
             nightmareCharacter.characterAnimator.SetFloat("Dash", 1);
         }

@@ -66,7 +66,7 @@ public class S_Nightmare_WraithForm : SkillTargetPosition
 
         // Letting go during the intro cancels the skill. Letting go during the loop jumps to the
         // exit.
-        if (cmd.Input.SkillInputID != skillID || cmd.Input.SkillInputType != 2)
+        if (cmd.Input.SkillInputID != skillID || cmd.Input.SkillInputType != (int)SkillBase.SkillStartType.hold)
         {
             if (skillLocalFrame < introFrames)
             {
@@ -179,7 +179,7 @@ public class S_Nightmare_WraithForm : SkillTargetPosition
         if (GetSkillInputButton().GetButton())
         {
             input.SkillInputID = skillID;
-            input.SkillInputType = 2;
+            input.SkillInputType = (int)SkillBase.SkillStartType.hold;
         }
     }
 
@@ -214,7 +214,7 @@ public class S_Nightmare_WraithForm : SkillTargetPosition
             // every exit frame. The list is cleared on finish.
             if (!character.isAllyTo(characterBase) && !wraithHitsList.Contains(character) && character.lagCompensationStates.CircleOverlapCharacterCollider(nightmare.characterCenter, 3f, latencyAtStartCast))
             {
-                character.DealDamage(nightmare, (int)skillDamage, true, true);
+                character.DealDamage(nightmare, skillDamage, true, true);
                 nightmare.AddUltimatePoints(3);
                 knockbackCheck.attachStunCheckToHit(character);
                 this.MeleeKnockbackTarget(this.meleeKnockbackDistance, character);

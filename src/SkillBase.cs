@@ -403,7 +403,7 @@ public abstract class SkillBase : MonoBehaviour
             UpdateSkillFrame(cmd, ref _skillLocalFrame);
             // Rounding to two decimals keeps repeated additions of timeScale from drifting, so
             // e.g. 0.1 steps still reach whole frames.
-            _skillLocalFrame = (float)System.Math.Round((double)_skillLocalFrame, 2);
+            _skillLocalFrame = (float)Math.Round(_skillLocalFrame, 2);
         }
         PostExecuteSkillFrame(cmd);
     }
@@ -508,13 +508,13 @@ public abstract class SkillBase : MonoBehaviour
     {
         return DynamicCamera.singleton.GetMouseWorldPosition();
     }
-    public void SetCursorCastBarAmount(float v)
+    public void SetCursorCastBarAmount(float amount)
     {
-        CursorManager.singleton.SetCastBarAmount(v);
+        CursorManager.singleton.SetCastBarAmount(amount);
     }
-    public void SetCharacterHUDCastBarAmount(float v)
+    public void SetCharacterHUDCastBarAmount(float amount)
     {
-        characterBase.characterWorldHUD.SetCastBarAmount(v);
+        characterBase.characterWorldHUD.SetCastBarAmount(amount);
     }
 
     public virtual void Received_CreateProjectileTargetPosition(Vector2 origin, Vector2 target, int uniqueID) { }
