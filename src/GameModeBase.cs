@@ -10,7 +10,7 @@ public class GameModeBase : Bolt.GlobalEventListener {
     public static GameModeBase singleton;
     // Settings
     [System.NonSerialized]
-    [HeaderAttribute("Config")]
+    [Header("Config")]
     public float chooseCharacterTime = 30;
     [System.NonSerialized]
     public float countdownStartGameTime = 3.0f;
