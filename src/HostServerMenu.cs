@@ -23,7 +23,7 @@ public class HostServerMenu : GlobalEventListener
     void Awake()
     {
         SetLocalization();
-        portInputField.text = ((ushort)15937).ToString();
+        portInputField.text = MultiplayerMenu.defaultPort.ToString();
         sessionNameField.text = PlayerData.sessionName;
         // Cleared on open so a password from an earlier session is never reused; HostGame sets it
         // again from the field.
@@ -54,7 +54,7 @@ public class HostServerMenu : GlobalEventListener
         // 15937.
         if (!ushort.TryParse(portInputField.text, out port))
         {
-            port = 15937;
+            port = MultiplayerMenu.defaultPort;
         }
 
         PlayerData.sessionPassword = passwordField.text;

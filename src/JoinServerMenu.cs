@@ -32,7 +32,7 @@ public class JoinServerMenu : GlobalEventListener
     public enum SortType { name, latency };
 
     [System.NonSerialized]
-    public ushort port = 15937;
+    public ushort port = MultiplayerMenu.defaultPort;
     [System.NonSerialized]
     public string ip = "127.0.0.1";
 
@@ -186,7 +186,7 @@ public class JoinServerMenu : GlobalEventListener
 
         if (!ushort.TryParse(portInputField.text, out port))
         {
-            port = 15937;
+            port = MultiplayerMenu.defaultPort;
         }
     }
 

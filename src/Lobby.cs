@@ -85,9 +85,8 @@ public class Lobby : MonoBehaviour {
 	public void Quit(){
 		if (BoltNetwork.isServer){
 			DisconnectToken token = new DisconnectToken ();
-			// Reason id 3 goes to every client before the host shuts Bolt down; a client leaving
-			// sends reason 1.
-			token.disconnectReasonID = 3;
+			// The host-left reason goes to every client before the host shuts Bolt down.
+			token.disconnectReasonID = (int)DisconnectToken.disconnectReason.hostLeft;
 			foreach(BoltConnection connection in BoltNetwork.connections){
 				connection.Disconnect (token);
 			}
@@ -96,7 +95,7 @@ public class Lobby : MonoBehaviour {
 		}else{
 			//disconnect client.
 			DisconnectToken token = new DisconnectToken();
-			token.disconnectReasonID = 1;
+			token.disconnectReasonID = (int)DisconnectToken.disconnectReason.left;
 			BoltNetwork.server.Disconnect (token);
 		}
 		

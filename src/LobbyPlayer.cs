@@ -115,8 +115,7 @@ public class LobbyPlayer : MonoBehaviour {
 			message.message = player.playerName + " Has Been Kicked";
 			message.Send();
 			DisconnectToken token = new DisconnectToken ();
-			// Reason id 2 marks a kick, next to 1 for a client leaving and 3 for the host closing.
-			token.disconnectReasonID = 2;
+			token.disconnectReasonID = (int)DisconnectToken.disconnectReason.kicked;
 			player.playerConnection.Disconnect (token);
 		}
 	}

@@ -69,14 +69,14 @@ public class NetworkCallBacks : Bolt.GlobalEventListener {
             }
             else {
                 DisconnectToken refuseToken = new DisconnectToken();
-                refuseToken.disconnectReasonID = 6;
+                refuseToken.disconnectReasonID = (int)DisconnectToken.disconnectReason.wrongPasswrod;
 
                 BoltNetwork.Refuse(endpoint, refuseToken);
             }
         }
         else {
             DisconnectToken refuseToken = new DisconnectToken();
-            refuseToken.disconnectReasonID = 7;
+            refuseToken.disconnectReasonID = (int)DisconnectToken.disconnectReason.versionMismatch;
 
             BoltNetwork.Refuse(endpoint, refuseToken);
         }
@@ -96,13 +96,13 @@ public class NetworkCallBacks : Bolt.GlobalEventListener {
 
         string reason = "   ";
 
-        if (disconnectToken.disconnectReasonID == 6) {
+        if (disconnectToken.disconnectReasonID == (int)DisconnectToken.disconnectReason.wrongPasswrod) {
             reason = "Wrong Password";
         }
-        else if (disconnectToken.disconnectReasonID == 5) {
+        else if (disconnectToken.disconnectReasonID == (int)DisconnectToken.disconnectReason.gameFull) {
             reason = "Game Full";
         }
-        else if (disconnectToken.disconnectReasonID == 7) {
+        else if (disconnectToken.disconnectReasonID == (int)DisconnectToken.disconnectReason.versionMismatch) {
             reason = "Version Mismatch!";
         }
 
@@ -146,10 +146,10 @@ public class NetworkCallBacks : Bolt.GlobalEventListener {
             DisconnectToken token = (DisconnectToken)connection.DisconnectToken;
 
             if(token != null) {
-                if(token.disconnectReasonID == 2) {
+                if(token.disconnectReasonID == (int)DisconnectToken.disconnectReason.kicked) {
                     reason = "Kicked By the Server";
                 }
-                else if (token.disconnectReasonID == 3) {
+                else if (token.disconnectReasonID == (int)DisconnectToken.disconnectReason.hostLeft) {
                     reason = "Host Left";
                 }
 
@@ -188,7 +188,7 @@ public class NetworkCallBacks : Bolt.GlobalEventListener {
         if(BoltNetwork.isServer && Lobby.singleton != null) {
             PlayerManager playerManager = Manager.singleton.FindPlayerManagerByConnection(evnt.RaisedBy);
             playerManager.state.playerTeam = evnt.team;
-            playerManager.state.playerStatus = 0; //Se setea a 0. No falta, el server es el que tiene la variable playerStatus como NotReady y Ready.
+            playerManager.state.playerStatus = (int)PlayerManager.status.unready; //Se setea a 0. No falta, el server es el que tiene la variable playerStatus como NotReady y Ready.
         }
     }
 

@@ -83,9 +83,9 @@ public class OnlyPayload : EntityBehaviour<IPayloadBase>
             state.Position = transform.position;
         }
 
-        // A linecast against layers 8 and 11 counts a player only if the first thing hit is the
-        // cart, so walls block pushing.
-        nearbyCharactersCheckLayerMask = (1 << 11 | 1 << 8);
+        // A linecast against the wall and floor layers counts a player only if the first thing hit
+        // is the cart, so walls block pushing.
+        nearbyCharactersCheckLayerMask = (MapInfo.uncrossableWallLayerMask | MapInfo.floorLayerMask);
     }
 
     public override void SimulateOwner()
