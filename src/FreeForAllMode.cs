@@ -141,8 +141,8 @@ public class FreeForAllMode : GameModeBase
 			return;
         }
 		
-		int idAux1 = highestScore;
-		int idAux2 = secondScore;
+		int previousHighestScore = highestScore;
+		int previousSecondScore = secondScore;
 
 		List<int> scoreList = new List<int>();
 		foreach (var player in Manager.singleton.PlayerManagerList) {
@@ -155,7 +155,7 @@ public class FreeForAllMode : GameModeBase
 		
 		// The leader display and win check run when the top score changes or the shown leader no
 		// longer holds it; on a tie the first matching player in the list is shown.
-		if(highestScore != idAux1 || (leadingPlayer != null && leadingPlayer.state.score != highestScore)) {
+		if(highestScore != previousHighestScore || (leadingPlayer != null && leadingPlayer.state.score != highestScore)) {
 			FFACanvas.GetComponent<AudioSource>().Play();
 			foreach (var player in Manager.singleton.PlayerManagerList){
 				if (player.state.score == highestScore) {
@@ -167,7 +167,7 @@ public class FreeForAllMode : GameModeBase
 			CheckForWinner();
 		}
 		
-		if(secondScore != idAux2) {						
+		if(secondScore != previousSecondScore) {						
 			foreach (var player in Manager.singleton.PlayerManagerList){
 				if (player.state.score == secondScore) {
 					FFACanvas.SetSecondPlayer(player.playerID);

@@ -206,13 +206,12 @@ public class GameModeBase : Bolt.GlobalEventListener {
                 teamRoundsWon[evnt.winnerID]++;
             }
         } else {
-            PlayerManager py = null;
-            py = Manager.singleton.FindPlayerManagerByPlayerID(evnt.winnerID);
-            if (py != null) {
+            PlayerManager winner = Manager.singleton.FindPlayerManagerByPlayerID(evnt.winnerID);
+            if (winner != null) {
                 // Score is a networked player state, so only the host writes it. Clients just
                 // receive the same event.
                 if (BoltNetwork.isServer) {
-                    py.state.score++;
+                    winner.state.score++;
                 }
             }
         }

@@ -62,9 +62,9 @@ public class OnlyCapturePoint : GameModeBase
 
         GameObject[] objs = GameObject.FindGameObjectsWithTag("ObjectiveEntity");
 
-        foreach(var i in objs)
+        foreach(var objective in objs)
         {
-            ObjectiveLocationIndicator.CreateNewIndicator(i, Color.white);
+            ObjectiveLocationIndicator.CreateNewIndicator(objective, Color.white);
         }
 
     }

@@ -215,9 +215,9 @@ public class PayloadOnlyMap : GameModeBase
 
 		//tell nearby spawnpointprovider to update its children positions
 		MapInfo.singleton.GetSpawnPoints();
-		foreach(TeamSpawnArea i in MapInfo.singleton.teamSpawnAreas)
+		foreach(TeamSpawnArea spawnArea in MapInfo.singleton.teamSpawnAreas)
         {
-			i.OnValidate();
+			spawnArea.OnValidate();
         }
 
 		switch (evnt.WhichCheckPoint)
@@ -236,15 +236,15 @@ public class PayloadOnlyMap : GameModeBase
 					shipScript.shipArriving.SetActive(true);
 
 					//pushes blue team players standing near the new blue spawn to the east
-					foreach (CharacterBase i in Manager.singleton.AliveCharacters)
+					foreach (CharacterBase character in Manager.singleton.AliveCharacters)
 					{
-						if(i.playerManager.state.playerTeam == 1)
+						if(character.playerManager.state.playerTeam == 1)
                         {
 							// Blue players within 5 units east of, or anywhere west of, the new
 							// blue spawn are moved 12 units east of it.
-							if(i.transform.position.x <= thePayload.blueSpawn.transform.position.x + 5)
+							if(character.transform.position.x <= thePayload.blueSpawn.transform.position.x + 5)
                             {
-								i.transform.position = thePayload.blueSpawn.transform.position + new Vector3(12, 0, 0);
+								character.transform.position = thePayload.blueSpawn.transform.position + new Vector3(12, 0, 0);
                             }
                         }
                     }
@@ -252,10 +252,10 @@ public class PayloadOnlyMap : GameModeBase
 
 				// The door colliders are turned off on every peer so collision stays the same
 				// everywhere.
-				foreach (BoxCollider2D i in thePayload.doorColliders)
+				foreach (BoxCollider2D doorCollider in thePayload.doorColliders)
 				{
 					//destroy door number one
-					i.enabled = false;
+					doorCollider.enabled = false;
 				}
 
 				break;

@@ -30,8 +30,8 @@ public class SessionListItem : MonoBehaviour, IPointerDownHandler {
     [System.NonSerialized]
     public UdpSession session;
 
-    public void SetUdpSession(UdpSession x) {
-        session = x;
+    public void SetUdpSession(UdpSession udpSession) {
+        session = udpSession;
 
         sessionToken = (SessionInfoToken)BoltUtils.GetProtocolToken(this.session);
         sessionName.text = session.HostName;
