@@ -84,8 +84,7 @@ public static class AuxiliarMethods
     {
         // Degrees to radians, so 90 becomes PI/2 and gives (0, 1). The result always has length 1.
         float angInRadians = Mathf.PI * angle / 180f;
-        Vector2 vector2 = new Vector2(Mathf.Cos(angInRadians), Mathf.Sin(angInRadians));
-        return vector2; 
+        return new Vector2(Mathf.Cos(angInRadians), Mathf.Sin(angInRadians));
     }
 
 

@@ -35,7 +35,7 @@ public class FPSDisplay : MonoBehaviour
 }
 
 /// <summary>
-/// Game debugger, persists through all loading, caso eu precise de alguma l?gica, colocar aqui.
+/// Game debugger, persists through all loading, caso eu precise de alguma lógica, colocar aqui.
 /// </summary>
 public class GameDebugger : MonoBehaviour
 {

@@ -61,7 +61,7 @@ public class Lobby : MonoBehaviour {
 	private void Start(){
 		changeTeamButton.SetActive(false);
 		// Only the host creates its own PlayerManager here, and only if it has none yet.
-		if (PlayerManager.my == null && (BoltNetwork.isServer) && (BoltNetwork.isServer)) {
+		if (PlayerManager.my == null && BoltNetwork.isServer) {
 			Manager.CreatePlayerManagerForHost ();
 		}
 		
