@@ -20,27 +20,5 @@ namespace Dissonance.Integrations.UNet_HLAPI.Demo
             transform.Rotate(0, x, 0);
             transform.Translate(0, 0, z);
         }
-
-        void UNetVersion()
-        {
-        }
-
-        //
-        // Summary:
-        //     /// Callback to determine what fields to sync /// 
-        public override bool OnSerialize(NetworkWriter writer, bool forceAll)
-        {
-            // Track whether Sync vars were written
-            bool result = false;
-            // Returning false means nothing was written, so no sync data is sent.
-            return result;
-        }
-
-        //
-        // Summary:
-        //     /// Callback to read the data written in the OnSerialize callback /// 
-        public override void OnDeserialize(NetworkReader reader, bool initialState)
-        {
-        }
     }
 }
