@@ -1,6 +1,7 @@
 using UnityEngine;
 using Bolt;
 using UdpKit;
+using TeleportBrawlData;
 
 public class CharacterSelectionToken : Bolt.IProtocolToken
 {
@@ -8,7 +9,7 @@ public class CharacterSelectionToken : Bolt.IProtocolToken
     /// <summary>
     /// Always exactly three card slots. Loadouts passed to SetToken must hold at least three cards.
     /// </summary>
-    public int[] selectedCardsID = new int[3];
+    public int[] selectedCardsID = new int[CardsData.maxLoadoutCards];
 
     public CharacterSelectionToken()
     {
@@ -19,7 +20,7 @@ public class CharacterSelectionToken : Bolt.IProtocolToken
     {
         characterID = (int)loadout.character;
 
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < CardsData.maxLoadoutCards; i++)
         {
             selectedCardsID[i] = loadout.cards[i];
         }
@@ -29,7 +30,7 @@ public class CharacterSelectionToken : Bolt.IProtocolToken
     {
         characterID = tok.characterID;
 
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < CardsData.maxLoadoutCards; i++)
         {
             selectedCardsID[i] = tok.selectedCardsID[i];
         }
@@ -39,7 +40,7 @@ public class CharacterSelectionToken : Bolt.IProtocolToken
     {
         PlayerData.LoadoutData loadout = new PlayerData.LoadoutData(characterID);
 
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < CardsData.maxLoadoutCards; i++)
         {
             loadout.cards[i] = selectedCardsID[i];
         }
@@ -50,7 +51,7 @@ public class CharacterSelectionToken : Bolt.IProtocolToken
     public virtual void Write(UdpPacket packet)
     {
         packet.WriteInt(characterID);
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < CardsData.maxLoadoutCards; i++)
         {
             packet.WriteInt(selectedCardsID[i]);
         }
@@ -61,8 +62,8 @@ public class CharacterSelectionToken : Bolt.IProtocolToken
         characterID = packet.ReadInt();
         // A new array is assigned, so any earlier reference to selectedCardsID keeps its old
         // values.
-        int[] newSelectedCards = new int[3];
-        for (int i = 0; i < 3; i++)
+        int[] newSelectedCards = new int[CardsData.maxLoadoutCards];
+        for (int i = 0; i < CardsData.maxLoadoutCards; i++)
         {
             newSelectedCards[i] = packet.ReadInt();
         }
@@ -84,7 +85,7 @@ public class CharacterSelectionToken : Bolt.IProtocolToken
             return false;
         }
 
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < CardsData.maxLoadoutCards; i++)
         {
             if (selectedCardsID[i] != cSelectionToken.selectedCardsID[i])
             {

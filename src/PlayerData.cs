@@ -156,7 +156,7 @@ public static class PlayerData
         {
             name = loadout.name;
             _character = loadout.character;
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < TeleportBrawlData.CardsData.maxLoadoutCards; i++)
             {
                 cards[i] = loadout.cards[i];
             }
