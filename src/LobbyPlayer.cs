@@ -125,14 +125,14 @@ public class LobbyPlayer : MonoBehaviour {
 		if (name != string.Empty) {
 			playerNameField.text = name;
 		} else {
-			playerNameField.text = "UnnamedPlayer";
+			playerNameField.text = PlayerManager.unnamedPlayer;
 		}
 	}
 
 	public void SetLatency () {
 		int ping = player.state.latency;
 		// A latency of -1 marks the host and shows "Host" in place of a number.
-		if (ping == -1) {
+		if (ping == PlayerManager.lantecyIsHost) {
 			latencyField.color = Color.green;
 			latencyField.text = "Host";
 		} else {

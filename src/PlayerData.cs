@@ -108,7 +108,7 @@ public static class PlayerData
     class Data
     {
         public int[] ownedCards;
-        public string playerName = "UnnamedPlayer";
+        public string playerName = PlayerManager.unnamedPlayer;
         public string sessionName = "TeleportBrawl Session";
         public List<LoadoutData> loadouts = new List<LoadoutData>();
     }
