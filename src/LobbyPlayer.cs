@@ -115,8 +115,7 @@ public class LobbyPlayer : MonoBehaviour {
 			message.message = player.playerName + " Has Been Kicked";
 			message.Send();
 			DisconnectToken token = new DisconnectToken ();
-			// Reason id 2 marks a kick, next to 1 for a client leaving and 3 for the host closing.
-			token.disconnectReasonID = 2;
+			token.disconnectReasonID = (int)DisconnectToken.disconnectReason.kicked;
 			player.playerConnection.Disconnect (token);
 		}
 	}
@@ -126,14 +125,14 @@ public class LobbyPlayer : MonoBehaviour {
 		if (name != string.Empty) {
 			playerNameField.text = name;
 		} else {
-			playerNameField.text = "UnnamedPlayer";
+			playerNameField.text = PlayerManager.unnamedPlayer;
 		}
 	}
 
 	public void SetLatency () {
 		int ping = player.state.latency;
 		// A latency of -1 marks the host and shows "Host" in place of a number.
-		if (ping == -1) {
+		if (ping == PlayerManager.lantecyIsHost) {
 			latencyField.color = Color.green;
 			latencyField.text = "Host";
 		} else {

@@ -108,7 +108,7 @@ public static class PlayerData
     class Data
     {
         public int[] ownedCards;
-        public string playerName = "UnnamedPlayer";
+        public string playerName = PlayerManager.unnamedPlayer;
         public string sessionName = "TeleportBrawl Session";
         public List<LoadoutData> loadouts = new List<LoadoutData>();
     }
@@ -156,7 +156,7 @@ public static class PlayerData
         {
             name = loadout.name;
             _character = loadout.character;
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < TeleportBrawlData.CardsData.maxLoadoutCards; i++)
             {
                 cards[i] = loadout.cards[i];
             }
