@@ -433,10 +433,10 @@ public class GameHUD : MonoBehaviour
     {
         if (BoltNetwork.isServer)
         {
-            // On the host, every client is disconnected with reason 3 before Bolt shuts down. A
-            // client only disconnects itself, with reason 1.
+            // On the host, every client is disconnected as the host leaving before Bolt shuts down.
+            // A client only disconnects itself, as leaving.
             var disconnectToken = new DisconnectToken();
-            disconnectToken.disconnectReasonID = 3;
+            disconnectToken.disconnectReasonID = (int)DisconnectToken.disconnectReason.hostLeft;
 
             //DESCONECTAR A LOS CLIENTES
             foreach (var con in BoltNetwork.connections)
@@ -449,7 +449,7 @@ public class GameHUD : MonoBehaviour
         else
         {
             var disconnectToken = new DisconnectToken();
-            disconnectToken.disconnectReasonID = 1;
+            disconnectToken.disconnectReasonID = (int)DisconnectToken.disconnectReason.left;
             BoltNetwork.server.Disconnect(disconnectToken);
         }
     }

@@ -90,8 +90,8 @@ public class ScoreboardPlayer : MonoBehaviour
 
     public void SetLatency(int latency)
     {
-        // A latency of -1 marks the host, shown as text rather than a number.
-        if (latency == -1)
+        // The host's latency is shown as text rather than a number.
+        if (latency == PlayerManager.lantecyIsHost)
         {
             latencyField.text = "Host";
             latencyField.color = Color.green;
